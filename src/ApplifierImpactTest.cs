@@ -1,0 +1,9 @@
+/*
+ * A component with no members.
+ */
+using UnityEngine;
+ 
+public class ApplifierImpactTest : MonoBehaviour 
+{ 
+ 
+} 

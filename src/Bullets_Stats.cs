@@ -1,0 +1,17 @@
+/*
+ * A component whose Start and Update do nothing.
+ */
+using UnityEngine;
+
+public class Bullets_Stats : MonoBehaviour {
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+	}
+	
+}

@@ -1,0 +1,262 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using System;
+
+
+// Tre possibili finestre di login: 
+// inserimento 'username', 'email' o 'skip'. 
+// Le prefeisco questa alle opzioni poicheé è più comodo impostare queste cose alla partenza,
+// dato che perdere tempo a cambiare username o caricare altre cose mi sembra tempo perso.
+
+public class LoginScript : MonoBehaviour {
+	
+	private ascensoreScript ascScrp;
+	private GarageGUI garageGuiSct;
+	private float percWidth, percHeight;
+	private string myname, myudid, myemail, mypass;
+	private Rect sfondoRect, nomeRect, nomeRectText, emailRect, passRect, emailRectText, passRectText, 
+				 skipRect, confermaRect, avantiRect, fbRect, resetRect, triangoloRect, accediConRect, oppureRect,
+				 marchioRect, groupLogin, errorRect, boxAllert, buttonCloseAllert;
+	private bool inserito, connectionCtrl;
+	public Texture sfondo, marchio, triangolo;
+	public GUISkin pulsanti;
+	private string messaggioMulti;
+	private string vecchioUN;
+	private int fontPrima, fontBox;
+	public bool connesso=true;
+	private FacebookKA fb;
+	private bool noemail;
+	private LanguageController langScript;
+	private string[] translateText=new string[8];
+
+	private void Awake ()
+		{
+			ascScrp 		= GetComponent<ascensoreScript>();
+			garageGuiSct	= ascScrp.guiCamObj.GetComponent<GarageGUI>();
+			fb				= GameObject.Find("zGameControl").GetComponent<FacebookKA>();
+			langScript      = GameObject.Find ("zGameControl").GetComponent<LanguageController> ();
+			myudid			= SystemInfo.deviceUniqueIdentifier;
+			myemail			= string.Empty;
+			mypass			= string.Empty;
+			percWidth 		= Screen.width*0.01f;
+			percHeight		= Screen.height * 0.01f;
+
+			float differenza= (Screen.width-Screen.height)/2;
+			sfondoRect		= new Rect (0, -differenza, Screen.width,Screen.width);
+			marchioRect  	= new Rect (0, Screen.height/2 - 22.5f*percWidth, 45*percWidth, 45*percWidth);
+			groupLogin		= new Rect (marchioRect.x+marchioRect.width,Screen.height/2 - 17.5f*percWidth, 55*percWidth, 35*percWidth);
+
+			fontPrima		= Mathf.FloorToInt (Screen.width*0.01875f);
+			
+			accediConRect	= new Rect (0,0,groupLogin.width,3*percWidth);
+			fbRect 			= new Rect (groupLogin.width/2 - 9.5f*percWidth, accediConRect.y+accediConRect.height, 20*percWidth, 5*percWidth);
+			oppureRect		= new Rect (0,fbRect.y+fbRect.height,groupLogin.width,3*percWidth);
+			emailRect		= new Rect (groupLogin.width/2 - 14*percWidth, oppureRect.y+oppureRect.height, 28*percWidth, 7*percWidth);
+			errorRect		= new Rect (0, oppureRect.y+Mathf.CeilToInt(oppureRect.height*2.7f), groupLogin.width, 3*percWidth);
+			emailRectText 	= new Rect (emailRect.x + emailRect.width-18*percWidth, oppureRect.y+oppureRect.height, 18*percWidth, 7*percWidth);
+			passRect 		= new Rect (groupLogin.width/2 - 14*percWidth, emailRect.y+emailRect.height,28*percWidth, 7*percWidth);
+			passRectText 	= new Rect (passRect.x + passRect.width-18*percWidth, emailRect.y+emailRect.height, 18*percWidth, 7*percWidth);
+			avantiRect 		= new Rect (groupLogin.width/2 - 10*percWidth, passRect.y+passRect.height, 20*percWidth, 5*percWidth);
+			resetRect 		= new Rect (groupLogin.width/2 - 14*percWidth, avantiRect.y+avantiRect.height, 28*percWidth, 3*percWidth);
+			skipRect 		= new Rect (groupLogin.width - 11*percWidth, resetRect.y, 9*percWidth, 3*percWidth);
+			triangoloRect	= new Rect (skipRect.width+skipRect.x, skipRect.y+skipRect.height-2.5f*percWidth, 2*percWidth, 2*percWidth);
+			nomeRect 		= new Rect (groupLogin.width/2 - 14*percWidth, groupLogin.height/2-3.5f*percWidth, 28*percWidth, 7*percWidth);
+			nomeRectText 	= new Rect (nomeRect.x + nomeRect.width-18*percWidth, groupLogin.height/2-3.5f*percWidth, 18*percWidth, 7*percWidth);
+			confermaRect 	= new Rect (groupLogin.width/2 - 10*percWidth, nomeRect.y + nomeRect.height, 20*percWidth, 5*percWidth);
+			pulsanti.customStyles[30].normal.textColor = Color.black;
+
+			fontBox 		= Mathf.FloorToInt (Screen.width*0.01875f);
+			boxAllert 		= new Rect (50*percWidth -22.5f*percWidth, 50*percHeight -12.5f*percWidth, 45*percWidth, 25*percWidth);
+			float pad 		= percWidth*1.5f;
+			buttonCloseAllert	= new Rect (boxAllert.x+boxAllert.width-percWidth*5.4f-pad, boxAllert.y+pad, percWidth*5.4f, percWidth*5.4f);
+		}
+
+	private void Start()
+		{
+			myname = langScript.Translate ("username");
+			vecchioUN = langScript.Translate ("username");
+			translateText [2] = langScript.Translate ("confirm");
+			translateText [3] = langScript.Translate ("send");
+			translateText [4] = langScript.Translate ("login_or_sign");
+			translateText [5] = langScript.Translate ("or_email");
+			translateText [6] = langScript.Translate ("skip");
+			translateText [7] = langScript.Translate ("forgot_password");
+		}
+	
+	private void OnGUI()
+		{
+			GUI.skin = pulsanti;
+			GUI.DrawTexture (sfondoRect,sfondo);
+			GUI.DrawTexture (marchioRect,marchio);
+			GUI.BeginGroup (groupLogin);
+			switch (inserito){
+				
+				case false :
+					GUI.skin.customStyles[30].fontSize = fontPrima;
+					GUI.skin.customStyles[46].fontSize = fontPrima;
+					GUI.skin.customStyles[23].fontSize = fontPrima;
+					// campo email
+					GUI.Label (emailRect, "", pulsanti.customStyles[42]);
+					GUI.Label (passRect, "", pulsanti.customStyles[43]);
+					myemail = GUI.TextField (emailRectText, myemail.ToLower (), 25, pulsanti.customStyles[46]).Replace ("\n", "");
+					mypass = GUI.TextField (passRectText, mypass.ToLower (), 25, pulsanti.customStyles[46]).Replace ("\n", "");
+					// testi di login
+					GUI.Label (accediConRect, translateText[4], pulsanti.customStyles [30]);
+					GUI.Label (oppureRect, translateText[5], pulsanti.customStyles [30]);
+					if (GUI.Button (fbRect, "", pulsanti.customStyles[41]))
+						{
+							ascScrp.musica [0].PlayOneShot (ascScrp.clicc [0]);
+							Debug.Log ("Login via FB");
+							connesso			= true;
+							ascScrp.timer		= 0f;
+							ascScrp.firstSet 		= false;
+							ascScrp.emailUtente = "facebook";
+
+							fb.CallFBLogin ();
+							ascScrp.AccendiSpegniLogin (false);
+						}
+					// bottone avanti
+					if (GUI.Button (avantiRect, translateText[3],pulsanti.customStyles[23]))
+						{
+							ascScrp.musica [0].PlayOneShot (ascScrp.clicc [0]);
+							if ((myemail.Length >= 4) && (myemail  != "    ") && (mypass.Length >= 3))
+								{
+									noemail=false;
+									StartCoroutine(ConnectionCheck());
+								}
+							else
+								{
+									noemail = true;
+								}
+						}
+					// bottone reset password
+					if (GUI.Button(resetRect, translateText[7], pulsanti.customStyles[30]))
+						{
+							ascScrp.musica [0].PlayOneShot (ascScrp.clicc [0]);
+							if((myemail.Length >= 4) && (myemail  != "    "))
+								{
+									noemail=false;
+									StartCoroutine(ascScrp.prefScript.RemindPassword(myemail));
+								}
+							else
+								{
+									noemail = true;
+								}
+							Debug.Log("Va che'l se ga smentegà 'a password ");
+						}
+						// messaggio d'errore
+						// 1) errore email mancante
+						pulsanti.customStyles [30].normal.textColor = Color.red;
+						if (noemail == true){
+							GUI.Label (errorRect, langScript.Translate("noemail"),pulsanti.customStyles[30]);
+						}
+						// 2) errore login
+						if (ascScrp.prefScript.loginerror.Length>0){
+							GUI.Label (errorRect, ascScrp.prefScript.loginerror,pulsanti.customStyles[30]);
+							noemail = false;
+						}
+						// ritorno bleck
+						pulsanti.customStyles [30].normal.textColor = Color.black;
+					// pulsante skip
+						GUI.skin.customStyles[30].alignment = TextAnchor.UpperRight;
+						if (GUI.Button (skipRect, translateText[6],pulsanti.customStyles[30]))
+							{
+								ascScrp.musica [0].PlayOneShot (ascScrp.clicc [0]);
+								ascScrp.firstSet = false;
+								ascScrp.AccendiSpegniLogin (false);
+							}
+						GUI.skin.customStyles[30].alignment = TextAnchor.UpperCenter;
+						GUI.DrawTexture (triangoloRect, triangolo);
+				break;
+					
+				case true :
+					GUI.skin.customStyles[23].fontSize = fontPrima;
+					GUI.skin.customStyles[46].fontSize = fontPrima;
+					GUI.Label (nomeRect, "", pulsanti.customStyles[44]);
+					myname = GUI.TextField (nomeRectText, myname, 25, pulsanti.customStyles[46]).Replace ("\n", "");
+					// bottone conferma, manda al server 
+					if (GUI.Button (confermaRect, translateText[2],pulsanti.customStyles[23])){
+						if(connesso==true){
+							
+							ascScrp.musica [0].PlayOneShot (ascScrp.clicc [0]);
+							StartCoroutine (ascScrp.prefScript.AjaxChangeUsername (myname));
+							ascScrp.AccendiSpegniLogin (false);
+						}
+					}
+				break;
+				}
+			GUI.EndGroup ();
+
+				if (connectionCtrl && !connesso) 
+					{
+						GUI.skin.customStyles[33].fontSize=fontBox;
+						GUI.Box (boxAllert, messaggioMulti, GUI.skin.customStyles[33]);
+						
+						//X rossa pr chiudere il box
+						if (GUI.Button (buttonCloseAllert, "", GUI.skin.customStyles [34])) 
+							{
+								ascScrp.musica [0].PlayOneShot (ascScrp.clicc [0]);
+								connectionCtrl=false;
+								connesso=true;
+								ascScrp.firstSet 		= false;
+								ascScrp.timer			= 0f;
+							ascScrp.AccendiSpegniLogin (false);
+						}
+				}
+
+				
+		}
+
+
+	
+	IEnumerator ConnectionCheck() 
+		{
+			// controllo la connessione
+			float timeout = 5.0f; // imposto il timeout a 5 secondi
+			float startTime = Time.timeSinceLevelLoad;
+			WWW check = new WWW("http://connection-check.example/checkconnection.html");
+			float timer=startTime;
+			while (!check.isDone) {
+				timer = timer + Time.deltaTime;
+				if (timer - startTime > timeout)
+					{
+						connesso=false;
+						connectionCtrl=true;
+						ConnectionError(true);// connessione assente 5 secondi, passo errore a disconnected
+						yield break;
+					}
+				yield return new WaitForEndOfFrame();
+			}
+			if (!string.IsNullOrEmpty(check.error )) 
+				{
+					connesso=false;
+					connectionCtrl=true;
+					ConnectionError(true);// connessione assente, passo errore a disconnected
+					yield break;
+				}else 
+					{
+						connesso=true;
+					}
+			yield return StartCoroutine (ascScrp.prefScript.AjaxCall (myemail, myemail, mypass, myudid, "inApp", "000"));
+			ascScrp.timer			= 0f;
+			if (ascScrp.prefScript.loginerror.Length==0)
+				{						
+					ascScrp.firstSet 		= false;
+					ascScrp.emailUtente = myemail;
+					ascScrp.AccendiSpegniLogin (false);
+				}
+	}
+	public string ConnectionError(bool asd)
+		{
+			if(asd==true)
+				{
+					messaggioMulti		= langScript.Translate("no_internet");
+				}
+				else
+				{
+					messaggioMulti		= langScript.Translate("update_for_multiplayer");	
+				}
+			return messaggioMulti;
+		}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+
+public class TrafficLgt : MonoBehaviour {
+    public AudioClip bip0;
+    public AudioClip bip1;
+}

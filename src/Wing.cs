@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class Wing:MonoBehaviour {
+ 
+    Rigidbody body;
+    public float liftCoefficient;
+    
+
+    void Start() {
+        Transform current = transform;
+        while ((current != null) && (current.rigidbody == null))
+        {
+            current = current.parent;
+        }
+        if (current != null)
+        {
+            body = current.rigidbody;
+        }
+    }
+ 
+    void Update() {
+        if (body != null)
+        {
+            float lift =  liftCoefficient* body.velocity.sqrMagnitude;
+            body.AddForceAtPosition(lift * transform.up, transform.position);
+        }
+    }
+}
