@@ -418,6 +418,22 @@ public class AIkagnDrive : MonoBehaviour {
 		
 	}
 	
+	[RPC]
+	void SetUsername(string username)
+	{
+		nomeCar = username;
+	}
+
+	// Il primo arrivato fa partire il conto alla rovescia per gli altri giocatori
+	[RPC]
+	void NetSetPosition(string name, string time, string icon, float tempo, bool mine)
+	{
+		finishGUIScript.SetPosition(name, time, icon, tempo, mine);
+		NetworkManager netManager = GameObject.Find("GameManager").GetComponent<NetworkManager>();
+		if(netManager.finishTimer > 0)
+			netManager.startFinishTimer = true;
+	}
+
 	public void EndRace(bool forced=false)
 	{
 

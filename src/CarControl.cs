@@ -231,6 +231,12 @@ public class CarControl : MonoBehaviour
 		}
 	}
 
+	[RPC]
+	private void NetGetWheels(int netwheel)
+	{
+		this.GetWheels(netwheel);
+	}
+
 	public void GetWheels(int netwheel = 0)
 	{
 		int num = 0;

@@ -123,6 +123,16 @@ public class ShootControl : MonoBehaviour {
 			overHeat=false;
 		}
 	}
+	[RPC]
+	void NetFire(){
+		Fire();
+	}
+
+	[RPC]
+	void NetGetBullets(int netBullet){
+		BulletMaker(netBullet);
+	}
+
 	public void Fire(){
 		
 		for(int i = 0; i < shootPoint.Length; i++)

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using PlayerPrefs = PreviewLabs.PlayerPrefs;
 
 public class chooseLvl : MonoBehaviour
 {
@@ -84,7 +85,7 @@ public class chooseLvl : MonoBehaviour
 	private AudioSource audio2D;
 	private LoadScreen loadScript;
 	private int lvlScelto;
-	private GA_KetchApp_Events gaEvent;
+	private GA_TelbeTor_Events gaEvent;
 	private Texture guiPodio;
 	private string[] noMoney;
 	//MONEY RELATED POINTS
@@ -207,7 +208,7 @@ public class chooseLvl : MonoBehaviour
 		
 		SetStar(coppePista[currTrk]);
 		
-		gaEvent= GameObject.Find("zGameControl").GetComponent<GA_KetchApp_Events>();
+		gaEvent= GameObject.Find("zGameControl").GetComponent<GA_TelbeTor_Events>();
 		
 		//GRAFICA//
 		

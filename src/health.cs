@@ -167,6 +167,11 @@ public class health : MonoBehaviour {
 		
 	}
 	
+	[RPC]
+	void NetExplode() {
+		Explode();
+	}
+
 	public void Explode() {
 		respawning = true;
 		explAudio.pitch = 1f;
