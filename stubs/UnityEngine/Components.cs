@@ -27,7 +27,7 @@ namespace UnityEngine
             pixels = new Color[width * height];
         }
         public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
-        public void SetPixel(int x, int y, Color c) { pixels[y * width + x] = c; }
+        public void SetPixel(int x, int y, Color c) { pixels[(y % height + height) % height * width + (x % width + width) % width] = c; }
         public Color[] GetPixels() { return (Color[])pixels.Clone(); }
         public Color[] GetPixels(int x, int y, int w, int h)
         {
