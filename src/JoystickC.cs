@@ -96,6 +96,7 @@ public class JoystickC : MonoBehaviour {
 		defaultRect = gui.pixelInset;
 		defaultRect.x += transform.position.x * Screen.width;
 		defaultRect.y += transform.position.y * Screen.height;
+		transform.position = Vector3.zero;
 		//Use the joystick for touch pad input only
 		if(touchPad) {
 			//Store the initial rect as the touch zone

@@ -26,7 +26,7 @@ public class provaCamera : MonoBehaviour {
 						// The step is undone when it would leave the range 0 to maxTrasl-1.
 						trasl = trasl + 1;
 						if (trasl < maxTrasl) {
-							transform.position = new Vector3(310,110,Mathf.Lerp(transform.position.x,trasl,Time.deltaTime*speed));
+							transform.position = new Vector3(310,110,Mathf.Lerp(transform.position.z,trasl,Time.deltaTime*speed));
 						} else {
 							trasl = trasl - 1;
 						}
@@ -34,7 +34,7 @@ public class provaCamera : MonoBehaviour {
 						{
 							trasl = trasl - 1;
 							if (trasl >= 0) {
-							transform.position = new Vector3(310,110,Mathf.Lerp(transform.position.x,trasl,Time.deltaTime*speed));
+							transform.position = new Vector3(310,110,Mathf.Lerp(transform.position.z,trasl,Time.deltaTime*speed));
 						} else {
 							trasl = trasl + 1;
 						}
@@ -43,15 +43,15 @@ public class provaCamera : MonoBehaviour {
 				}
 		}	
 		if(Input.touchCount == 0){
-				transform.position = new Vector3(310,110,Mathf.Lerp(transform.position.x,trasl,Time.deltaTime*speed));
+				transform.position = new Vector3(310,110,Mathf.Lerp(transform.position.z,trasl,Time.deltaTime*speed));
 				tocco = false;
 		}
 		if (Input.touchCount == 1){
 			if(Input.GetTouch(0).phase == TouchPhase.Stationary) {
 				// tocco makes the rounding happen once per hold rather than every frame.
-				if (!tocco)trasl = Mathf.RoundToInt(transform.position.x);
+				if (!tocco)trasl = Mathf.RoundToInt(transform.position.z);
 				tocco = true;
-				transform.position = new Vector3(310,110,Mathf.Lerp(transform.position.x,trasl,Time.deltaTime*speed));
+				transform.position = new Vector3(310,110,Mathf.Lerp(transform.position.z,trasl,Time.deltaTime*speed));
 			}
 		}
 	}

@@ -120,7 +120,13 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         public Mesh sharedMesh;
-        public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
+        bool instanced;
+        /// <summary>As in Unity, reading mesh gives this filter its own copy of the shared mesh.</summary>
+        public Mesh mesh
+        {
+            get { if (!instanced && sharedMesh != null) { sharedMesh = (Mesh)Instantiate(sharedMesh); instanced = true; } return sharedMesh; }
+            set { sharedMesh = value; instanced = true; }
+        }
     }
 
     public class Renderer : Component
@@ -348,6 +354,12 @@ namespace UnityEngine
             return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
         }
         public void Render() { }
+        /// <summary>Before each enabled camera culls, its scripts get OnPreCull.</summary>
+        internal static void PreCull()
+        {
+            foreach (var cam in allCameras)
+                foreach (var mb in cam.GetComponents<MonoBehaviour>()) if (mb.enabled) Host.Send(mb, "OnPreCull");
+        }
     }
 
     public class GUILayer : Behaviour { }

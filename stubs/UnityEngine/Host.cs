@@ -110,10 +110,12 @@ namespace UnityEngine
                 Physics.Step(Time.deltaTime);
                 RunRoutines(typeof(WaitForFixedUpdate));
             }
+            Physics.MouseEvents();
             foreach (var mb in Behaviours()) if (mb.started && mb.enabled && Alive(mb)) Send(mb, "Update");
             RunInvokes();
             RunRoutines(null);
             foreach (var mb in Behaviours()) if (mb.started && mb.enabled && Alive(mb)) Send(mb, "LateUpdate");
+            Camera.PreCull();
             GUI.BeginFrame();
             foreach (var mb in Behaviours()) if (mb.started && mb.enabled && Alive(mb)) Send(mb, "OnGUI");
             GUI.EndFrame();

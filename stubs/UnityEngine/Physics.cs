@@ -1,6 +1,6 @@
 // Stand-in for the Unity 4 engine (UnityEngine): plain physics, not a physics engine.
 // Rigidbodies integrate velocity and forces; wheel colliders push their body forward by
-// motorTorque; colliders are boxes (or spheres) for raycasts and trigger enter/exit.
+// motorTorque; colliders are boxes (or spheres) for raycasts, trigger enter/exit and OnMouseDown.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -155,6 +155,15 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layerMask = -1)
         {
             RaycastHit h; return Raycast(new Ray(origin, direction), out h, distance, layerMask);
+        }
+
+        /// <summary>OnMouseDown to the scripts on the collider under a mouse press (taps count as presses), seen from the main camera.</summary>
+        internal static void MouseEvents()
+        {
+            Camera cam = Camera.main;
+            RaycastHit hit;
+            if (!Input.GetMouseButtonDown(0) || cam == null || !Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, cam.cullingMask)) return;
+            foreach (var mb in hit.collider.GetComponents<MonoBehaviour>()) if (mb.enabled) Host.Send(mb, "OnMouseDown");
         }
 
         internal static void Step(float dt)

@@ -1,0 +1,267 @@
+using System.Linq;
+using IxdaRen.SwiftShadows;
+using UnityEngine;
+using Xunit;
+
+// Jobs 28-31: the touch joystick, cameras and spinners, physics helpers, visual helpers.
+public class SmallComponentsTests
+{
+    static Touch T(float x, float y, TouchPhase phase, int finger = 0) { return new Touch(finger, new Vector2(x, y), phase); }
+
+    /// <summary>The on-screen joystick: 1024x768, so the pad is 153.6 px square at (153.6, 153.6).</summary>
+    static JoystickC Joystick(bool touchPad = false)
+    {
+        World.Fresh();
+        var go = new GameObject("Joystick") { tag = "joystick" };
+        go.SetActive(false);                          // Awake waits for the settings
+        go.AddComponent<GUITexture>().texture = new Texture2D(1, 1);
+        var js = go.AddComponent<JoystickC>();
+        js.touchPad = touchPad; js.fadeGUI = true;
+        go.SetActive(true);
+        Host.Step();
+        return js;
+    }
+
+    static void Near(Vector2 expected, Vector2 actual) { Assert.True((expected - actual).magnitude < 1e-3f, expected + " != " + actual); }
+
+    static void Touch(params Touch[] t) { Input.QueueTouches(t); Host.Step(); }
+
+    [Fact]
+    public void JoystickFollowsAFingerOnThePadAndResetsOnRelease()
+    {
+        var js = Joystick();
+        Touch(T(268.8f, 230.4f, TouchPhase.Began));
+        Assert.True(js.isFingerDown);
+        Assert.Equal(0.5f, js.position.x, 3);
+        Assert.Equal(0f, js.position.y, 3);
+        Touch(T(500f, 100f, TouchPhase.Moved));
+        Near(new Vector2(1f, -1f), js.position);
+        Touch(T(500f, 100f, TouchPhase.Ended));
+        Assert.False(js.isFingerDown);
+        Assert.Equal(Vector2.zero, js.position);
+        Host.Step();
+        Touch(T(268.8f, 230.4f, TouchPhase.Began));   // the pad is where it was
+        Assert.Equal(0.5f, js.position.x, 3);
+        Touch();
+        Touch(T(20f, 20f, TouchPhase.Began));         // outside the pad
+        Assert.False(js.isFingerDown);
+        Assert.Equal(Vector2.zero, js.position);
+    }
+
+    [Fact]
+    public void JoystickDeadZoneNormalizeTapsAndTouchPadFade()
+    {
+        var js = Joystick();
+        js.deadZone = new Vector2(0.2f, 0.2f);
+        Touch(T(268.8f, 238.08f, TouchPhase.Began));  // 0.5, 0.1
+        Near(new Vector2(0.5f, 0f), js.position);
+        js.normalize = true;
+        Touch(T(268.8f, 238.08f, TouchPhase.Stationary));
+        Assert.Equal(0.375f, js.position.x, 3);
+        Assert.Equal(1, js.tapCount);
+        Touch(T(268.8f, 238.08f, TouchPhase.Ended));
+        Touch(T(268.8f, 238.08f, TouchPhase.Began));  // within 0.3 s
+        Assert.Equal(2, js.tapCount);
+        Touch(T(268.8f, 238.08f, TouchPhase.Ended));
+        Host.Step(12);
+        Assert.Equal(0, js.tapCount);
+        Touch(T(268.8f, 238.08f, TouchPhase.Began));
+        Assert.Equal(1, js.tapCount);
+
+        var pad = Joystick(touchPad: true);
+        var gui = pad.GetComponent<GUITexture>();
+        Assert.Equal(0.025f, gui.color.a, 3);
+        Touch(T(200f, 200f, TouchPhase.Began));
+        Assert.Equal(0.15f, gui.color.a, 3);
+        Touch(T(238.4f, 180.8f, TouchPhase.Moved));  // half a pad width right, a quarter down
+        Near(new Vector2(0.5f, -0.25f), pad.position);
+        Touch(T(238.4f, 180.8f, TouchPhase.Ended));
+        Assert.Equal(0.025f, gui.color.a, 3);
+        Assert.Equal(Vector2.zero, pad.position);
+    }
+
+    static GameObject MainCamera(Vector3 at)
+    {
+        var cam = World.Obj("Main Camera", typeof(Camera));
+        cam.tag = "MainCamera";
+        cam.transform.position = at;
+        return cam;
+    }
+
+    static void Click(Vector3 world)
+    {
+        Vector3 p = Camera.main.WorldToScreenPoint(world);
+        Input.QueueMouse(p, true); Host.Step();
+        Input.QueueMouse(p, false); Host.Step();
+    }
+
+    [Fact]
+    public void CamerasOrbitShadowsFollowAndSpinnersTurnAndPauseOnTap()
+    {
+        World.Fresh();
+        var target = World.Obj("Car");
+        target.transform.position = new Vector3(0, 0, 0);
+        target.transform.rotation = Quaternion.Euler(0, 90, 0);
+        var shadow = World.Child(target, "Shadow", typeof(BlobShadowController));
+        var orbit = World.Obj("Orbit", typeof(CameraClass));
+        orbit.transform.position = new Vector3(0, 0, -10);
+        orbit.GetComponent<CameraClass>().target = target.transform;
+        var spin = World.Obj("Spin", typeof(MC_AutoRotate));
+        spin.GetComponent<MC_AutoRotate>().rotation = new Vector3(0, 45, 0);
+        MainCamera(new Vector3(0, 1, -10));
+        var pilot = World.Obj("Pilot", typeof(Animation), typeof(BoxCollider));
+        pilot.GetComponent<Animation>().AddClip(new AnimationClip(), "idle1");
+        var rotator = pilot.AddComponent<AutoRotateObject>();
+
+        Host.Step(9, 0.1f);
+        Assert.True(Vector3.Distance(new Vector3(-10, 0, 0), orbit.transform.position) < 0.01f);  // 100 degrees a second
+        Assert.True(Vector3.Angle(orbit.transform.forward, Vector3.right) < 0.1f);
+        Assert.Equal(new Vector3(0, 8.246965f, 0), shadow.transform.position);
+        Assert.True(Vector3.Angle(shadow.transform.forward, Vector3.down) < 0.1f);
+        Assert.True(Vector3.Angle(shadow.transform.up, Vector3.right) < 0.1f);
+        Assert.Equal(40.5f, spin.transform.eulerAngles.y, 1);
+        Assert.True(pilot.GetComponent<Animation>().IsPlaying("idle1"));
+        Assert.Equal(WrapMode.Loop, pilot.GetComponent<Animation>().GetClip("idle1").wrapMode);
+        Assert.Equal(54f, pilot.transform.eulerAngles.y, 1);
+
+        Click(pilot.transform.position);              // pauses
+        float y = pilot.transform.eulerAngles.y;
+        Host.Step(5, 0.1f);
+        Assert.Equal(y, pilot.transform.eulerAngles.y, 2);
+        Click(new Vector3(5, 0, 0));                  // a miss changes nothing
+        Assert.Equal(y, pilot.transform.eulerAngles.y, 2);
+        Click(pilot.transform.position);              // turns the other way
+        y = pilot.transform.eulerAngles.y;
+        Host.Step(5, 0.1f);
+        Assert.Equal(y - 30f, pilot.transform.eulerAngles.y, 1);
+        Assert.Equal(-1, rotator.dir);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void SwipesMoveTheCameraBetweenStopsAndAStillFingerRounds()
+    {
+        World.Fresh();
+        var cam = World.Obj("Cam", typeof(provaCamera)).GetComponent<provaCamera>();
+        cam.speed = 10; cam.maxTrasl = 3;
+        var left = new Touch(0, new Vector2(500, 300), TouchPhase.Moved, new Vector2(-60, 0));
+        var slow = new Touch(0, new Vector2(500, 300), TouchPhase.Moved, new Vector2(-40, 0));
+        var right = new Touch(0, new Vector2(500, 300), TouchPhase.Moved, new Vector2(60, 0));
+        Touch(left); Touch(left); Touch(left); Touch(slow);
+        Assert.Equal(2, cam.trasl);                   // stops at maxTrasl-1; a slow swipe does not count
+        Touch(); Host.Step(60);
+        Assert.Equal(2f, cam.transform.position.z, 2);
+        Assert.Equal(new Vector2(310, 110), new Vector2(cam.transform.position.x, cam.transform.position.y));
+        Touch(right); Touch(right); Touch(right);
+        Assert.Equal(0, cam.trasl);                   // never below 0
+        Touch(T(500, 300, TouchPhase.Stationary));    // the camera is still near 1.1: it stops at 1
+        Assert.Equal(1, cam.trasl);
+        Assert.True(cam.tocco);
+    }
+
+    /// <summary>Stands in for the computer car's driving script, which the race turns on and off.</summary>
+    class Driving : AIkagnDrive { void Start() { } void Update() { } }
+
+    static GameObject Body(string name, Vector3 at, string tag = "Untagged", float mass = 1000f)
+    {
+        var go = World.Obj(name, typeof(Rigidbody), typeof(BoxCollider));
+        go.tag = tag;
+        go.transform.position = at;
+        go.rigidbody.mass = mass; go.rigidbody.useGravity = false;
+        return go;
+    }
+
+    static GameObject Zone(string name, Vector3 at, float size, params System.Type[] scripts)
+    {
+        var go = World.Obj(name, typeof(BoxCollider));
+        go.transform.position = at;
+        go.GetComponent<BoxCollider>().isTrigger = true;
+        go.GetComponent<BoxCollider>().size = Vector3.one * size;
+        foreach (var s in scripts) go.AddComponent(s);
+        return go;
+    }
+
+    [Fact]
+    public void PlayerCarIsBoostedBySprintPadsAndHiddenObjectsReturnAfterTheTunnel()
+    {
+        World.Fresh();
+        var car = Body("Player car", new Vector3(0, 0, -3), "Player");
+        car.rigidbody.velocity = new Vector3(0, 0, 10);
+        Zone("Sprint", Vector3.zero, 1, typeof(Sprint));
+        var scenery = World.Obj("Scenery", typeof(MeshRenderer));
+        World.Child(scenery, "Tree", typeof(MeshRenderer));
+        Zone("Tunnel", new Vector3(0, 0, 20), 10, typeof(DisableObjects)).GetComponent<DisableObjects>().theObject = scenery;
+
+        Host.Step(3, 0.1f);
+        Assert.Equal(17f, car.rigidbody.velocity.z, 3);        // 7000 impulse on 1000 kg
+        Host.StepUntil(() => car.transform.position.z > 15, 100, 0.05f);
+        Assert.All(scenery.GetComponentsInChildren<Renderer>(), r => Assert.False(r.enabled));
+        Host.StepUntil(() => car.transform.position.z > 26, 100, 0.05f);
+        Assert.All(scenery.GetComponentsInChildren<Renderer>(), r => Assert.True(r.enabled));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void DragOpposesLocalVelocityLiftGrowsWithSpeedAndOnlyPlayersAreBoosted()
+    {
+        World.Fresh();
+        var car = Body("car", Vector3.zero, mass: 100f);
+        car.transform.rotation = Quaternion.Euler(0, 90, 0);  // forward is +x
+        car.AddComponent<AerodynamicResistance>();
+        car.rigidbody.velocity = new Vector3(10, 0, 1);      // 10 forward, 1 sideways (left)
+        Host.Step(2, 0.1f);
+        // forward: -2*0.5*100 = -100 N, sideways: -2*3*1 = -6 N, over 100 kg for 0.1 s
+        Assert.Equal(9.9f, car.rigidbody.velocity.x, 3);
+        Assert.Equal(0.994f, car.rigidbody.velocity.z, 3);
+
+        World.Fresh();
+        var plane = Body("plane", Vector3.zero, mass: 10f);
+        World.Child(plane, "Wing", typeof(Wing)).GetComponent<Wing>().liftCoefficient = 0.5f;
+        plane.rigidbody.velocity = new Vector3(0, 0, 10);
+        Host.Step(2, 0.1f);
+        Assert.Equal(0.5f, plane.rigidbody.velocity.y, 3);  // 0.5*100 N over 10 kg for 0.1 s
+
+        World.Fresh();
+        var other = Body("AI car", new Vector3(0, 0, -1), "Untagged");
+        Zone("Sprint", Vector3.zero, 1, typeof(Sprint));
+        Host.Step(2, 0.1f);
+        Assert.Equal(Vector3.zero, other.rigidbody.velocity);
+    }
+
+    [Fact]
+    public void ComputerCarFiresAtPlayersInItsZoneOnlyOnceDrivingAfterFiveSeconds()
+    {
+        World.Fresh();
+        Host.Scene("garege_ascensore", () =>
+        {
+            var ai = World.Obj("AI", typeof(Driving), typeof(ShootControl));
+            ai.GetComponent<ShootControl>().enabled = false;
+            World.Child(ai, "Weapons", typeof(AIshoot), typeof(BoxCollider)).GetComponent<BoxCollider>().isTrigger = true;
+        });
+        Host.LoadScene("garege_ascensore");
+        var ai = GameObject.Find("AI");
+        var shoot = ai.GetComponent<ShootControl>();
+        var player = Body("player", new Vector3(0, 0, 5), "Player");
+        var rock = Body("rock", new Vector3(0, 0, -5));
+        System.Action<GameObject, float> put = (g, z) => { g.transform.position = new Vector3(0, 0, z); Host.Step(); };
+
+        put(player, 0);                                 // too early in the race
+        Assert.False(shoot.inputShoot);
+        put(player, 5);
+        Host.Step(160);
+        ai.GetComponent<Driving>().enabled = false;
+        put(player, 0);                                 // not driving
+        Assert.False(shoot.inputShoot);
+        put(player, 5);
+        ai.GetComponent<Driving>().enabled = true;
+        put(rock, 0);                                   // not a player
+        Assert.False(shoot.inputShoot);
+        put(player, 0);
+        Assert.True(shoot.inputShoot);
+        put(player, 5);                                 // the rock is still inside
+        Assert.True(shoot.inputShoot);
+        put(rock, -5);
+        Assert.False(shoot.inputShoot);
+        Assert.Empty(Host.Errors);
+    }
+}
