@@ -264,4 +264,132 @@ public class SmallComponentsTests
         Assert.False(shoot.inputShoot);
         Assert.Empty(Host.Errors);
     }
+
+    static GameObject Billboard(Vector2 scale)
+    {
+        var go = World.Obj("Billboard", typeof(MeshRenderer));
+        go.renderer.sharedMaterial = new Material { mainTextureScale = scale };
+        go.AddComponent<pubblicita>();
+        return go;
+    }
+
+    [Fact]
+    public void VisualHelpersCycleScaleFollowQualityAndShowSpinnerAndStatus()
+    {
+        World.Fresh();
+        var board = Billboard(new Vector2(0.5f, 0.5f));
+        var fx = World.Obj("Fire", typeof(ParticleSystem));
+        fx.transform.localScale = new Vector3(2, 1, 1);
+        fx.particleSystem.startDelay = 1; fx.particleSystem.gravityModifier = 0.5f;
+        fx.AddComponent<resizeParticles>();
+        var cam = MainCamera(Vector3.zero);
+        var effects = cam.AddComponent<EffectController>();
+        effects.glowEffect = cam.AddComponent<GlowEffectThreshold_26>();
+        effects.glowEffect.enabled = false;
+        cam.AddComponent<SS_CameraEvents>();
+        World.Obj("Car", typeof(SwiftShadow));
+        World.Obj("0", typeof(Valori)).GetComponent<Valori>().vel = 50;
+        var bar = World.Obj("Stats", typeof(gestione_stats_wheel));
+        World.Child(bar, "Vel_Root").transform.localScale = new Vector3(2, 1, 1);
+        var spinner = World.Obj("Load", typeof(SchermataRotella)).GetComponent<SchermataRotella>();
+        spinner.rotella = new Texture2D(1, 1);
+
+        Host.Step();
+        UM_ExampleStatusBar.text = "Connected";
+        spinner.enabled = true;
+        Host.Step();
+        var status = GUI.Controls.Single(c => c.text == "Connected");
+        Assert.Equal(new Rect(0, 718, 994, 50), status.rect);
+        Assert.Equal(TextAnchor.MiddleRight, status.style.alignment);
+        Assert.Equal(0.8f, GUI.Controls.Single(c => c.kind == "Button" && c.rect == new Rect(0, 0, 1024, 768)).color.a, 3);
+        Assert.Equal(new Rect(440.32f, 312.32f, 143.36f, 143.36f), GUI.Controls.Single(c => c.image == spinner.rotella).rect);
+        Assert.Equal(new Vector3(2, 2, 0), new Vector3(fx.particleSystem.startDelay, fx.particleSystem.startSize, fx.particleSystem.startRotation));
+        Assert.Equal(10f, fx.particleSystem.startSpeed);
+        Assert.Equal(1f, fx.particleSystem.gravityModifier);
+        Assert.Equal(1f, bar.transform.Find("Vel_Root").localScale.x);
+        Assert.True(effects.glowEffect.enabled);
+        var shadows = SS_ShadowManager.Instance;
+        Assert.Equal(2, shadows.PreCullCount);
+        Assert.Same(cam.camera, shadows.LastCamera);
+        Assert.Equal(1, shadows.VisibleShadowCount);
+
+        Host.Step(140);                               // 4.7 s
+        Assert.True(spinner.enabled);
+        Assert.NotEqual(Vector2.zero, board.renderer.material.mainTextureOffset);
+        Host.Step(10);
+        Assert.False(spinner.enabled);
+        Host.Step();
+        Assert.DoesNotContain(GUI.Controls, c => c.image == spinner.rotella);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void BillboardPanelsRunRightToLeftOnOddRowsAndEffectsFollowQuality()
+    {
+        World.Fresh();
+        var board = Billboard(new Vector2(0.5f, 0.5f));
+        var cam = MainCamera(Vector3.zero);
+        var effects = cam.AddComponent<EffectController>();
+        effects.motionBlur = cam.AddComponent<MotionBlurEdge>();
+        effects.colorCorrection = cam.AddComponent<ColorCorrectionEffect>();
+        var stops = new System.Collections.Generic.List<Vector2>();
+        Vector2 last = Vector2.zero;
+        for (int i = 0; i < 600 && stops.Count < 5; i++)
+        {
+            Host.Step(1, 0.1f);
+            Vector2 o = board.renderer.material.mainTextureOffset;
+            Assert.True((o - last).magnitude <= 0.1001f);   // slides, a frame's time at most
+            var panel = new Vector2(Mathf.Round(o.x * 2) / 2, Mathf.Round(o.y * 2) / 2);
+            if ((o - panel).magnitude < 1e-4f && (stops.Count == 0 || stops.Last() != panel)) stops.Add(panel);
+            last = o;
+        }
+        Assert.Equal(new[] { Vector2.zero, new Vector2(0.5f, 0), new Vector2(0.5f, 0.5f), new Vector2(0, 0.5f), Vector2.zero }, stops);
+
+        try
+        {
+            QualitySettings.currentLevel = QualityLevel.Simple;
+            Host.Step();
+            Assert.False(effects.motionBlur.enabled || effects.colorCorrection.enabled);
+            QualitySettings.currentLevel = QualityLevel.Fantastic;
+            Host.Step();
+            Assert.True(effects.motionBlur.enabled && effects.colorCorrection.enabled);
+        }
+        finally { QualitySettings.currentLevel = QualityLevel.Good; }
+    }
+
+    static GameObject Piece(GameObject parent, Vector3 at, Mesh mesh, string texture, bool shown = true)
+    {
+        var go = World.Child(parent, texture, typeof(MeshFilter), typeof(MeshRenderer));
+        go.transform.localPosition = at;
+        go.GetComponent<MeshFilter>().sharedMesh = mesh;
+        go.renderer.sharedMaterial = new Material(Shader.Find("Diffuse")) { mainTexture = new Texture2D(4, 4) { name = texture } };
+        go.renderer.enabled = shown;
+        return go;
+    }
+
+    [Fact]
+    public void ChildMeshesAreCombinedIntoOneAtlasedMeshAndTheOriginalGoes()
+    {
+        World.Fresh();
+        var quad = new Mesh { vertices = new[] { Vector3.zero, Vector3.right, Vector3.up }, uv = new[] { Vector2.zero, new Vector2(1, 0), new Vector2(0, 1) }, triangles = new[] { 0, 1, 2 } };
+        var props = World.Obj("Props");
+        props.transform.position = new Vector3(10, 0, 0);
+        Piece(props, new Vector3(1, 0, 0), quad, "a");
+        Piece(props, new Vector3(0, 2, 0), quad, "b");
+        Piece(props, new Vector3(0, 0, 5), quad, "hidden", false);
+        props.AddComponent<OptimizedCombineChildren>();
+        Host.Step();
+
+        Assert.Null(GameObject.Find("Props"));
+        var combined = GameObject.Find("Combined Props Mesh");
+        Mesh m = combined.GetComponent<MeshFilter>().sharedMesh;
+        Assert.Equal(new Vector3(10, 0, 0), combined.transform.position);
+        Assert.Equal(new[] { 1f, 2f, 1f, 0f, 1f, 0f }, m.vertices.Select(v => v.x));
+        Assert.Equal(new[] { 0f, 0f, 1f, 2f, 2f, 3f }, m.vertices.Select(v => v.y));
+        Assert.Equal(new[] { 0f, 0.5f, 0f, 0.5f, 1f, 0.5f }, m.uv.Select(v => v.x));    // a left, b right
+        Assert.Equal(new[] { 0, 1, 2, 3, 4, 5 }, m.triangles);
+        Assert.Equal(8, combined.renderer.sharedMaterial.mainTexture.width);
+        Assert.Equal(new[] { 0f, 1f, 0f }, quad.uv.Select(v => v.x));                // the shared mesh is untouched
+        Assert.Empty(Host.Errors);
+    }
 }
