@@ -9,7 +9,6 @@ public class IntroTests
     public void LogosFadeInAndOutThenTheMoviePlaysAndTheLoadingScreenAsksForTheGarage()
     {
         World.Fresh();
-        Handheld.Movies.Clear();
         StartScene.Register();
         float logoMax = 0f, logoLast = 1f;
         string tip = null;

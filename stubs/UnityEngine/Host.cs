@@ -39,6 +39,7 @@ namespace UnityEngine
             building = prefab = 0; pendingLevel = null; pendingOp = null; frameCount = 0;
             Time.Reset(); Application.Reset(); Input.Reset(); GUI.Reset(); Random.InitState(1);
             Physics.Reset(); Network.Reset(); Screen.width = 1024; Screen.height = 768;
+            QualitySettings.currentLevel = QualityLevel.Good; Handheld.Movies.Clear();
             PreviewLabs.PlayerPrefs.Reload();
         }
 
