@@ -25,8 +25,9 @@ using System.Linq;
 using System.Net;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading;
 
-static class Program {
+public static class Program {
     // PrefController.EncryptString's parameters: Rijndael, 256-bit block, ECB, PKCS7, UTF-8 text, base64.
     const string Key = "KEY_PLACEHOLDER_0123456789ABCDEF";
     const string IV = "IV_PLACEHOLDER_0123456789ABCDEFG";
@@ -46,17 +47,30 @@ static class Program {
             Console.Error.WriteLine("usage: GameServer PORT");
             return 2;
         }
+        Start(port);
+        Console.WriteLine("GameServer listening on http://127.0.0.1:" + port + "/");
+        Thread.Sleep(Timeout.Infinite);
+        return 0;
+    }
+
+    /// <summary>Serves on 127.0.0.1:port from a background thread (tests start it in their own process).</summary>
+    public static HttpListener Start(int port) {
         var listener = new HttpListener();
         listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
         listener.Start();
-        Console.WriteLine("GameServer listening on http://127.0.0.1:" + port + "/");
-        while (true) {
-            HttpListenerContext ctx = listener.GetContext();
+        new Thread(() => Serve(listener)) { IsBackground = true }.Start();
+        return listener;
+    }
+
+    static void Serve(HttpListener listener) {
+        while (listener.IsListening) {
+            HttpListenerContext ctx;
+            try { ctx = listener.GetContext(); } catch (Exception) { return; }
             string path = ctx.Request.Url.AbsolutePath, note = "", type = "application/json", body;
             int status = 200;
             if (path.Length > 1) path = path.TrimEnd('/');
             try {
-                body = Handle(path, ReadFields(ctx.Request), ref status, ref type, out note);
+                lock (accounts) body = Handle(path, ReadFields(ctx.Request), ref status, ref type, out note);
             } catch (Exception e) {
                 status = 500; type = "text/plain"; body = "server error"; note = e.GetType().Name + ": " + e.Message;
             }
