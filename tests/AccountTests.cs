@@ -82,4 +82,41 @@ public class AccountTests : IDisposable
         Assert.Equal("", Pref().GetString("player_email"));
         Assert.Empty(AccountScenes.Errors());
     }
+
+    [Fact]
+    public void SettingsLoginSignsInSkipsAndChangesTheUsername()
+    {
+        var login = AccountScenes.Settings();
+        var menu = World.Get<settingsMenu>("Settings");
+        World.Tap("Skip");
+        Assert.False(login.enabled);
+        Assert.True(menu.enabled);
+        Host.Step();
+        Assert.Contains("Audio", World.Texts());
+
+        World.Fresh();
+        login = AccountScenes.Settings();
+        string email = AccountScenes.NewEmail();
+        SendLogin(email, "secret");
+        Assert.True(AccountScenes.Until(() => Pref().GetString("player_email") == email));
+        Assert.False(login.enabled);
+
+        Host.LoadScene("settings");                       // next visit: the fields hold the saved account
+        login = World.Get<LoginSettings>("Settings");
+        Pref().SetInt("my_money", 9000000 + new System.Random().Next(999999));
+        int money = Pref().GetInt("my_money");
+        Host.Step();
+        World.Tap("Send");                                // logs in: the prefs go to the server
+        Assert.True(AccountScenes.Until(() => Host.Log.Contains("GA: GA_Login Logging:inApp")));
+
+        World.Tap("Username");
+        AccountScenes.Type(0, "racer");
+        World.Tap("Confirm");
+        Assert.True(AccountScenes.Until(() => Host.Log.Count(l => l == "ok") == 1));
+        var pref = Pref();
+        pref.StartCoroutine(pref.GCLeaderboard());
+        Assert.True(AccountScenes.Until(() => pref.leaderboardText != ""));
+        Assert.StartsWith("1 - racer: " + money + "\n", pref.leaderboardText);
+        Assert.Empty(AccountScenes.Errors());
+    }
 }
