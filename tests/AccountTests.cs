@@ -103,8 +103,8 @@ public class AccountTests : IDisposable
 
         Host.LoadScene("settings");                       // next visit: the fields hold the saved account
         login = World.Get<LoginSettings>("Settings");
-        Pref().SetInt("my_money", 9000000 + new System.Random().Next(999999));
-        int money = Pref().GetInt("my_money");
+        int money = 9000001;                              // more than any other account of the run
+        Pref().SetInt("my_money", money);
         Host.Step();
         World.Tap("Send");                                // logs in: the prefs go to the server
         Assert.True(AccountScenes.Until(() => Host.Log.Contains("GA: GA_Login Logging:inApp")));
@@ -117,6 +117,93 @@ public class AccountTests : IDisposable
         pref.StartCoroutine(pref.GCLeaderboard());
         Assert.True(AccountScenes.Until(() => pref.leaderboardText != ""));
         Assert.StartsWith("1 - racer: " + money + "\n", pref.leaderboardText);
+        Assert.Empty(AccountScenes.Errors());
+    }
+
+    [Fact]
+    public void LoginSyncsEncryptedPrefsAndAFirstInstallTakesTheServersOnes()
+    {
+        string email = AccountScenes.NewEmail();
+        GarageLogin(email, "secret");                     // device A registers
+        string deviceA = Application.persistentDataPath;
+        Pref().SetInt("my_money", 777);
+        Pref().SetString("Coppe", "31");
+        Host.LoadScene("garege_ascensore");               // and logs in: every pref goes up, encrypted
+        Host.Step();
+        var login = World.Get<LoginScript>("Camera Ascensore");
+        SendLogin(email, "secret");
+        Assert.True(AccountScenes.Until(() => !login.enabled));
+        Assert.Equal(777, Pref().GetInt("my_money"));
+
+        GarageLogin(email, "secret");                     // device B, first install: takes the account's prefs
+        Assert.Equal(777, Pref().GetInt("my_money"));
+        Assert.Equal("31", Pref().GetString("Coppe"));
+        Assert.True(Pref().GetBool("install"));
+
+        Application.persistentDataPath = deviceA;         // device A again: its own prefs stay
+        Host.Reset();
+        AccountScenes.Garage();
+        Pref().SetInt("my_money", 5);
+        SendLogin(email, "secret");
+        Assert.True(AccountScenes.Until(() => !World.Get<LoginScript>("Camera Ascensore").enabled));
+        Assert.Equal(5, Pref().GetInt("my_money"));
+        Assert.Empty(AccountScenes.Errors());
+    }
+
+    [Fact]
+    public void GarageReadsTheServersVersionSaleAndLinkNotifications()
+    {
+        AccountScenes.Garage();
+        var pref = Pref();
+        Assert.True(AccountScenes.Until(() => pref.numLocNot > 0));
+        Assert.Equal("1.1", pref.serverVersion);
+        Assert.Equal(2, pref.numLocNot);
+        Assert.Equal(new[] { "30% off the first bullets and wheels!", "Tap to read the news" }, pref.lastNotificationText);
+        Assert.Equal("NEWS" + Environment.NewLine + "New tracks", pref.lastNotificationTitle);
+        Assert.Equal(new[] { "1", "2" }, pref.notType);
+        Assert.Equal(3, pref.chi);                        // type 1: bullets and wheels 0 and 1 at 30% off
+        Assert.Equal(30, pref.quanto);
+        Assert.Equal(new[] { 0, 1 }, pref.quali);
+        Assert.False(pref.tutti);
+        Assert.Equal("http://www.racing.example/news", pref.urlNotification);
+
+        pref.LocalNotifications("0_1_A_0_");              // type 0: every bullet free
+        Assert.Equal(1, pref.chi);
+        Assert.Equal(100, pref.quanto);
+        Assert.True(pref.tutti);
+        Assert.Empty(AccountScenes.Errors());
+    }
+
+    [Fact]
+    public void NetworkRoomReadsTheAccountStatusAndTheLeaderboardLines()
+    {
+        string email = AccountScenes.NewEmail();
+        GarageLogin(email, "secret");
+        Assert.Empty(AccountScenes.Errors());
+        Host.Errors.Clear();
+        Host.Scene("NetworkRoom", () =>
+        {
+            World.Obj("Load", typeof(SchermataRotella));
+            var lang = World.Obj("GameManager", typeof(PrefController), typeof(LanguageController), typeof(GA_TelbeTor_Events)).GetComponent<LanguageController>();
+            lang.gameSkin = new GUISkin();
+            lang.fonts = new[] { new Font(), new Font(), new Font() };
+        });
+        Host.LoadScene("NetworkRoom");
+        var pref = Pref("GameManager");
+        Assert.True(AccountScenes.Until(() => pref.mpstatus != ""));
+        Assert.Equal("ok", pref.mpstatus);
+
+        pref.StartCoroutine(pref.GCLeaderboard());
+        Assert.True(AccountScenes.Until(() => pref.leaderboardText != ""));
+        string[] lines = pref.leaderboardText.TrimEnd('\n').Split('\n');
+        Assert.InRange(lines.Length, 1, 10);
+        for (int i = 0; i < lines.Length; i++) Assert.Matches("^" + (i + 1) + " - .*: [0-9]+$", lines[i]);
+
+        pref.SetString("player_password", "wrong");       // a stale password reads back the server's message
+        pref.mpstatus = "";
+        pref.StartCoroutine(pref.MultiplayerFromDB());
+        Assert.True(AccountScenes.Until(() => pref.mpstatus != ""));
+        Assert.Equal("wrong password", pref.mpstatus);
         Assert.Empty(AccountScenes.Errors());
     }
 }
