@@ -1,0 +1,209 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Jobs 5-9: accounts on the game server stand-in (login from the garage and from settings, sync, news, leaderboard).
+public class AccountTests : IDisposable
+{
+    public AccountTests() { World.Fresh(); Environment.SetEnvironmentVariable("KART_SERVER", AccountScenes.Server); }
+    public void Dispose() { Environment.SetEnvironmentVariable("KART_SERVER", null); }
+
+    static PrefController Pref(string holder = "zGameControl") { return World.Get<PrefController>(holder); }
+
+    static void SendLogin(string email, string password)
+    {
+        AccountScenes.Type(0, email);
+        AccountScenes.Type(1, password);
+        World.Tap("Send");
+    }
+
+    // A player on a new device signs in from the garage: the first time registers, the next time (another device) logs in.
+    static LoginScript GarageLogin(string email, string password)
+    {
+        World.Fresh();
+        var login = AccountScenes.Garage();
+        SendLogin(email, password);
+        Assert.True(AccountScenes.Until(() => !login.enabled));
+        return login;
+    }
+
+    [Fact]
+    public void GarageLoginRegistersANewAccountAndLogsInAKnownOne()
+    {
+        string email = AccountScenes.NewEmail();
+        GarageLogin(email, "secret");
+        Assert.Equal(email, Pref().GetString("player_email"));
+        Assert.Equal("secret", Pref().GetString("player_password"));
+        Assert.Equal(email, World.Get<ascensoreScript>("Camera Ascensore").emailUtente);
+        Assert.Contains("GA: GA_Login Registering:inApp", Host.Log);
+
+        GarageLogin(email, "secret");
+        Assert.Equal(email, Pref().GetString("player_email"));
+        Assert.Contains("GA: GA_Login Logging:inApp", Host.Log);
+        Assert.Empty(AccountScenes.Errors());
+    }
+
+    [Fact]
+    public void GarageLoginShowsItsErrorsAndClosesBySkipFacebookOrTheAlert()
+    {
+        string email = AccountScenes.NewEmail();
+        GarageLogin(email, "secret");
+
+        World.Fresh();
+        var login = AccountScenes.Garage();
+        SendLogin("ab", "secret");                       // email under four characters
+        Assert.Contains("Please enter a valid email and password.", World.Texts());
+        SendLogin(email, "wrong");
+        Assert.True(AccountScenes.Until(() => World.Texts().Contains("Wrong password, please try again.")));
+        Assert.True(login.enabled);
+        Assert.Equal("", Pref().GetString("player_email"));
+        World.Tap("Forgot your password?");
+        Assert.True(AccountScenes.Until(() => World.Texts().Contains("Password reminder sent to: \"" + email + "\"")));
+
+        World.Tap("Skip");
+        Assert.False(login.enabled);
+
+        World.Fresh();
+        login = AccountScenes.Garage();
+        World.Tap(GUI.Controls.First(c => c.kind == "Button" && c.text == ""));   // the Facebook button
+        Assert.False(login.enabled);
+        Assert.True(World.Get<FacebookKA>("zGameControl").IsLoggedIn);
+        Assert.Equal("facebook", World.Get<ascensoreScript>("Camera Ascensore").emailUtente);
+
+        World.Fresh();
+        Environment.SetEnvironmentVariable("KART_SERVER", AccountScenes.Nowhere());
+        login = AccountScenes.Garage();
+        SendLogin(email, "secret");
+        Assert.True(AccountScenes.Until(() => World.Texts().Contains("No internet connection. Check your connection and try again.")));
+        var close = GUI.Controls.Last(c => c.kind == "Button");
+        World.Tap(close);
+        Assert.False(login.enabled);
+        Assert.Equal("", Pref().GetString("player_email"));
+        Assert.Empty(AccountScenes.Errors());
+    }
+
+    [Fact]
+    public void SettingsLoginSignsInSkipsAndChangesTheUsername()
+    {
+        var login = AccountScenes.Settings();
+        var menu = World.Get<settingsMenu>("Settings");
+        World.Tap("Skip");
+        Assert.False(login.enabled);
+        Assert.True(menu.enabled);
+        Host.Step();
+        Assert.Contains("Audio", World.Texts());
+
+        World.Fresh();
+        login = AccountScenes.Settings();
+        string email = AccountScenes.NewEmail();
+        SendLogin(email, "secret");
+        Assert.True(AccountScenes.Until(() => Pref().GetString("player_email") == email));
+        Assert.False(login.enabled);
+
+        Host.LoadScene("settings");                       // next visit: the fields hold the saved account
+        login = World.Get<LoginSettings>("Settings");
+        int money = 9000001;                              // more than any other account of the run
+        Pref().SetInt("my_money", money);
+        Host.Step();
+        World.Tap("Send");                                // logs in: the prefs go to the server
+        Assert.True(AccountScenes.Until(() => Host.Log.Contains("GA: GA_Login Logging:inApp")));
+
+        World.Tap("Username");
+        AccountScenes.Type(0, "racer");
+        World.Tap("Confirm");
+        Assert.True(AccountScenes.Until(() => Host.Log.Count(l => l == "ok") == 1));
+        var pref = Pref();
+        pref.StartCoroutine(pref.GCLeaderboard());
+        Assert.True(AccountScenes.Until(() => pref.leaderboardText != ""));
+        Assert.StartsWith("1 - racer: " + money + "\n", pref.leaderboardText);
+        Assert.Empty(AccountScenes.Errors());
+    }
+
+    [Fact]
+    public void LoginSyncsEncryptedPrefsAndAFirstInstallTakesTheServersOnes()
+    {
+        string email = AccountScenes.NewEmail();
+        GarageLogin(email, "secret");                     // device A registers
+        string deviceA = Application.persistentDataPath;
+        Pref().SetInt("my_money", 777);
+        Pref().SetString("Coppe", "31");
+        Host.LoadScene("garege_ascensore");               // and logs in: every pref goes up, encrypted
+        Host.Step();
+        var login = World.Get<LoginScript>("Camera Ascensore");
+        SendLogin(email, "secret");
+        Assert.True(AccountScenes.Until(() => !login.enabled));
+        Assert.Equal(777, Pref().GetInt("my_money"));
+
+        GarageLogin(email, "secret");                     // device B, first install: takes the account's prefs
+        Assert.Equal(777, Pref().GetInt("my_money"));
+        Assert.Equal("31", Pref().GetString("Coppe"));
+        Assert.True(Pref().GetBool("install"));
+
+        Application.persistentDataPath = deviceA;         // device A again: its own prefs stay
+        Host.Reset();
+        AccountScenes.Garage();
+        Pref().SetInt("my_money", 5);
+        SendLogin(email, "secret");
+        Assert.True(AccountScenes.Until(() => !World.Get<LoginScript>("Camera Ascensore").enabled));
+        Assert.Equal(5, Pref().GetInt("my_money"));
+        Assert.Empty(AccountScenes.Errors());
+    }
+
+    [Fact]
+    public void GarageReadsTheServersVersionSaleAndLinkNotifications()
+    {
+        AccountScenes.Garage();
+        var pref = Pref();
+        Assert.True(AccountScenes.Until(() => pref.numLocNot > 0));
+        Assert.Equal("1.1", pref.serverVersion);
+        Assert.Equal(2, pref.numLocNot);
+        Assert.Equal(new[] { "30% off the first bullets and wheels!", "Tap to read the news" }, pref.lastNotificationText);
+        Assert.Equal("NEWS" + Environment.NewLine + "New tracks", pref.lastNotificationTitle);
+        Assert.Equal(new[] { "1", "2" }, pref.notType);
+        Assert.Equal(3, pref.chi);                        // type 1: bullets and wheels 0 and 1 at 30% off
+        Assert.Equal(30, pref.quanto);
+        Assert.Equal(new[] { 0, 1 }, pref.quali);
+        Assert.False(pref.tutti);
+        Assert.Equal("http://www.racing.example/news", pref.urlNotification);
+
+        pref.LocalNotifications("0_1_A_0_");              // type 0: every bullet free
+        Assert.Equal(1, pref.chi);
+        Assert.Equal(100, pref.quanto);
+        Assert.True(pref.tutti);
+        Assert.Empty(AccountScenes.Errors());
+    }
+
+    [Fact]
+    public void NetworkRoomReadsTheAccountStatusAndTheLeaderboardLines()
+    {
+        string email = AccountScenes.NewEmail();
+        GarageLogin(email, "secret");
+        Assert.Empty(AccountScenes.Errors());
+        Host.Errors.Clear();
+        Host.Scene("NetworkRoom", () =>
+        {
+            World.Obj("Load", typeof(SchermataRotella));
+            var lang = World.Obj("GameManager", typeof(PrefController), typeof(LanguageController), typeof(GA_TelbeTor_Events)).GetComponent<LanguageController>();
+            lang.gameSkin = new GUISkin();
+            lang.fonts = new[] { new Font(), new Font(), new Font() };
+        });
+        Host.LoadScene("NetworkRoom");
+        var pref = Pref("GameManager");
+        Assert.True(AccountScenes.Until(() => pref.mpstatus != ""));
+        Assert.Equal("ok", pref.mpstatus);
+
+        pref.StartCoroutine(pref.GCLeaderboard());
+        Assert.True(AccountScenes.Until(() => pref.leaderboardText != ""));
+        string[] lines = pref.leaderboardText.TrimEnd('\n').Split('\n');
+        Assert.InRange(lines.Length, 1, 10);
+        for (int i = 0; i < lines.Length; i++) Assert.Matches("^" + (i + 1) + " - .*: [0-9]+$", lines[i]);
+
+        pref.SetString("player_password", "wrong");       // a stale password reads back the server's message
+        pref.mpstatus = "";
+        pref.StartCoroutine(pref.MultiplayerFromDB());
+        Assert.True(AccountScenes.Until(() => pref.mpstatus != ""));
+        Assert.Equal("wrong password", pref.mpstatus);
+        Assert.Empty(AccountScenes.Errors());
+    }
+}
