@@ -9,13 +9,10 @@ public class MultiplayerTaccheScript : MonoBehaviour {
 	private NetworkManager networkM;
 	private PrefController prefScript;
 
-	void Awake () {
+	//leggo la stringa dalle prefs e la passo al NetworkManager (chiamato dall'Awake di NetworkManager)
+	public void LeggoAggiornoTacche () {
 		networkM = GetComponent<NetworkManager>();
 		prefScript = GetComponent<PrefController>();
-	}
-
-	//leggo la stringa dalle prefs e la passo al NetworkManager
-	public void LeggoAggiornoTacche () {
 		tacche = prefScript.GetString("multiplayer_bars");
 		networkM.HandleTaccheString(tacche);
 	}

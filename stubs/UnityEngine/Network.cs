@@ -72,13 +72,13 @@ namespace UnityEngine
 
         public void RPC(string name, RPCMode mode, params object[] args)
         {
-            Network.Sent.Add(name + " " + mode);
+            Network.Sent.Add(name + " " + mode); Network.SentArgs.Add(args);
             bool local = mode == RPCMode.All || mode == RPCMode.AllBuffered || (mode == RPCMode.Server && Network.isServer);
             if (local) Deliver(name, args);
         }
         public void RPC(string name, NetworkPlayer target, params object[] args)
         {
-            Network.Sent.Add(name + " " + target);
+            Network.Sent.Add(name + " " + target); Network.SentArgs.Add(args);
             if (target.index == Network.player.index) Deliver(name, args);
         }
 
@@ -113,10 +113,12 @@ namespace UnityEngine
         public static ConnectionTesterStatus TestResult = ConnectionTesterStatus.PublicIPIsConnectable;
         /// <summary>Every RPC sent, as "name mode".</summary>
         public static readonly List<string> Sent = new List<string>();
+        /// <summary>The arguments of each RPC in Sent.</summary>
+        public static readonly List<object[]> SentArgs = new List<object[]>();
 
         internal static void Reset()
         {
-            messages.Clear(); peers.Clear(); Sent.Clear(); isServer = isClient = false; incomingPassword = "";
+            messages.Clear(); peers.Clear(); Sent.Clear(); SentArgs.Clear(); isServer = isClient = false; incomingPassword = "";
             TestResult = ConnectionTesterStatus.PublicIPIsConnectable; MasterServer.Reset();
         }
         internal static void Pump()
@@ -166,7 +168,7 @@ namespace UnityEngine
         public static void Disconnect(int timeout = 200)
         {
             if (!isServer && !isClient) return;
-            bool server = isServer;
+            if (isServer) MasterServer.UnregisterHost();
             isServer = isClient = false; peers.Clear();
             Broadcast("OnDisconnectedFromServer", NetworkDisconnection.Disconnected);
         }

@@ -1,0 +1,61 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Jobs 23, 24, 25, 27: the multiplayer lobby, the level-3 race, the minimal lobby, car position sync.
+public class MultiplayerTests
+{
+    const string Room = "luigi-l@x%Lago%0%0%bot%bot%bot%bot";
+
+    static PrefController Pref { get { return World.Get<PrefController>("GameManager"); } }
+
+    /// <summary>The bars drawn last frame, as the prefs string writes them.</summary>
+    static string Bars() { return string.Concat(GUI.Controls.Where(c => c.image != null && c.image.name.StartsWith("bar")).Select(c => c.image.name.Substring(3))); }
+
+    /// <summary>The button drawn right after the label with this text (the lobby's Play and Create).</summary>
+    static GUIControl After(string label)
+    {
+        int i = GUI.Controls.FindIndex(c => c.text == label);
+        return GUI.Controls.Skip(i).First(c => c.kind == "Button");
+    }
+
+    static void Room2(int players = 2, string comment = Room)
+    {
+        MasterServer.AddHost(new HostData { gameType = "FaccineP", gameName = "luigi", comment = comment, connectedPlayers = players });
+    }
+
+    [Fact]
+    public void LobbyBuysBarsListsRoomsWithPrizesJoinsAndGivesTheMoneyBack()
+    {
+        NetworkScene.Enter(money: 500);
+        Assert.Equal("2220000000", Bars());
+        Assert.Contains("500", World.Texts());
+
+        World.Tap("30");                                    // buy a bar
+        Host.Step();
+        Assert.Equal("2222000000", Bars());
+        Assert.Equal("2222000000", Pref.GetString("multiplayer_bars"));
+        Assert.Equal(470, Pref.GetInt("my_money"));
+
+        Room2(players: 5, comment: "full%Lago%0%0%1%1%1%1");
+        Room2(players: 2);                                  // another player's room, two inside
+        Host.Step(40);                                      // the host list refreshes every second
+        var labels = GUI.Controls.Where(c => c.kind == "Label").Select(c => c.text).ToList();
+        int k = labels.IndexOf("luigi-l@x");
+        Assert.Equal(new[] { "250", "50", "0", "luigi-l@x", "Lago" }, labels.GetRange(k - 3, 5));
+        Assert.Equal(new[] { "250", "0", "0", "full" }, labels.GetRange(labels.IndexOf("full") - 3, 4));
+        Assert.Single(GUI.Controls, c => c.kind == "Button" && c.text == "50" && c.rect.x < 700);   // no join for the full room
+
+        World.Tap(After("Play"));                           // quick play: the first room with a free place
+        Host.Step();
+        Assert.True(Network.isClient);
+        Assert.Equal(420, Pref.GetInt("my_money"));
+        int sent = Network.Sent.IndexOf("SendCommentToServer Server");
+        Assert.Equal("luigi-l@x%Lago%0%0%bot%1%bot%bot", Network.SentArgs[sent][0]);
+
+        World.Tap(GUI.Controls.Single(c => c.kind == "Button"));    // back, before the race
+        Assert.Equal(470, Pref.GetInt("my_money"));
+        Host.Step(200);
+        Assert.Equal("_Loader", Application.loadedLevelName);
+    }
+}
