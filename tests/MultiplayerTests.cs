@@ -58,4 +58,69 @@ public class MultiplayerTests
         Host.Step(200);
         Assert.Equal("_Loader", Application.loadedLevelName);
     }
+
+    [Fact]
+    public void MinimalLobbyStartsAServerListsHostsAndSpawnsThePlayer()
+    {
+        World.Fresh();
+        var prefab = Host.Prefab("player");
+        Host.Scene("lobby", () =>
+        {
+            var ns = World.Obj("Lobby", typeof(networkServer)).GetComponent<networkServer>();
+            ns.playerPrefab = prefab;
+            ns.spawnObject = World.Obj("Spawn").transform;
+            ns.spawnObject.position = new Vector3(1, 2, 3);
+        });
+        Host.LoadScene("lobby");
+        Host.Step();
+        MasterServer.AddHost(new HostData { gameType = "BeldeDor_Crazy_Racing", gameName = "Room A" });
+        MasterServer.AddHost(new HostData { gameType = "BeldeDor_Crazy_Racing", gameName = "Room B" });
+        MasterServer.AddHost(new HostData { gameType = "other game", gameName = "Room C" });
+        World.Tap("Refresh HostList");
+        Host.Step();
+        Assert.Equal(new[] { "Start Server", "Refresh HostList", "Room A", "Room B" }, World.Texts());
+
+        World.Tap("Room B");                                // join: connected, the player spawned
+        Host.Step();
+        Assert.True(Network.isClient);
+        Assert.Equal(new Vector3(1, 2, 3), GameObject.Find("player(Clone)").transform.position);
+        Assert.Empty(World.Texts());
+
+        Network.Disconnect();
+        Host.Step();
+        World.Tap("Start Server");                          // host: registered, the player spawned
+        Host.Step();
+        Assert.True(Network.isServer);
+        Assert.Equal(2, Object.FindObjectsOfType<Transform>().Count(t => t.name == "player(Clone)"));
+        MasterServer.RequestHostList("BeldeDor_Crazy_Racing");
+        Assert.Contains(MasterServer.PollHostList(), h => h.gameName == "BeldeDor Test");
+        Assert.Contains("Registrated Server!", Host.Log);
+    }
+
+    [Fact]
+    public void CarSendsItsTransformEachFrameAndTheReceiverCopiesIt()
+    {
+        World.Fresh();
+        Host.Scene("race", () =>
+        {
+            foreach (var name in new[] { "Mine", "Theirs" })
+            {
+                var car = World.Obj(name, typeof(NetworkView), typeof(carNetwork));
+                car.networkView.observed = car.transform;
+                car.GetComponent<carNetwork>().carNetTrasform = car.networkView;
+            }
+        });
+        Host.LoadScene("race");
+        var mine = GameObject.Find("Mine").transform;
+        mine.position = new Vector3(5, 0, 7);
+        mine.rotation = Quaternion.Euler(0, 90, 0);
+        Host.Step(2);
+        Assert.Equal(4, Network.Sent.Count(s => s == "updatePos OthersBuffered"));
+        Assert.Equal(Vector3.zero, GameObject.Find("Theirs").transform.position);   // not run on the sender
+
+        var theirs = GameObject.Find("Theirs");
+        theirs.networkView.Deliver("updatePos", Network.SentArgs[Network.Sent.Count - 2]);
+        Assert.Equal(new Vector3(5, 0, 7), theirs.transform.position);
+        Assert.Equal(90f, theirs.transform.rotation.eulerAngles.y, 3);
+    }
 }
