@@ -123,4 +123,37 @@ public class MultiplayerTests
         Assert.Equal(new Vector3(5, 0, 7), theirs.transform.position);
         Assert.Equal(90f, theirs.transform.rotation.eulerAngles.y, 3);
     }
+
+    static GUIControl StartOrBack(float x) { return GUI.Controls.Single(c => c.kind == "Button" && c.rect.x == x); }
+
+    [Fact]
+    public void CreatedRoomCountsDownAndStartsTheRaceWithAnotherPlayer()
+    {
+        var nm = NetworkScene.Enter(money: 500);
+        World.Tap(After("Create"));
+        Host.Step();
+        Assert.True(Network.isServer);
+        Assert.Equal(400, Pref.GetInt("my_money"));
+        Assert.True(Pref.GetBool("diy"));                   // first room: achievement
+        var car = GameObject.Find("car_0000(Clone)");
+        Assert.Equal("mario", car.GetComponent<AIkagnDrive>().nomeCar);
+        Assert.Equal("mario...", nm.namesMesh[0].text);
+        Assert.Equal("gun0", nm.bulletNamesMesh[0].text);
+        MasterServer.RequestHostList("FaccineP");
+        Assert.Equal("mario-%Lago%0%1%bot%bot%bot%bot", MasterServer.PollHostList().Single().comment);
+        Assert.Contains("00:30", World.Texts());
+        Assert.Single(GUI.Controls, c => c.kind == "Button");   // back only, until someone joins
+        Host.Step(31);
+        Assert.Contains("00:29", World.Texts());
+
+        Network.AddPeer();                                  // another player joins
+        Host.Step();
+        Assert.Equal(1, nm.numJoined);
+        Assert.Contains("SendNumJoined Others", Network.Sent);
+        World.Tap(StartOrBack(921.6f));                     // start
+        Assert.Equal(new[] { 250, 0, 0, 0, 0 }, nm.vincita);
+        Assert.Equal("2210000000", Pref.GetString("multiplayer_bars"));
+        Host.Step(200);
+        Assert.Equal(NetworkScene.Track, Application.loadedLevelName);
+    }
 }

@@ -88,7 +88,7 @@ static class NetworkScene
             var shop = World.Obj("Unibill", typeof(UM_BillingExample)).GetComponent<UM_BillingExample>();
             shop.IAPSkin = new GUISkin(); shop.caselle = new Texture[] { Tex("c") }; shop.background = Tex("bk");
             World.Obj("UnityAds", typeof(UnityAdsTest));
-            var box = World.Obj("AchievementBox", typeof(achievementsGUI));
+            var box = World.Obj("AchievementBox", typeof(achievementsGUI), typeof(AudioSource));
             World.Child(box, "AchievementLabel", typeof(GUITexture));
             World.Child(box, "AchievementText", typeof(GUIText));
         });
