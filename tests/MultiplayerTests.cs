@@ -156,4 +156,58 @@ public class MultiplayerTests
         Host.Step(200);
         Assert.Equal(NetworkScene.Track, Application.loadedLevelName);
     }
+
+    static GUIControl Alert() { return GUI.Controls.LastOrDefault(c => c.kind == "Box" && c.text != ""); }
+
+    [Fact]
+    public void BarsAreBoughtWithCoinsAndRoomsNeedCoinsAndBars()
+    {
+        NetworkScene.Enter(money: 20, bars: "1100000000");
+        Assert.Equal("1100000000", Bars());
+        World.Tap("30");
+        Host.Step();
+        Assert.Equal("Not enough coins! You need 10 more coins. Get more in the store!", Alert().text);
+        Assert.Equal("1100000000", Pref.GetString("multiplayer_bars"));
+        World.Tap(After("Play"));                           // nothing under the alert answers
+        Assert.False(Network.isClient);
+        World.Tap(GUI.Controls.Last(c => c.kind == "Button" && c.rect.width < 60));   // close
+        Room2();
+        Host.Step(40);
+        World.Tap(After("Play"));
+        Host.Step();
+        Assert.False(Network.isClient);
+        Assert.Equal("Not enough coins! You need 30 more coins. Get more in the store!", Alert().text);
+        World.Tap(GUI.Controls.Last());                     // the alert's shop button
+        Host.Step();
+        Assert.DoesNotContain("Play", World.Texts());       // the shop is over the lobby
+        Assert.Null(Alert());
+
+        NetworkScene.Enter(money: 500, bars: "1100000000");
+        Room2();
+        Host.Step(40);
+        foreach (string label in new[] { "Play", "Create" })
+        {
+            World.Tap(After(label));                         // no full bar: no room
+            Host.Step();
+            Assert.Equal("You're out of energy bars! Buy more with coins to keep racing online.", Alert().text);
+            World.Tap(GUI.Controls.Last(c => c.kind == "Button" && c.rect.width < 60));   // close
+            Host.Step();
+            Assert.Null(Alert());
+        }
+        Assert.False(Network.isClient || Network.isServer);
+        Assert.Equal(500, Pref.GetInt("my_money"));
+        World.Tap("30");                                     // the first available bar is filled first
+        World.Tap("30");
+        Host.Step();
+        Assert.Equal("2200000000", Bars());
+        Assert.Equal(440, Pref.GetInt("my_money"));
+        World.Tap(GUI.Controls.Single(c => c.kind == "Button" && c.text == "50" && c.rect.x < 700));   // join the room
+        Host.Step();
+        Assert.True(Network.isClient);
+        Assert.Equal(390, Pref.GetInt("my_money"));
+
+        NetworkScene.Enter(money: 500, bars: "1000000000", unlimited: true);
+        Assert.Equal("2222222222", Bars());                 // the multiplayer pack: every bar full, none to buy
+        Assert.DoesNotContain("30", World.Texts());
+    }
 }

@@ -95,7 +95,7 @@ static class NetworkScene
     }
 
     /// <summary>A fresh world with blank prefs, multiplayer chosen, and the lobby loaded.</summary>
-    public static NetworkManager Enter(int money = 500, string bars = null)
+    public static NetworkManager Enter(int money = 500, string bars = null, bool unlimited = false)
     {
         World.Fresh();
         Resources();
@@ -107,6 +107,7 @@ static class NetworkScene
         pref.SetInt("my_money", money);
         pref.SetString("user_name", "mario");
         if (bars != null) pref.SetString("multiplayer_bars", bars);
+        pref.SetBool("multiplayer", unlimited);
         SelezioneScript.selLivello = 3;
         Host.LoadScene("NetworkRoom");
         Host.Step(2);
