@@ -210,4 +210,15 @@ public class MultiplayerTests
         Assert.Equal("2222222222", Bars());                 // the multiplayer pack: every bar full, none to buy
         Assert.DoesNotContain("30", World.Texts());
     }
+
+    [Fact]
+    public void PrizesGrowWithThePlayersInTheRoom()
+    {
+        NetworkScene.Enter();
+        for (int n = 1; n <= 4; n++) Room2(players: n, comment: "room" + n + "%Lago%0%0%bot%bot%bot%bot");
+        Host.Step(40);
+        var labels = GUI.Controls.Where(c => c.kind == "Label").Select(c => c.text).ToList();
+        var prizes = Enumerable.Range(1, 4).Select(n => string.Join(" ", labels.GetRange(labels.IndexOf("room" + n) - 3, 3)));
+        Assert.Equal(new[] { "250 0 0", "250 50 0", "200 100 50", "250 100 50" }, prizes);
+    }
 }
