@@ -386,7 +386,12 @@ namespace UnityEngine
             root.transform.localPosition = pos ?? srcGo.transform.position;
             root.transform.localRotation = rot ?? srcGo.transform.rotation;
             root.transform.localScale = srcGo.transform.localScale;
-            AwakePending();
+            // Only the copy wakes now: other scene objects still waiting (Instantiate inside an
+            // Awake while a scene loads) wake in their turn, as in Unity.
+            if (building == 0)
+                foreach (var g in map.Values.OfType<GameObject>())
+                    if (!g.destroyed && g.inScene && g.activeInHierarchy)
+                        foreach (var mb in g.components.OfType<MonoBehaviour>().ToArray()) Wake(mb);
             return original is GameObject ? root : map[original];
         }
 
