@@ -89,7 +89,7 @@ static class GarageScene
         load.AddComponent<LoadScreen>().loadTexture = new Texture[] { Tex() };
         load.AddComponent<GoogleAdsExample>();
         var shop = N(null, "Unibill", typeof(AudioSource)).AddComponent<UM_BillingExample>();
-        shop.IAPSkin = new GUISkin(); shop.caselle = Many<Texture>(3, i => Tex()); shop.background = Tex();
+        shop.IAPSkin = new GUISkin(); shop.caselle = Many<Texture>(5, i => Tex()); shop.background = Tex();
         N(null, "UnityAds", typeof(UnityAdsTest));
         var box = N(null, "AchievementBox");
         N(box, "AchievementLabel", typeof(GUITexture)); N(box, "AchievementText", typeof(GUIText));
@@ -198,7 +198,7 @@ static class GarageScene
         if (prefs != null) prefs(pref);
         SelezioneScript.selLivello = selLivello;
         Host.LoadScene(Name);
-        Host.Step(200);     // the login check against the server ends (no server here)
+        Host.Step(30, 0.2f);     // the login check against the server ends (no server here)
         return World.Get<PrefController>("zGameControl");
     }
 
@@ -206,9 +206,10 @@ static class GarageScene
     public static GarageGUI Gui { get { return World.Get<GarageGUI>("GUI Camera"); } }
     public static SelectGarage Center { get { return World.Get<SelectGarage>("CameraCenter"); } }
 
-    /// <summary>Presses and releases the mouse on a 3D object seen by the camera (two frames).</summary>
+    /// <summary>A second later, presses and releases the mouse on a 3D object seen by the camera.</summary>
     public static void Tap3D(Camera cam, string name)
     {
+        Host.Step(35);      // a second after the last tap
         Vector3 p = cam.WorldToScreenPoint(GameObject.Find(name).transform.position);
         Input.QueueMouse(p, true); Host.Step();
         Input.QueueMouse(p, false); Host.Step();
