@@ -91,7 +91,7 @@ static class GarageScene
         var shop = N(null, "Unibill", typeof(AudioSource)).AddComponent<UM_BillingExample>();
         shop.IAPSkin = new GUISkin(); shop.caselle = Many<Texture>(5, i => Tex()); shop.background = Tex();
         N(null, "UnityAds", typeof(UnityAdsTest));
-        var box = N(null, "AchievementBox");
+        var box = N(null, "AchievementBox", typeof(AudioSource));
         N(box, "AchievementLabel", typeof(GUITexture)); N(box, "AchievementText", typeof(GUIText));
         box.AddComponent<achievementsGUI>();
     }
