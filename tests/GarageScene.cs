@@ -216,6 +216,11 @@ static class GarageScene
     }
 
     /// <summary>The last frame's button drawn with the style.</summary>
-    public static GUIControl Button(GUIStyle style) { return GUI.Controls.Last(c => c.kind == "Button" && c.style == style); }
+    public static GUIControl Button(GUIStyle style)
+    {
+        var b = GUI.Controls.LastOrDefault(c => c.kind == "Button" && c.style == style);
+        if (b == null) throw new InvalidOperationException("no " + style.name + " button in: " + string.Join(" | ", GUI.Controls.Select(c => c.style == null ? c.kind : c.style.name)));
+        return b;
+    }
     public static bool Drawn(string text) { return GUI.Controls.Any(c => c.text == text); }
 }

@@ -217,4 +217,73 @@ public class GarageTests
         Press(2);
         Assert.True(pref.GetBool("clone_addict") && pref.GetBool("serial_clone_addict"));
     }
+
+    [Fact]
+    public void WheelAndBulletShopsBuyEquipAndPlay()
+    {
+        var pref = G.Open(money: 1000, selLivello: 2);
+        var gui = G.Gui;
+        Press(3);                                           // to the wheel shop
+        Host.Step(30);
+        Shows("Wheel0", "Speed", "Grip");
+        Assert.Equal(4, GUI.Controls.Count(c => c.image == gui.taccaPiena));   // speed 2, acceleration 3, grip 4
+        Assert.Equal(1, GUI.Controls.Count(c => c.image == gui.taccaMezza));
+        Press(1);
+        Shows("Wheel1", "200");
+        Press(2);                                           // buy: equipped
+        Shows("800");
+        Press(3);                                           // play: to the bullet shop
+        Host.Step(30);
+        Assert.Equal("120", pref.GetString("car_0000_Wheels"));
+        Press(1);
+        Shows("Bullet1", "300");
+        Press(2);
+        Press(4);                                           // play
+        Host.Step(200);
+        Assert.Equal("120", pref.GetString("car_0000_Bullets"));
+        Assert.Equal(500, pref.GetInt("my_money"));
+        Assert.Equal("chooseTrack", Host.LoadRequests.Last());
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void OwnedEquipmentIsEquippedFreeTooFewCoinsAlertAndMultiplayerGoesToTheLoader()
+    {
+        var pref = G.Open(money: 250, selLivello: 3, prefs: p => p.SetString("car_0000_Wheels", "210"));
+        Press(3);
+        Host.Step(30);
+        Press(1);
+        Press(14);                                          // wheel 1 is owned: equip it for nothing
+        Shows("250");
+        Press(1);
+        Press(2);                                           // wheel 2 costs 500
+        Assert.Contains("You need 250 more coins", Box());
+        Press(35);                                          // the alert's close lies under the TV button: via the shop
+        var shop = World.Get<UM_BillingExample>("Unibill");
+        World.Tap(G.Button(shop.IAPSkin.customStyles[4]));
+        Press(0);
+        Press(3);                                           // play: wheels saved, on to the bullets
+        Host.Step(30);
+        Assert.Equal("120", pref.GetString("car_0000_Wheels"));
+        Press(4);
+        Host.Step(200);
+        Assert.Equal("_Loader", Host.LoadRequests.Last());
+        Assert.Equal(3, SelezioneScript.selLivello);
+    }
+
+    [Fact]
+    public void TheChosenCarIsKeptAndTheSelectionLevelStored()
+    {
+        G.Open(selLivello: 2);
+        var auto = G.N(null, "AutoScelta").AddComponent<AutoSceltaScript>();
+        Key("right", 2);
+        auto.SalveCarLoad(true);
+        Host.Step();
+        Assert.Equal(2, auto.carSel);
+        Assert.Equal(Host.Levels[1], Host.LoadRequests.Last());
+        Assert.True(auto != null && Application.loadedLevelName == Host.Levels[1]);
+        G.N(null, "elvis").AddComponent<elvisDestroy>();
+        Host.Step();
+        Assert.Equal(2, PreviewLabs.PlayerPrefs.GetInt("prova"));
+    }
 }
