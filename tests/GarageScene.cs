@@ -223,4 +223,7 @@ static class GarageScene
         return b;
     }
     public static bool Drawn(string text) { return GUI.Controls.Any(c => c.text == text); }
+    public static void Shows(params string[] t) { foreach (var x in t) Xunit.Assert.True(Drawn(x), x + " not in: " + string.Join(" | ", World.Texts())); }
+    /// <summary>Taps the skin's button of that custom style and runs one more frame (labels redrawn).</summary>
+    public static void Press(int style) { World.Tap(Button(Skin.customStyles[style])); Host.Step(); }
 }

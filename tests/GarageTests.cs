@@ -20,7 +20,7 @@ public class GarageTests
         Assert.True(Host.StepUntil(() => G.Gui.acceso, 300));
         Host.Step();
         Assert.True(lift.mainCam.enabled && G.Center.enabled && G.Gui.enabled && !lift.enabled);
-        Shows("100", "1/12");
+        G.Shows("100", "1/12");
         Assert.Contains("GA: GA_Career", Host.Log);
         Assert.Empty(Host.Errors);
     }
@@ -136,9 +136,6 @@ public class GarageTests
         Assert.DoesNotContain(Host.Log, l => l.StartsWith("RateUs:"));
     }
 
-    static void Shows(params string[] t) { foreach (var x in t) Assert.True(G.Drawn(x), x + " not in: " + string.Join(" | ", World.Texts())); }
-    static void Press(int style) { World.Tap(G.Button(G.Skin.customStyles[style])); Host.Step(); }
-    static GUIStyle S(int i) { return G.Skin.customStyles[i]; }
     static void Key(string k, int times = 1) { for (int i = 0; i < times; i++) { Input.QueueKeyUp(k); Host.Step(); } }
     static Vector3 Place(string garage) { return GameObject.Find("GarageController/" + garage + "/CarsPlace").transform.position; }
     static string Tv(int garage) { return World.Get<MeshRenderer>("garage_" + garage + "/braccio_e_tv/telev").material.mainTexture.name; }
@@ -151,20 +148,20 @@ public class GarageTests
         pref.LocalNotifications("1_0_1,2_30_");             // 30% off cars 1 and 2, as the server sends it
         Ride();
         Key("right");
-        Shows("700", "SALE\n30%\nOFF");
+        G.Shows("700", "SALE\n30%\nOFF");
         Key("right", 2);
-        Shows("3000"); Assert.False(G.Drawn("SALE\n30%\nOFF"));
+        G.Shows("3000"); Assert.False(G.Drawn("SALE\n30%\nOFF"));
 
         pref = G.Open(money: 5000);
         pref.LocalNotifications("1_3_A_20_");               // 20% off every wheel and bullet
         Ride();
         Key("right");
-        Shows("1000"); Assert.False(G.Drawn("SALE\n20%\nOFF"));
+        G.Shows("1000"); Assert.False(G.Drawn("SALE\n20%\nOFF"));
         Key("left");
-        Press(3);                          // to the wheel shop
+        G.Press(3);                          // to the wheel shop
         Host.Step(30);
-        Press(1);
-        Shows("Wheel1", "160", "SALE\n20%\nOFF");
+        G.Press(1);
+        G.Shows("Wheel1", "160", "SALE\n20%\nOFF");
         Assert.Empty(Host.Errors);
     }
 
@@ -172,28 +169,28 @@ public class GarageTests
     public void CarsBrowseRoundTheGaragesAndBuyWithEnoughCoins()
     {
         var pref = G.Open(money: 1500, selLivello: 2);
-        Shows("1/12");
+        G.Shows("1/12");
         Key("left");                                        // from the first car to the last, in garage 9
-        Shows("12/12", "11000");
+        G.Shows("12/12", "11000");
         Assert.Equal(Place("garage_9"), GameObject.Find("car_0011").transform.position);
         Input.QueueTouches(new Touch(0, new Vector2(600, 300), TouchPhase.Began)); Host.Step();
         Input.QueueTouches(new Touch(0, new Vector2(400, 300), TouchPhase.Moved, new Vector2(-200, 0))); Host.Step();
         Host.Step();                                        // swiped left: the next car
-        Shows("1/12");
+        G.Shows("1/12");
         Key("right", 10);                                   // round the ten garages
-        Shows("11/12");
+        G.Shows("11/12");
         Assert.Equal(Place("garage_0"), GameObject.Find("car_0010").transform.position);
         Key("left", 9);
-        Shows("2/12", "1000");
-        Press(2);                          // buy car 1
-        Shows("500");
+        G.Shows("2/12", "1000");
+        G.Press(2);                          // buy car 1
+        G.Shows("500");
         Assert.True(pref.GetBool("clone_addict") && !pref.GetBool("serial_clone_addict"));
         Assert.Contains("GA: GA_Shop Cars 1 1000", Host.Log);
         Host.Step(60);
-        Assert.True(G.Drawn("2/12") && G.Button(S(3)) != null);
+        Assert.True(G.Drawn("2/12") && G.Button(G.Skin.customStyles[3]) != null);
 
         Assert.Equal("stat1", Tv(1));                       // the TV turns to the stats after 3 s
-        Press(16);
+        G.Press(16);
         Assert.Equal("logo1", Tv(1));
         var r = G.Gui.textureButton[2].pixelInset;          // the easter egg
         for (int i = 0; i < 21; i++) { GUI.QueueTap(r.center.x, r.center.y); Host.Step(); }
@@ -207,14 +204,14 @@ public class GarageTests
     {
         var pref = G.Open(selLivello: 2);
         Key("right");
-        Press(2);
+        G.Press(2);
         Assert.Contains("You need 900 more coins", Box());
-        Press(35);
+        G.Press(35);
         Assert.True(World.Get<UM_BillingExample>("Unibill").enabled && !G.Gui.acceso);
 
         pref = G.Open(money: 1000, selLivello: 2, prefs: p => p.SetString("PG_Sbloccati", "101111111111"));
         Key("right");
-        Press(2);
+        G.Press(2);
         Assert.True(pref.GetBool("clone_addict") && pref.GetBool("serial_clone_addict"));
     }
 
@@ -223,22 +220,22 @@ public class GarageTests
     {
         var pref = G.Open(money: 1000, selLivello: 2);
         var gui = G.Gui;
-        Press(3);                                           // to the wheel shop
+        G.Press(3);                                           // to the wheel shop
         Host.Step(30);
-        Shows("Wheel0", "Speed", "Grip");
+        G.Shows("Wheel0", "Speed", "Grip");
         Assert.Equal(4, GUI.Controls.Count(c => c.image == gui.taccaPiena));   // speed 2, acceleration 3, grip 4
         Assert.Equal(1, GUI.Controls.Count(c => c.image == gui.taccaMezza));
-        Press(1);
-        Shows("Wheel1", "200");
-        Press(2);                                           // buy: equipped
-        Shows("800");
-        Press(3);                                           // play: to the bullet shop
+        G.Press(1);
+        G.Shows("Wheel1", "200");
+        G.Press(2);                                           // buy: equipped
+        G.Shows("800");
+        G.Press(3);                                           // play: to the bullet shop
         Host.Step(30);
         Assert.Equal("120", pref.GetString("car_0000_Wheels"));
-        Press(1);
-        Shows("Bullet1", "300");
-        Press(2);
-        Press(4);                                           // play
+        G.Press(1);
+        G.Shows("Bullet1", "300");
+        G.Press(2);
+        G.Press(4);                                           // play
         Host.Step(200);
         Assert.Equal("120", pref.GetString("car_0000_Bullets"));
         Assert.Equal(500, pref.GetInt("my_money"));
@@ -250,22 +247,22 @@ public class GarageTests
     public void OwnedEquipmentIsEquippedFreeTooFewCoinsAlertAndMultiplayerGoesToTheLoader()
     {
         var pref = G.Open(money: 250, selLivello: 3, prefs: p => p.SetString("car_0000_Wheels", "210"));
-        Press(3);
+        G.Press(3);
         Host.Step(30);
-        Press(1);
-        Press(14);                                          // wheel 1 is owned: equip it for nothing
-        Shows("250");
-        Press(1);
-        Press(2);                                           // wheel 2 costs 500
+        G.Press(1);
+        G.Press(14);                                          // wheel 1 is owned: equip it for nothing
+        G.Shows("250");
+        G.Press(1);
+        G.Press(2);                                           // wheel 2 costs 500
         Assert.Contains("You need 250 more coins", Box());
-        Press(35);                                          // the alert's close lies under the TV button: via the shop
+        G.Press(35);                                          // the alert's close lies under the TV button: via the shop
         var shop = World.Get<UM_BillingExample>("Unibill");
         World.Tap(G.Button(shop.IAPSkin.customStyles[4]));
-        Press(0);
-        Press(3);                                           // play: wheels saved, on to the bullets
+        G.Press(0);
+        G.Press(3);                                           // play: wheels saved, on to the bullets
         Host.Step(30);
         Assert.Equal("120", pref.GetString("car_0000_Wheels"));
-        Press(4);
+        G.Press(4);
         Host.Step(200);
         Assert.Equal("_Loader", Host.LoadRequests.Last());
         Assert.Equal(3, SelezioneScript.selLivello);

@@ -21,21 +21,19 @@ public class TrackSelectionTests
         return World.Get<PrefController>("zGameControl");
     }
     static Camera Cam { get { return World.Get<Camera>("Main Camera"); } }
-    static void Press(int style) { World.Tap(G.Button(G.Skin.customStyles[style])); Host.Step(); }
-    static void Shows(params string[] t) { foreach (var x in t) Assert.True(G.Drawn(x), x + " not in: " + string.Join(" | ", World.Texts())); }
     static string Star(int i) { return World.Get<MeshRenderer>("Star_" + i).material.name; }
 
     [Fact]
     public void BrowseToATrackUnlockedByStarsAndPlayIt()
     {
         Open("300");
-        Shows("1/3", "300", "3");
+        G.Shows("1/3", "300", "3");
         Assert.Equal("gold", Star(3));
         G.Tap3D(Cam, "B_DX");
         Host.Step();
-        Shows("2/3", "301", "201", "101");
+        G.Shows("2/3", "301", "201", "101");
         Assert.Equal("grey", Star(1));
-        Press(4);                                               // play
+        G.Press(4);                                               // play
         Host.Step(200);
         Assert.Equal("Track1", Host.LoadRequests.Last());
         Assert.Contains("GA: GA_PlayStart 1 car_0000 3", Host.Log);
@@ -48,20 +46,20 @@ public class TrackSelectionTests
         var pref = Open("100", money: 3000);
         G.Tap3D(Cam, "B_SX");                                   // from the first to the last
         Host.Step();
-        Shows("3/3", "4000", "You need 5 more stars to unlock this track, or buy it with coins!");
-        Press(2);
-        Shows("Not enough coins! You need 1000 more coins. Get more in the store!");
-        Press(35);
+        G.Shows("3/3", "4000", "You need 5 more stars to unlock this track, or buy it with coins!");
+        G.Press(2);
+        G.Shows("Not enough coins! You need 1000 more coins. Get more in the store!");
+        G.Press(35);
         var shop = World.Get<UM_BillingExample>("Unibill");
         Assert.True(shop.enabled);
         World.Tap(G.Button(shop.IAPSkin.customStyles[4]));
         G.Tap3D(Cam, "B_DX");
         G.Tap3D(Cam, "B_DX");
         Host.Step();
-        Shows("2/3", "2000");
-        Press(2);                                               // buy track 1
-        Shows("1000", "301");
-        Press(4);
+        G.Shows("2/3", "2000");
+        G.Press(2);                                               // buy track 1
+        G.Shows("1000", "301");
+        G.Press(4);
         Host.Step(200);
         Assert.Equal("110", pref.GetString("Piste_Sbloccate"));
         Assert.Equal(1000, pref.GetInt("my_money"));
@@ -73,10 +71,10 @@ public class TrackSelectionTests
     public void BackCoinShopMultiplayerAndEveryCupMakesARocstar()
     {
         Open("000");
-        Press(8);                                               // the coins: in-app shop
+        G.Press(8);                                               // the coins: in-app shop
         Assert.True(World.Get<UM_BillingExample>("Unibill").enabled);
         World.Tap(G.Button(World.Get<UM_BillingExample>("Unibill").IAPSkin.customStyles[4]));
-        Press(5);                                               // back
+        G.Press(5);                                               // back
         Host.Step(200);
         Assert.Equal(G.Name, Host.LoadRequests.Last());
 
@@ -84,7 +82,7 @@ public class TrackSelectionTests
         Assert.True(pref.GetBool("rocstar"));
         G.Tap3D(Cam, "B_DX");
         Host.Step();
-        Press(14);                                              // play, multiplayer
+        G.Press(14);                                              // play, multiplayer
         Host.Step(200);
         Assert.Equal("_Loader", Host.LoadRequests.Last());
         Assert.Equal(1, pref.GetInt("track_selected"));
