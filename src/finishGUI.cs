@@ -248,6 +248,7 @@ public class finishGUI : MonoBehaviour
 	private void OrdinaPosizioni () {
 
         if (idPg < 1) idPg = 1;
+		for (int passo = idPg; passo < nameText.Length; passo++)
 		for (int i = idPg; i < nameText.Length; i++) {
 
 			if (totTempo[i-1] > totTempo[i]) {
@@ -454,7 +455,7 @@ public class finishGUI : MonoBehaviour
                         {
                             if (infoNextPista != null)
                             {
-                                if (starTot >= infoNextPista.nCoppe || unlockTrackStr[i] == '1')
+                                if (starTot >= infoNextPista.nCoppe || unlockTrackStr[gameControllerScript.idTrack + 1] == '1')
                                 {
                                     loadScript.enabled = true;
                                     StartCoroutine(loadScript.LoadLevel(infoNextPista.trackName, true));

@@ -489,7 +489,7 @@ public class gameController : MonoBehaviour
                 achievementsWin5Time = true;
                 achievementsScript.NewAchievement("hi5");
             }
-            if ( achievementsFirstTime[0] == false && tempGuiCamera.neverFire == false ){
+            if ( achievementsFirstTime[0] == false && tempGuiCamera.neverFire == true ){
                 achievementsFirstTime[0] = true;
                 achievementsScript.NewAchievement("peace_and_love");
             }

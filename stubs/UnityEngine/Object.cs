@@ -39,7 +39,7 @@ namespace UnityEngine
         public static Object Instantiate(Object original) { return Host.Clone(original, null, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Host.Clone(original, position, rotation); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Host.Clone(original, null, null); }
-        public static Object[] FindObjectsOfType(Type type) { return Host.SceneComponents(type).ToArray(); }
+        public static Object[] FindObjectsOfType(Type type) { var a = Host.SceneComponents(type).ToArray(); var r = (Object[])Array.CreateInstance(type, a.Length); Array.Copy(a, r, a.Length); return r; }
         public static Object FindObjectOfType(Type type) { return Host.SceneComponents(type).FirstOrDefault(); }
         public static T[] FindObjectsOfType<T>() where T : Object { return Host.SceneComponents(typeof(T)).Cast<T>().ToArray(); }
         public static T FindObjectOfType<T>() where T : Object { return Host.SceneComponents(typeof(T)).Cast<T>().FirstOrDefault(); }

@@ -168,6 +168,8 @@ namespace UnityEngine
                 Vector3 acc = b.force / b.mass + (b.useGravity && wheels.Length == 0 ? gravity : Vector3.zero);
                 b.velocity = (b.velocity + acc * dt) * Mathf.Clamp01(1f - b.drag * dt);
                 b.force = Vector3.zero;
+                var c = b.constraints;
+                b.velocity = new Vector3((c & RigidbodyConstraints.FreezePositionX) != 0 ? 0f : b.velocity.x, (c & RigidbodyConstraints.FreezePositionY) != 0 ? 0f : b.velocity.y, (c & RigidbodyConstraints.FreezePositionZ) != 0 ? 0f : b.velocity.z);
                 b.transform.position += b.velocity * dt;
                 if (b.angularVelocity != Vector3.zero)
                     b.transform.rotation = Quaternion.Euler(b.angularVelocity * Mathf.Rad2Deg * dt) * b.transform.rotation;

@@ -1,0 +1,56 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Job 22: the finish screen (finishGUI) after the player's last lap.
+public class FinishTests
+{
+    static TextMesh Text(string path) { return GameObject.Find("GUI Camera/SecondGUI/FinishBK/" + path).GetComponent<TextMesh>(); }
+
+    static gameController Finish(System.Action<PrefController> prefs = null)
+    {
+        var gc = RaceScene.Load(2, prefs);
+        Host.StepUntil(() => gc.start, 150);
+        Assert.True(RaceScene.Drive(gc.currDriveScript.gameObject, () => gc.currDriveScript.finished));
+        Host.Step();
+        return gc;
+    }
+
+    [Fact]
+    public void TheFinishScreenShowsThePlacesStarsAndWinnings()
+    {
+        var gc = Finish();
+        var rows = Enumerable.Range(1, 5).Select(i => Text("WindowLeft/" + i + "/name")).ToArray();
+        var times = Enumerable.Range(1, 5).Select(i => Text("WindowLeft/" + i + "/time").text).ToArray();
+        Assert.Equal("guest", rows[0].text);
+        Assert.Equal(Color.yellow, rows[0].color);
+        Assert.Equal(new[] { "cpu1", "cpu2", "cpu3", "cpu4" }, rows.Skip(1).Select(r => r.text).OrderBy(n => n));
+        Assert.Equal(times.OrderBy(t => t.Length).ThenBy(t => t), times);
+        Assert.Equal("+525", Text("MoneyGain/GainText").text);   // first prize 500 and the coin
+
+        Host.Step(90);
+        Assert.All(new[] { 1, 2, 3 }, i => Assert.Same(GameObject.Find("GUI Camera").GetComponent<finishGUI>().stellaPiena,
+            GameObject.Find("GUI Camera/SecondGUI/FinishBK/Stelle/Stella" + i).GetComponent<SpriteRenderer>().sprite));
+        Assert.Equal("1525", Text("TotMonete/TextMoney").text);
+        var pref = gc.prefScript;
+        Assert.Equal(1525, pref.GetInt("my_money"));
+        Assert.Equal("30", pref.GetString("Coppe"));
+        Assert.True(pref.GetBool("peace_and_love"));             // won without firing a shot
+        Assert.Equal("Peace and Love", GameObject.Find("AchievementBox/AchievementText").guiText.text);
+
+        RaceScene.Click("Facebook");
+        Assert.Equal(1, GameObject.Find("GUI Camera").GetComponent<FacebookKA>().PostsShared);
+        RaceScene.Click("Everyplay");                             // the last lap's replay is shared: 200 coins
+        Assert.Equal("1725", Text("TotMonete/TextMoney").text);
+        Assert.Equal(1725, pref.GetInt("my_money"));
+
+        RaceScene.Click("Next");                                  // the next track wants 5 stars
+        Assert.Equal("You need 2 more star(s) to unlock the next track!", GameObject.Find("GUI Camera/SecondGUI/WarningBK/WarningText").GetComponent<TextMesh>().text);
+        RaceScene.Click("Ok");
+        Assert.Null(GameObject.Find("GUI Camera/SecondGUI/WarningBK"));
+        RaceScene.Click("Back");
+        Host.Step(10);
+        Assert.Equal("chooseTrack", Host.LoadRequests.Last());
+        Assert.Empty(Host.Errors);
+    }
+}
