@@ -53,4 +53,16 @@ public class FinishTests
         Assert.Equal("chooseTrack", Host.LoadRequests.Last());
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void DoubleWinningsPayTwiceAndABoughtTrackLoadsWithoutTheStars()
+    {
+        Finish(p => { p.SetBool("doublewinnings", true); p.SetString("Piste_Sbloccate", "11"); });
+        Assert.Equal("+525 x2", Text("MoneyGain/GainText").text);
+        Host.Step(60);
+        Assert.Equal(2050, GameObject.Find("zGameControl").GetComponent<PrefController>().GetInt("my_money"));
+        RaceScene.Click("Next");
+        Host.Step(10);
+        Assert.Equal("0001_race", Host.LoadRequests.Last());
+    }
 }

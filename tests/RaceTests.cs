@@ -44,4 +44,64 @@ public class RaceTests
         for (int i = 1; i < 5; i++) Assert.True(gc.positions[i - 1].lap >= gc.positions[i].lap);
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void LapsCountOnlyInWaypointOrderAndGoingBackWarns()
+    {
+        var gc = RaceScene.Load();
+        Host.StepUntil(() => gc.start, 150);
+        var me = gc.currDriveScript;
+        foreach (int w in new[] { 4, 2, 3, 4, 1, 2, 1 })        // way001 skipped, then way002 back to way001
+        {
+            me.transform.position = RaceScene.Way[w - 1]; Host.Step();
+            me.transform.position = new Vector3(20, 0, 20); Host.Step();
+        }
+        Assert.Equal(0, me.lap);
+        Assert.Contains("WRONG WAY!", World.Texts());
+        Host.Step(65);
+        Assert.DoesNotContain("WRONG WAY!", World.Texts());
+        foreach (int w in new[] { 3, 4 }) { me.transform.position = RaceScene.Way[w - 1]; Host.Step(2); }
+        Assert.Equal(1, me.lap);
+        Assert.True(me.lapTime[0] > 0);
+    }
+
+    [Fact]
+    public void HeldFireOverheatsAndBulletsSmokeExplodeAndRespawnTheCarAhead()
+    {
+        var gc = RaceScene.Load(prefs: p => p.SetInt("numero_uccisioni", 9));
+        Host.StepUntil(() => gc.start, 150);
+        var me = gc.currDriveScript.gameObject; var target = gc.positions.First(p => !p.mine);
+        target.enabled = false;
+        foreach (var car in new[] { me, target.gameObject }) { car.rigidbody.constraints = RigidbodyConstraints.FreezeAll; car.transform.rotation = Quaternion.identity; }
+        me.transform.position = new Vector3(10, 0, 12); target.transform.position = new Vector3(10, 0, 20);
+        var hp = target.GetComponent<health>(); var gun = me.GetComponent<ShootControl>();
+        System.Func<int, bool> smoke = i => target.transform.Find("Smoke").GetChild(i).gameObject.activeSelf;
+        RaceScene.Fire(true);
+        Assert.True(Host.StepUntil(() => hp.currentHp <= 40, 60));
+        Assert.Equal(new[] { false, false, true, true, true }, Enumerable.Range(0, 5).Select(smoke));
+        Assert.True(Host.StepUntil(() => hp.respawning, 30));
+        Assert.False(target.transform.Find("CarModel").gameObject.activeSelf);
+        Assert.DoesNotContain(true, Enumerable.Range(0, 5).Select(smoke));
+        Assert.True(gc.prefScript.GetBool("unleash_hell"));       // the tenth kill
+        Assert.True(Host.StepUntil(() => gun.overHeat, 60));
+        int shots = me.transform.Find("Weapons").audio.Played.Count;
+        Host.Step(10);
+        Assert.Equal(shots, me.transform.Find("Weapons").audio.Played.Count);
+        RaceScene.Fire(false);
+        Assert.True(Host.StepUntil(() => !gun.overHeat, 90));
+        Assert.True(gun.heatQuantity < 33);
+        Assert.False(hp.respawning);
+        Assert.Equal(100, hp.currentHp);
+        Assert.Equal(1.5f, target.transform.position.y);
+        Assert.False(GameObject.Find("GUI Camera").GetComponent<GUIcamera>().neverFire);
+
+        World.Tap(GUI.Controls.First(c => c.image == World.Get<GUIcamera>("GUI Camera").pauseTexture));
+        Assert.Equal(0, Time.timeScale);
+        Host.Step();
+        World.Tap("Music ON");
+        Assert.False(gc.prefScript.GetBool("music"));
+        Assert.Equal(0, Camera.main.audio.volume);
+        World.Tap("Resume");
+        Assert.Equal(1, Time.timeScale);
+    }
 }
