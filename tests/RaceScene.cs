@@ -1,7 +1,5 @@
-// Test helpers: the single-player race scene ("0000_race": a square track of four waypoints, the
-// last one the finish line) with the objects gameController, the car scripts and finishGUI look up,
-// the prefabs under Tracks/, RacingCars/, Wheels/, Bullets/, Personaggini/, and the player's hands
-// (joystick, fire button, taps on the finish screen's 3D buttons).
+// Test helpers: the race scene "0000_race" (a square of four waypoints, way004 the finish line) with
+// what the race scripts look up, its prefabs, and the player's joystick, fire button and taps.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -9,13 +7,16 @@ using UnityEngine;
 static class RaceScene
 {
     public static readonly Vector3[] Way = { new Vector3(0, 0, 40), new Vector3(40, 0, 40), new Vector3(40, 0, 0), Vector3.zero };
-    public static Material CarMat = new Material();
 
     static GameObject C(GameObject p, string name, params Type[] cs) { return World.Child(p, name, cs); }
     static T Add<T>(GameObject g) where T : Component { return g.AddComponent<T>(); }
     static Sprite[] Sprites() { return new[] { new Sprite(), new Sprite() }; }
+    static GameObject Trigger(GameObject g, Vector3 at, Vector3 size)
+    {
+        var b = Add<BoxCollider>(g); b.isTrigger = true; b.size = size; g.transform.position = at;
+        return g;
+    }
 
-    /// <summary>Fresh world, default prefs written, the race scenes registered; "0000_race" is loaded.</summary>
     public static gameController Load(int laps = 2, Action<PrefController> prefs = null)
     {
         World.Fresh();
@@ -41,9 +42,8 @@ static class RaceScene
             {
                 var info = Add<bulletInfo>(g);
                 info.damage = 2; info.rateOfFire = 5; info.heatTime = 2; info.bulletSpeed = 10; info.sciopo = new AudioClip(); info.pitch = 1;
-                var s = C(g, "Shooot", typeof(bullet), typeof(Rigidbody), typeof(BoxCollider));
+                var s = Trigger(C(g, "Shooot", typeof(bullet), typeof(Rigidbody)), Vector3.zero, new Vector3(0.5f, 0.5f, 2));
                 s.rigidbody.useGravity = false; s.rigidbody.mass = 2;
-                var box = s.GetComponent<BoxCollider>(); box.isTrigger = true; box.size = new Vector3(0.5f, 0.5f, 2);
                 C(s, "BulletTrace");
             }));
         Host.Resource("Rockets/0000", Host.Prefab("0000"));
@@ -75,12 +75,11 @@ static class RaceScene
             Add<AudioSource>(g); Add<NetworkView>(g);
             C(C(g, "Pilots"), "pilot", typeof(Animation));
             C(g, "CarModel", typeof(SwiftShadow), typeof(AudioSource));
-            var weapons = C(g, "Weapons", typeof(AIshoot), typeof(AudioSource), typeof(BoxCollider));
-            weapons.transform.localPosition = new Vector3(0, 0, 9);
-            var zone = weapons.GetComponent<BoxCollider>(); zone.isTrigger = true; zone.enabled = false; zone.size = new Vector3(4, 2, 10);
+            var weapons = Trigger(C(g, "Weapons", typeof(AIshoot), typeof(AudioSource)), new Vector3(0, 0, 9), new Vector3(4, 2, 10));
+            weapons.collider.enabled = false;
             weapons.GetComponent<AIshoot>().death = new AudioClip();
             var smoke = C(g, "Smoke");
-            for (int i = 0; i < 5; i++) C(smoke, "smoke" + i);
+            for (int i = 0; i < 5; i++) C(smoke, "s" + i);
             C(g, "Colliders"); C(g, "CenterOfMass");
             C(g, "cameraPos").transform.localPosition = new Vector3(0, 1, 3);
             var models = C(g, "WheelModels");
@@ -88,11 +87,10 @@ static class RaceScene
             cc.wheelsColliders = new WheelCollider[4]; cc.wheelsModels = new Transform[4];
             for (int i = 0; i < 4; i++)
             {
-                var w = C(g, "wheel" + i, typeof(WheelCollider));
+                var w = cc.wheelsColliders[i] = Add<WheelCollider>(C(g, "wheel" + i));
                 w.transform.localPosition = new Vector3(i % 2 == 0 ? -1 : 1, 0, i < 2 ? 1 : -1);
-                w.GetComponent<WheelCollider>().radius = 0.1f;
-                C(w, "trail", typeof(TrailRenderer));
-                cc.wheelsColliders[i] = w.GetComponent<WheelCollider>();
+                w.radius = 0.1f;
+                C(w.gameObject, "trail", typeof(TrailRenderer));
                 cc.wheelsModels[i] = C(models, "model" + i).transform;
             }
             cc.skid = new AudioClip();
@@ -119,23 +117,18 @@ static class RaceScene
         joy.tag = "joystick"; joy.guiTexture.texture = new Texture2D(1, 1);
 
         var gc = Add<gameController>(zg);
-        gc.lapNum = laps; gc.allCar = CarMat; gc.LvlMatCap = new Texture2D(1, 1);
+        gc.lapNum = laps; gc.allCar = new Material(); gc.LvlMatCap = new Texture2D(1, 1);
         gc.MoveJoystick = joy.GetComponent<UMJDemo_JoysticksManager>();
         gc.otherPlayers = Enumerable.Range(1, 4).Select(i => (GameObject)Resources.Load("RacingCars/car_" + World.Id(i))).ToArray();
-        gc.otherPlayerRiserva = (GameObject)Resources.Load("RacingCars/car_0000");
         gc.ExplosionEffects = new[] { Host.Prefab("Explosion", g => Add<ParticleSystem>(g)).transform };
 
-        var starts = World.Obj("StartPositions");
-        var grid = new[] { new Vector3(-3, 0, -8), new Vector3(3, 0, -8), new Vector3(-3, 0, -14), new Vector3(3, 0, -14), new Vector3(0, 0, -20) };
-        for (int i = 0; i < 5; i++) C(starts, "start" + (i + 1)).transform.position = grid[i];
+        var starts = World.Obj("StartPositions");            // the player's car starts last, at (0, 0, -20)
+        for (int i = 0; i < 5; i++) C(starts, "start" + i).transform.position = new Vector3(i == 4 ? 0 : i % 2 * 6 - 3, 0, i < 2 ? -8 : i < 4 ? -14 : -20);
         World.Obj("Coins");
-        var coin = World.Obj("coin", typeof(BoxCollider), typeof(MeshRenderer), typeof(AudioSource), typeof(CoinScript));
-        coin.GetComponent<BoxCollider>().isTrigger = true; coin.transform.position = new Vector3(0, 0, -17);
+        var coin = Trigger(World.Obj("coin", typeof(MeshRenderer), typeof(AudioSource), typeof(CoinScript)), new Vector3(0, 0, -17), Vector3.one);
         coin.GetComponent<CoinScript>().valore = 25;
         C(coin, "Quad", typeof(MeshRenderer));
-        var pad = World.Obj("Sprint", typeof(BoxCollider), typeof(Sprint));
-        pad.GetComponent<BoxCollider>().isTrigger = true; pad.GetComponent<BoxCollider>().size = new Vector3(40, 2, 1);
-        pad.transform.position = new Vector3(20, 0, 40); pad.transform.rotation = Quaternion.Euler(0, 90, 0);
+        Trigger(World.Obj("Sprint", typeof(Sprint)), new Vector3(20, 0, 40), new Vector3(1, 2, 40));
 
         var cam = World.Obj("Main Camera", typeof(Camera), typeof(AudioSource), typeof(cameraScript));
         cam.tag = "MainCamera"; cam.GetComponent<cameraScript>().diff = new Vector3(0, 3, -8);
@@ -150,23 +143,21 @@ static class RaceScene
         SecondGui(gui);
 
         World.Obj("PauseGUI");
-        var lights = World.Obj("TrafficLights", typeof(MeshRenderer), typeof(AudioSource), typeof(TrafficLgt));
+        var lights = World.Obj("TrafficLights", typeof(MeshRenderer), typeof(AudioSource));
         lights.renderer.sharedMaterial = new Material();
-        lights.GetComponent<TrafficLgt>().bip0 = new AudioClip(); lights.GetComponent<TrafficLgt>().bip1 = new AudioClip();
+        var tl = Add<TrafficLgt>(lights); tl.bip0 = new AudioClip(); tl.bip1 = new AudioClip();
 
         var ways = World.Obj("Waypoints");
         for (int i = 0; i < Way.Length; i++)
         {
-            var w = C(ways, "way" + (i + 1).ToString().PadLeft(3, '0'), typeof(BoxCollider), typeof(waypointCollision));
-            w.transform.position = Way[i];
-            w.GetComponent<BoxCollider>().isTrigger = true; w.GetComponent<BoxCollider>().size = new Vector3(14, 4, 14);
+            var w = Trigger(C(ways, "way" + (i + 1).ToString().PadLeft(3, '0'), typeof(waypointCollision)), Way[i], new Vector3(14, 4, 14));
             w.GetComponent<waypointCollision>().end = i == Way.Length - 1;
         }
         var box = World.Obj("AchievementBox", typeof(achievementsGUI), typeof(AudioSource));
         C(box, "AchievementLabel", typeof(GUITexture)); C(box, "AchievementText", typeof(GUIText));
     }
 
-    /// <summary>The finish screen: 3D buttons seen by the orthographic SecondGUI camera, far under the track.</summary>
+    // the finish screen's 3D buttons, seen by the orthographic SecondGUI camera far under the track
     static void SecondGui(GameObject gui)
     {
         var second = C(gui, "SecondGUI", typeof(Camera));
@@ -196,9 +187,6 @@ static class RaceScene
         C(warn, "Ok", typeof(BoxCollider)).transform.position = new Vector3(0, -498, 4);
     }
 
-    // ---- the player's hands ----
-
-    /// <summary>Pushes the on-screen joystick so the player's car heads to the given yaw (degrees).</summary>
     public static void Steer(float yaw, bool first)
     {
         float half = Screen.height * 0.1f, cx = Screen.width * 0.15f + half, cy = Screen.height * 0.2f + half;
@@ -223,14 +211,12 @@ static class RaceScene
         return until();
     }
 
-    /// <summary>Holds (or releases) the mouse on the HUD's fire button.</summary>
     public static void Fire(bool hold)
     {
         var r = GUI.Controls.First(c => c.image == World.Get<GUIcamera>("GUI Camera").fireTexture).rect;
         Input.QueueMouse(new Vector2(r.center.x, Screen.height - r.center.y), hold);
     }
 
-    /// <summary>Taps a 3D button of the finish screen (press and release).</summary>
     public static void Click(string name)
     {
         var cam = GameObject.Find("GUI Camera/SecondGUI").camera;

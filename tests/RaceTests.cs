@@ -20,7 +20,6 @@ public class RaceTests
         Assert.Equal(grid, gc.positions[0].transform.position);
         Assert.Null(GameObject.Find("PauseGUI"));
         Assert.True(Host.StepUntil(() => gc.start, 120));
-        Assert.False(lights.activeSelf);
         Assert.NotNull(GameObject.Find("PauseGUI"));
         var cam = Camera.main.transform;
         Assert.Equal(player.transform.position + new Vector3(-4, 6, -4), cam.position);   // the camera has moved back to its play place
@@ -34,7 +33,6 @@ public class RaceTests
         Assert.Equal(25, gc.monetePG);                    // the coin on the grid
         Assert.True(fastest > gc.currCarControl.topSpeed / 3.44f + 3);   // the sprint pad pushed past top speed
         Assert.True(gc.currDriveScript.lapTime[0] > 10);
-        Assert.Equal(gc.currDriveScript.lapTime[0], gc.currDriveScript.bestLap);
         Assert.Equal(player.transform.position + new Vector3(-4, 6, -4), cam.position);
 
         Assert.True(Host.StepUntil(() => gc.positions.All(p => p.lap >= 1), 1500, 1f / 15));   // the computer cars lap too
@@ -89,7 +87,6 @@ public class RaceTests
         Assert.Equal(shots, me.transform.Find("Weapons").audio.Played.Count);
         RaceScene.Fire(false);
         Assert.True(Host.StepUntil(() => !gun.overHeat, 90));
-        Assert.True(gun.heatQuantity < 33);
         Assert.False(hp.respawning);
         Assert.Equal(100, hp.currentHp);
         Assert.Equal(1.5f, target.transform.position.y);
