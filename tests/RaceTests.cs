@@ -1,0 +1,104 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Job 21: the single-player race (gameController, the car scripts, the HUD on GUI Camera).
+public class RaceTests
+{
+    static GameObject Player(gameController gc) { return gc.currDriveScript.gameObject; }
+
+    [Fact]
+    public void ARaceRunsFromTheTrafficLightsRoundTheWaypoints()
+    {
+        var gc = RaceScene.Load();
+        var player = Player(gc);
+        var lights = GameObject.Find("TrafficLights");
+        Vector3 grid = gc.positions[0].transform.position;
+        Host.Step(45);                                   // 1.5 s: lights on, cars held on the grid
+        Assert.True(lights.renderer.enabled);
+        Assert.Equal(new Vector2(.5f, .5f), lights.renderer.material.GetTextureOffset("_MainTex"));
+        Assert.Equal(grid, gc.positions[0].transform.position);
+        Assert.Null(GameObject.Find("PauseGUI"));
+        Assert.True(Host.StepUntil(() => gc.start, 120));
+        Assert.NotNull(GameObject.Find("PauseGUI"));
+        var cam = Camera.main.transform;
+        Assert.Equal(player.transform.position + new Vector3(-4, 6, -4), cam.position);   // the camera has moved back to its play place
+
+        float fastest = 0;
+        Assert.True(RaceScene.Drive(player, () =>
+        {
+            fastest = Mathf.Max(fastest, player.rigidbody.velocity.magnitude);
+            return gc.currDriveScript.lap >= 1;
+        }));
+        Assert.Equal(25, gc.monetePG);                    // the coin on the grid
+        Assert.True(fastest > gc.currCarControl.topSpeed / 3.44f + 3);   // the sprint pad pushed past top speed
+        Assert.True(gc.currDriveScript.lapTime[0] > 10);
+        Assert.Equal(player.transform.position + new Vector3(-4, 6, -4), cam.position);
+
+        Assert.True(Host.StepUntil(() => gc.positions.All(p => p.lap >= 1), 1500, 1f / 15));   // the computer cars lap too
+        Assert.All(gc.positions, p => Assert.True(p.bestLap > 10));
+        Host.Step(8, 1f / 15);
+        for (int i = 0; i < 5; i++) Assert.Equal(i + 1, gc.positions[i].position);
+        for (int i = 1; i < 5; i++) Assert.True(gc.positions[i - 1].lap >= gc.positions[i].lap);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void LapsCountOnlyInWaypointOrderAndGoingBackWarns()
+    {
+        var gc = RaceScene.Load();
+        Host.StepUntil(() => gc.start, 150);
+        var me = gc.currDriveScript;
+        foreach (int w in new[] { 4, 2, 3, 4, 1, 2, 1 })        // way001 skipped, then way002 back to way001
+        {
+            me.transform.position = RaceScene.Way[w - 1]; Host.Step();
+            me.transform.position = new Vector3(20, 0, 20); Host.Step();
+        }
+        Assert.Equal(0, me.lap);
+        Assert.Contains("WRONG WAY!", World.Texts());
+        Host.Step(65);
+        Assert.DoesNotContain("WRONG WAY!", World.Texts());
+        foreach (int w in new[] { 3, 4 }) { me.transform.position = RaceScene.Way[w - 1]; Host.Step(2); }
+        Assert.Equal(1, me.lap);
+        Assert.True(me.lapTime[0] > 0);
+    }
+
+    [Fact]
+    public void HeldFireOverheatsAndBulletsSmokeExplodeAndRespawnTheCarAhead()
+    {
+        var gc = RaceScene.Load(prefs: p => p.SetInt("numero_uccisioni", 9));
+        Host.StepUntil(() => gc.start, 150);
+        var me = gc.currDriveScript.gameObject; var target = gc.positions.First(p => !p.mine);
+        target.enabled = false;
+        foreach (var car in new[] { me, target.gameObject }) { car.rigidbody.constraints = RigidbodyConstraints.FreezeAll; car.transform.rotation = Quaternion.identity; }
+        me.transform.position = new Vector3(10, 0, 12); target.transform.position = new Vector3(10, 0, 20);
+        var hp = target.GetComponent<health>(); var gun = me.GetComponent<ShootControl>();
+        System.Func<int, bool> smoke = i => target.transform.Find("Smoke").GetChild(i).gameObject.activeSelf;
+        RaceScene.Fire(true);
+        Assert.True(Host.StepUntil(() => hp.currentHp <= 40, 60));
+        Assert.Equal(new[] { false, false, true, true, true }, Enumerable.Range(0, 5).Select(smoke));
+        Assert.True(Host.StepUntil(() => hp.respawning, 30));
+        Assert.False(target.transform.Find("CarModel").gameObject.activeSelf);
+        Assert.DoesNotContain(true, Enumerable.Range(0, 5).Select(smoke));
+        Assert.True(gc.prefScript.GetBool("unleash_hell"));       // the tenth kill
+        Assert.True(Host.StepUntil(() => gun.overHeat, 60));
+        int shots = me.transform.Find("Weapons").audio.Played.Count;
+        Host.Step(10);
+        Assert.Equal(shots, me.transform.Find("Weapons").audio.Played.Count);
+        RaceScene.Fire(false);
+        Assert.True(Host.StepUntil(() => !gun.overHeat, 90));
+        Assert.False(hp.respawning);
+        Assert.Equal(100, hp.currentHp);
+        Assert.Equal(1.5f, target.transform.position.y);
+        Assert.False(GameObject.Find("GUI Camera").GetComponent<GUIcamera>().neverFire);
+
+        World.Tap(GUI.Controls.First(c => c.image == World.Get<GUIcamera>("GUI Camera").pauseTexture));
+        Assert.Equal(0, Time.timeScale);
+        Host.Step();
+        World.Tap("Music ON");
+        Assert.False(gc.prefScript.GetBool("music"));
+        Assert.Equal(0, Camera.main.audio.volume);
+        World.Tap("Resume");
+        Assert.Equal(1, Time.timeScale);
+    }
+}
