@@ -1,6 +1,8 @@
 // Stand-in for the Google Mobile Ad plugin (Stan's Assets: GoogleMobileAd, GoogleMobileAdBanner,
 // GADBannerSize): no ads are shown. Banners are kept as state (created loaded and on screen, shown,
-// hidden, destroyed). LoadInterstitialAd() fires "on_interstitial_ad_loaded" at once;
+// hidden, destroyed). LoadInterstitialAd() fires "on_interstitial_ad_loaded" on the next frame, as
+// the network answers later (or "on_interstitial_ad_failed_loading" when the host set
+// GoogleMobileAd.TestNoFill);
 // ShowInterstitialAd() on a loaded ad fires "on_interstitial_ad_opened", and the ad stays open until
 // the host closes it with GoogleMobileAd.CloseInterstitial() ("on_interstitial_ad_closed"), as a user
 // closing it would. State resets with the world.
@@ -62,12 +64,10 @@ public static class GoogleMobileAd
     public static bool IsInterstitialReady { get { return S.interstitialReady; } }
     public static bool IsInterstitialOpen { get { return S.interstitialOpen; } }
 
-    public static void LoadInterstitialAd()
-    {
-        Debug.Log("AdMob: interstitial loaded");
-        S.interstitialReady = true;
-        S.events.dispatch(INTERSTITIAL_AD_LOADED);
-    }
+    /// <summary>Host hook (not in the plugin): interstitial loads fail, as with no network or no ad to fill.</summary>
+    public static bool TestNoFill { get { return S.noFill; } set { S.noFill = value; } }
+
+    public static void LoadInterstitialAd() { S.StartCoroutine(S.Load()); }
 
     /// <summary>Shows the loaded interstitial; without one nothing happens, as with the plugin.</summary>
     public static void ShowInterstitialAd()
@@ -91,9 +91,18 @@ public static class GoogleMobileAd
 
 internal class GoogleMobileAdState : MonoBehaviour
 {
-    public bool inited, interstitialReady, interstitialOpen;
+    public bool inited, interstitialReady, interstitialOpen, noFill;
     public int lastBannerId;
     public readonly List<string> keywords = new List<string>();
     public readonly List<GoogleMobileAdBanner> banners = new List<GoogleMobileAdBanner>();
     public readonly EventDispatcherBase events = new EventDispatcherBase();
+
+    public System.Collections.IEnumerator Load()
+    {
+        yield return null;
+        if (noFill) { Debug.Log("AdMob: interstitial failed loading"); events.dispatch(GoogleMobileAd.INTERSTITIAL_AD_FAILED_LOADING); yield break; }
+        Debug.Log("AdMob: interstitial loaded");
+        interstitialReady = true;
+        events.dispatch(GoogleMobileAd.INTERSTITIAL_AD_LOADED);
+    }
 }

@@ -2,11 +2,16 @@
 // manager, SA_Singleton, the example base class and ComboBox). It answers UNPAID: Init() connects
 // at once ("on_billing_connect_finished" with success), the product list is read from
 // Resources/InAppProducts (a JSON file shipped in src/Resources), Purchase() finishes at once
-// ("on_purchase_flow_finished") with isSuccess false, and restoring finds nothing. Only tests may
-// make purchases succeed (UM_InAppPurchaseManager.TestPaid).
+// ("on_purchase_flow_finished") with isSuccess false, and restoring finds nothing. The answer comes
+// from UM_InAppPurchaseManager.PurchaseAnswer, which is internal: only the tests assembly can put a
+// paying answer in, and a world reset puts the unpaid one back.
+using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using SimpleJSON;
 using UnityEngine;
+
+[assembly: InternalsVisibleTo("Tests")]
 
 /// <summary>A component singleton: the scene's instance, or one made on a new persistent object.</summary>
 public abstract class SA_Singleton<T> : EventDispatcher where T : MonoBehaviour
@@ -93,12 +98,15 @@ public class UM_InAppPurchaseManager : SA_Singleton<UM_InAppPurchaseManager>
     public const string ON_PURCHASE_FLOW_FINISHED = "on_purchase_flow_finished";
     public const string ON_BILLING_CONNECT_FINISHED = "on_billing_connect_finished";
 
-    bool paid, offline, connected;
+    static readonly Func<UM_InAppProduct, bool> Unpaid = p => false;
+    Func<UM_InAppProduct, bool> answer = Unpaid;
+    bool offline, connected;
 
-    /// <summary>Set only by tests: purchases succeed. Nothing else sets it; it resets with the world.</summary>
-    public static bool TestPaid { get { return instance.paid; } set { instance.paid = value; } }
-    /// <summary>Set only by tests: the store cannot be reached, so connecting fails. Resets with the world.</summary>
-    public static bool TestOffline { get { return instance.offline; } set { instance.offline = value; } }
+    /// <summary>Tests only (internal): whether the store takes the payment for a product. Unpaid by
+    /// default; null means unpaid; it resets with the world.</summary>
+    internal static Func<UM_InAppProduct, bool> PurchaseAnswer { get { return instance.answer; } set { instance.answer = value ?? Unpaid; } }
+    /// <summary>Tests only (internal): the store cannot be reached, so connecting fails. Resets with the world.</summary>
+    internal static bool Offline { get { return instance.offline; } set { instance.offline = value; } }
 
     public bool IsConnected { get { return connected; } }
 
@@ -116,7 +124,7 @@ public class UM_InAppPurchaseManager : SA_Singleton<UM_InAppPurchaseManager>
     public void Purchase(string productId)
     {
         var product = UltimateMobileSettings.Instance.GetProductById(productId);
-        var result = new UM_PurchaseResult { product = product, isSuccess = paid && !offline && product != null };
+        var result = new UM_PurchaseResult { product = product, isSuccess = product != null && !offline && answer(product) };
         Debug.Log("Billing: purchase " + productId + (result.isSuccess ? " paid" : " not paid"));
         dispatch(ON_PURCHASE_FLOW_FINISHED, result);
     }

@@ -1,7 +1,10 @@
-// Stand-in for the Unity Ads plugin (UnityAds, UnityAdsExternal): no video is played. The service
-// counts as initialised with campaigns ready, so setting the campaigns-available delegate calls it at
-// once; show() plays a "video" at once: show, video started, video completed (not skipped), hide.
-// Delegates reset with the world; those of destroyed scripts are not called.
+// Stand-in for the Unity Ads plugin (UnityAds, UnityAdsExternal): no video is played. As with the
+// service, answers come on later frames: the frame after the campaigns-available delegate is set, it
+// is called (or the fetch-failed one, when the host set UnityAds.TestNoCampaigns). show() plays a
+// "video" over the next frames: show and video started on the next frame, video completed (not
+// skipped) and hide on the one after. Delegates reset with the world; those of destroyed scripts are
+// not called.
+using System.Collections;
 using UnityEngine;
 
 public static class UnityAds
@@ -18,7 +21,7 @@ public static class UnityAds
     public static void setCampaignsAvailableDelegate(UnityAdsCampaignsAvailable action)
     {
         S.campaignsAvailable = action;
-        foreach (var h in PluginState.Live(action)) h();
+        S.StartCoroutine(S.Fetch());
     }
     public static void setCampaignsFetchFailedDelegate(UnityAdsCampaignsFetchFailed action) { S.campaignsFetchFailed = action; }
     public static void setShowDelegate(UnityAdsShow action) { S.show = action; }
@@ -26,21 +29,21 @@ public static class UnityAds
     public static void setVideoCompletedDelegate(UnityAdsVideoCompleted action) { S.videoCompleted = action; }
     public static void setVideoStartedDelegate(UnityAdsVideoStarted action) { S.videoStarted = action; }
 
-    public static bool canShow() { return true; }
+    public static bool canShow() { return S.ready; }
 
-    /// <summary>Plays a whole video at once; returns true (shown).</summary>
+    /// <summary>Starts a whole video over the next two frames; false (nothing shown) before campaigns are ready.</summary>
     public static bool show(string zoneId = null, string rewardItemKey = "")
     {
         var s = S;
-        s.videosShown++;
         Debug.Log("UnityAds: show " + zoneId + " " + rewardItemKey);
-        foreach (var h in PluginState.Live(s.show)) h();
-        foreach (var h in PluginState.Live(s.videoStarted)) h();
-        foreach (var h in PluginState.Live(s.videoCompleted)) h(rewardItemKey, false);
-        foreach (var h in PluginState.Live(s.hide)) h();
+        if (!s.ready) return false;
+        s.videosShown++;
+        s.StartCoroutine(s.Play(rewardItemKey));
         return true;
     }
 
+    /// <summary>Host hook: the campaign fetch fails (set before the game sets its delegates).</summary>
+    public static bool TestNoCampaigns { get { return S.noCampaigns; } set { S.noCampaigns = value; } }
     /// <summary>Host view: how many videos were shown since the world was reset.</summary>
     public static int VideosShown { get { return S.videosShown; } }
 }
@@ -52,6 +55,7 @@ public static class UnityAdsExternal
 
 internal class UnityAdsState : MonoBehaviour
 {
+    public bool ready, noCampaigns;
     public int videosShown;
     public UnityAds.UnityAdsCampaignsAvailable campaignsAvailable;
     public UnityAds.UnityAdsCampaignsFetchFailed campaignsFetchFailed;
@@ -59,4 +63,22 @@ internal class UnityAdsState : MonoBehaviour
     public UnityAds.UnityAdsHide hide;
     public UnityAds.UnityAdsVideoCompleted videoCompleted;
     public UnityAds.UnityAdsVideoStarted videoStarted;
+
+    public IEnumerator Fetch()
+    {
+        yield return null;
+        ready = !noCampaigns;
+        if (ready) foreach (var h in PluginState.Live(campaignsAvailable)) h();
+        else foreach (var h in PluginState.Live(campaignsFetchFailed)) h();
+    }
+
+    public IEnumerator Play(string rewardItemKey)
+    {
+        yield return null;
+        foreach (var h in PluginState.Live(show)) h();
+        foreach (var h in PluginState.Live(videoStarted)) h();
+        yield return null;
+        foreach (var h in PluginState.Live(videoCompleted)) h(rewardItemKey, false);
+        foreach (var h in PluginState.Live(hide)) h();
+    }
 }

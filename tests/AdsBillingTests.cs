@@ -1,0 +1,120 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Prefs = PreviewLabs.PlayerPrefs;
+
+// Jobs 2, 18, 19, 20 and 26: the loading screen, the in-app shop, rewarded video, banner and
+// interstitial ads, replay sharing; through the game's classes on the plugin stand-ins.
+public class AdsBillingTests
+{
+    static string T(string key) { return World.Get<LanguageController>("zGameControl").Translate(key); }
+
+    static LoadScreen RaceScene(string name)
+    {
+        LoadScreen screen = null;
+        Host.Scene(name, () => { screen = AdsBillingScenes.LoadObjects(); });
+        Host.LoadScene(name);
+        Host.Step();
+        return screen;
+    }
+
+    // Job 2
+    [Fact]
+    public void TheLoadingScreenShowsATipTwiceABannerAndFromTheThirdRaceAnInterstitialThenLoadsTheLevel()
+    {
+        string dir = World.Fresh();
+        SelezioneScript.adsTimer = 0;
+        RaceScene("Track0"); RaceScene("Track0");
+        Assert.False(World.Get<GoogleAdsExample>("Load").interloaded);
+        var screen = RaceScene("Track0");                    // the third race loads an interstitial
+        Assert.True(World.Get<GoogleAdsExample>("Load").interloaded);
+
+        World.Get<PrefController>("zGameControl").SetInt("my_money", 777, false);
+        screen.enabled = true;                               // the race ends: its caller shows the loading screen
+        screen.StartCoroutine(screen.LoadLevel("chooseTrack"));
+        Host.Step();
+
+        var tips = Enumerable.Range(0, 15).Select(i => T("t" + i)).ToList();
+        var labels = GUI.Controls.Where(c => c.kind == "Label").ToList();
+        Assert.Equal(2, labels.Count);
+        Assert.Contains(labels[0].text, tips);
+        Assert.Equal(labels[0].text, labels[1].text);
+        Assert.Contains(GUI.Controls, c => c.kind == "Texture" && screen.loadTexture.Contains(c.image));
+        Assert.Single(GoogleMobileAd.Banners);
+        Assert.True(GoogleMobileAd.IsInterstitialOpen);
+        Assert.Equal(0, SelezioneScript.adsTimer);
+        Assert.Contains("my_money\t777", File.ReadAllText(Path.Combine(dir, "PlayerPrefs.txt")));
+
+        Host.StepUntil(() => Application.loadedLevelName == "chooseTrack");
+        Assert.Equal(new[] { "chooseTrack" }, Host.LoadRequests);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void WithNoAdsTheLoadingScreenShowsNoBannerAndNoInterstitial()
+    {
+        World.Fresh();
+        Prefs.SetBool("noads", true);
+        SelezioneScript.adsTimer = 5;
+        var screen = RaceScene("Track0");
+        screen.enabled = true;
+        screen.StartCoroutine(screen.LoadLevel("chooseTrack"));
+        Host.StepUntil(() => Application.loadedLevelName == "chooseTrack");
+        Assert.Empty(GoogleMobileAd.Banners);
+        Assert.False(GoogleMobileAd.IsInterstitialOpen);
+        Assert.DoesNotContain(Host.Log, l => l.Contains("interstitial"));
+    }
+
+    // Job 20
+    [Fact]
+    public void OneBannerIsShownHiddenAndDestroyedAndAnOpenInterstitialStopsTime()
+    {
+        World.Fresh();
+        RaceScene("settings");
+        var ads = World.Get<GoogleAdsExample>("Load");
+
+        ads.LoadBanner(true); ads.LoadBanner(false);
+        var banner = Assert.Single(GoogleMobileAd.Banners);
+        Assert.Equal(TextAnchor.UpperCenter, banner.anchor);
+        Assert.Equal(GADBannerSize.LEADERBOARD, banner.size);   // 768 pixels high
+        ads.ShowBanner(false);
+        Assert.False(banner.IsOnScreen);
+        ads.ShowBanner(true);
+        Assert.True(banner.IsOnScreen);
+        ads.DestroyBanner();
+        Assert.Empty(GoogleMobileAd.Banners);
+
+        ads.LoadInterstitial();
+        Host.Step();
+        Assert.True(ads.interloaded);
+        ads.ShowInterstitial();
+        Assert.Equal(0f, Time.timeScale);
+        GoogleMobileAd.CloseInterstitial();
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void NoAdsSkipsBannersAndAFailedInterstitialGivesTimeBack()
+    {
+        World.Fresh();
+        RaceScene("settings");
+        var ads = World.Get<GoogleAdsExample>("Load");
+        ads.LoadBanner();
+        World.Get<PrefController>("zGameControl").SetBool("noads", true);
+        ads.ShowBanner(false);                               // with "noads" the banner is left alone
+        Assert.True(GoogleMobileAd.Banners[0].IsOnScreen);
+        ads.DestroyBanner();
+        ads.LoadBanner();
+        Assert.Empty(GoogleMobileAd.Banners);
+
+        Time.timeScale = 0;
+        GoogleMobileAd.TestNoFill = true;
+        ads.LoadInterstitial();
+        Host.Step();
+        Assert.False(ads.interloaded);
+        Assert.Equal(1f, Time.timeScale);
+        ads.ShowInterstitial();                              // nothing loaded: nothing opens
+        Assert.False(GoogleMobileAd.IsInterstitialOpen);
+    }
+}
