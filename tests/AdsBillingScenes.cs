@@ -33,6 +33,7 @@ static class AdsBillingScenes
     public static void ChooseTrack()
     {
         World.Prefabs(tracks: 2);
+        foreach (GameObject t in Resources.LoadAll("Tracks/", typeof(GameObject))) t.GetComponent<Track_Load>().vincita = new[] { 300, 200, 100 };
         Host.Scene("chooseTrack", () =>
         {
             LoadObjects();
@@ -43,7 +44,8 @@ static class AdsBillingScenes
             World.Child(box, "AchievementText", typeof(GUIText));
             World.Obj("ExitTubo"); World.Obj("lucchetto"); World.Obj("omino");
             var tv = World.Obj("Tv", typeof(AudioSource));
-            foreach (var n in new[] { "schermo", "Star_1", "Star_2", "Star_3" }) World.Child(tv, n, typeof(MeshRenderer));
+            foreach (var n in new[] { "schermo", "Star_1", "Star_2", "Star_3" })
+                World.Child(tv, n, typeof(MeshRenderer)).GetComponent<MeshRenderer>().sharedMaterial = new Material();
             World.Child(tv, "staticTv", typeof(MeshRenderer), typeof(AudioSource));
             World.Child(tv, "B_DX"); World.Child(tv, "B_SX");
             var cam = World.Obj("Main Camera", typeof(Camera), typeof(AudioSource));

@@ -117,4 +117,51 @@ public class AdsBillingTests
         ads.ShowInterstitial();                              // nothing loaded: nothing opens
         Assert.False(GoogleMobileAd.IsInterstitialOpen);
     }
+
+    static chooseLvl TrackSelection(int money)
+    {
+        World.Fresh();
+        AdsBillingScenes.Player(money);
+        AdsBillingScenes.ChooseTrack();
+        Host.LoadScene("chooseTrack");
+        Host.Step();
+        return World.Get<chooseLvl>("Main Camera");
+    }
+
+    static UM_BillingExample OpenShop(chooseLvl lvl)
+    {
+        World.Tap(AdsBillingScenes.Button(lvl.customStyle.customStyles[8]));   // the coins button
+        Host.Step();
+        return World.Get<UM_BillingExample>("Unibill");
+    }
+
+    // Job 18
+    [Fact]
+    public void TheShopListsTheProductsBuyingAnswersUnpaidAndCloseHandsBack()
+    {
+        var lvl = TrackSelection(500);
+        var shop = OpenShop(lvl);
+        Assert.True(shop.enabled);
+        Assert.False(lvl.acceso);
+        var texts = World.Texts();
+        foreach (var t in new[] { "Pocket of coins", "1000", "$0.99", "Vault of coins", "20000", "$9.99", "No ads" })
+            Assert.Contains(t, texts);
+
+        World.Tap("$0.99");
+        Assert.False(shop.result.isSuccess);
+        Assert.Equal(500, Prefs.GetInt("my_money"));
+        Assert.Equal("500", lvl.moneyStr);
+
+        Assert.Contains(T("iap_0"), World.Texts());
+        World.Tap(AdsBillingScenes.Button(shop.IAPSkin.customStyles[6]));   // info of the first product
+        Host.Step();
+        Assert.Contains(T("iap_1"), World.Texts());
+
+        World.Tap(AdsBillingScenes.Button(shop.IAPSkin.customStyles[4]));   // close
+        Host.Step();
+        Assert.False(shop.enabled);
+        Assert.True(lvl.acceso);
+        Assert.Contains("500", World.Texts());
+        Assert.Empty(Host.Errors);
+    }
 }

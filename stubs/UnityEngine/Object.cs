@@ -39,7 +39,14 @@ namespace UnityEngine
         public static Object Instantiate(Object original) { return Host.Clone(original, null, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Host.Clone(original, position, rotation); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Host.Clone(original, null, null); }
-        public static Object[] FindObjectsOfType(Type type) { return Host.SceneComponents(type).ToArray(); }
+        // As in Unity, the array is of the asked type, so callers may cast it (e.g. to AudioSource[]).
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            var found = Host.SceneComponents(type).ToArray();
+            var typed = (Object[])Array.CreateInstance(type, found.Length);
+            Array.Copy(found, typed, found.Length);
+            return typed;
+        }
         public static Object FindObjectOfType(Type type) { return Host.SceneComponents(type).FirstOrDefault(); }
         public static T[] FindObjectsOfType<T>() where T : Object { return Host.SceneComponents(typeof(T)).Cast<T>().ToArray(); }
         public static T FindObjectOfType<T>() where T : Object { return Host.SceneComponents(typeof(T)).Cast<T>().FirstOrDefault(); }
