@@ -164,4 +164,87 @@ public class AdsBillingTests
         Assert.Contains("500", World.Texts());
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void APaidAnswerFromTheTestsGrantsCoinsOnTheCallingScreenAndTheThreeFlags()
+    {
+        var lvl = TrackSelection(500);
+        UM_InAppPurchaseManager.PurchaseAnswer = p => true;
+        var shop = OpenShop(lvl);
+        System.Func<System.Collections.Generic.List<GUIControl>> prices = () => GUI.Controls.Where(c => c.kind == "Button" && c.style == shop.IAPSkin.customStyles[2]).ToList();
+        Assert.Equal(7, prices().Count);
+        foreach (int i in new[] { 1, 4, 5, 6 })              // 3000 coins, multiplayer, double winnings, no ads
+        {
+            Input.QueueTouches(new Touch(0, new Vector2(500, 300), TouchPhase.Moved, new Vector2(100 - prices()[i].rect.x, 0)));
+            Host.Step();                                     // swiped into view
+            World.Tap(prices()[i]);
+            Host.Step(6, 1f);                                // the spinner over the shop goes off after 5 s
+        }
+        Assert.Equal(3500, Prefs.GetInt("my_money"));
+        Assert.True(Prefs.GetBool("multiplayer") && Prefs.GetBool("doublewinnings") && Prefs.GetBool("noads"));
+        Assert.Equal(4, shop.times);
+
+        World.Tap(AdsBillingScenes.Button(shop.IAPSkin.customStyles[4]));
+        Host.Step();
+        Assert.Contains("3500", World.Texts());
+        Assert.Equal(4, Host.Log.Count(l => l == "GA: GA_IAP_Purchase SUCCESS"));
+    }
+
+    [Fact]
+    public void WithoutAConnectionTheShopAsksForInternet()
+    {
+        World.Fresh();
+        UM_InAppPurchaseManager.Offline = true;
+        AdsBillingScenes.Player(500);
+        AdsBillingScenes.ChooseTrack();
+        Host.LoadScene("chooseTrack");
+        Host.Step();
+        var shop = OpenShop(World.Get<chooseLvl>("Main Camera"));
+        Assert.Contains(T("iap_need_internet"), World.Texts());
+        Assert.DoesNotContain("$0.99", World.Texts());
+        shop.BuyProduct("coins_1000");                       // even if asked, the store takes nothing
+        Assert.False(shop.result.isSuccess);
+        Assert.Equal(500, Prefs.GetInt("my_money"));
+    }
+
+    // Job 19
+    [Fact]
+    public void ARewardedVideoOnceCampaignsAreReadyAdds200CoinsSavedAndShown()
+    {
+        World.Fresh();
+        AdsBillingScenes.Player(1000);
+        AdsBillingScenes.ChooseTrack();
+        Host.LoadScene("chooseTrack");
+        var video = World.Get<UnityAdsTest>("UnityAds");
+        var spinner = World.Get<SchermataRotella>("Load");
+        video.VideoOpener();                                 // campaigns not fetched yet: nothing
+        Host.Step();
+        Assert.Equal(0, UnityAds.VideosShown);
+        Assert.False(spinner.enabled);
+
+        video.VideoOpener();
+        Assert.True(spinner.enabled);
+        Host.Step();                                         // the video opens
+        Assert.False(spinner.enabled);
+        Host.Step();                                         // and is watched to the end
+        Assert.Equal(1200, Prefs.GetInt("my_money"));
+        Assert.Equal("1200", World.Get<chooseLvl>("Main Camera").moneyStr);
+        Assert.Contains("1200", World.Texts());
+    }
+
+    [Fact]
+    public void WhenTheCampaignFetchFailsNoVideoIsOffered()
+    {
+        World.Fresh();
+        UnityAds.TestNoCampaigns = true;
+        AdsBillingScenes.Player(1000);
+        AdsBillingScenes.ChooseTrack();
+        Host.LoadScene("chooseTrack");
+        Host.Step(3);
+        World.Get<UnityAdsTest>("UnityAds").VideoOpener();
+        Host.Step(3);
+        Assert.Equal(0, UnityAds.VideosShown);
+        Assert.Equal(1000, Prefs.GetInt("my_money"));
+        Assert.Contains("ADS: CAMPAIGNS FETCH FAILED!", Host.Log);
+    }
 }
