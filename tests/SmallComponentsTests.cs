@@ -159,9 +159,6 @@ public class SmallComponentsTests
         Assert.True(cam.tocco);
     }
 
-    /// <summary>Stands in for the computer car's driving script, which the race turns on and off.</summary>
-    class Driving : AIkagnDrive { void Start() { } void Update() { } }
-
     static GameObject Body(string name, Vector3 at, string tag = "Untagged", float mass = 1000f)
     {
         var go = World.Obj(name, typeof(Rigidbody), typeof(BoxCollider));
@@ -231,36 +228,34 @@ public class SmallComponentsTests
     [Fact]
     public void ComputerCarFiresAtPlayersInItsZoneOnlyOnceDrivingAfterFiveSeconds()
     {
-        World.Fresh();
-        Host.Scene("garege_ascensore", () =>
-        {
-            var ai = World.Obj("AI", typeof(Driving), typeof(ShootControl));
-            ai.GetComponent<ShootControl>().enabled = false;
-            World.Child(ai, "Weapons", typeof(AIshoot), typeof(BoxCollider)).GetComponent<BoxCollider>().isTrigger = true;
-        });
-        Host.LoadScene("garege_ascensore");
-        var ai = GameObject.Find("AI");
+        var gc = RaceScene.Load();
+        var ai = gc.positions.First(p => !p.mine);
         var shoot = ai.GetComponent<ShootControl>();
-        var player = Body("player", new Vector3(0, 0, 5), "Player");
-        var rock = Body("rock", new Vector3(0, 0, -5));
-        System.Action<GameObject, float> put = (g, z) => { g.transform.position = new Vector3(0, 0, z); Host.Step(); };
+        var player = gc.currDriveScript.gameObject;
+        var rock = World.Obj("rock", typeof(BoxCollider));
+        ai.transform.position = new Vector3(100, 0, 100);   // off the track, away from other triggers
+        System.Action<GameObject, bool> put = (g, inside) => { g.transform.position = inside ? ai.transform.Find("Weapons").position : new Vector3(-100, 0, -100); Host.Step(); };
 
-        put(player, 0);                                 // too early in the race
+        put(player, true);                              // the lights are still on
         Assert.False(shoot.inputShoot);
-        put(player, 5);
-        Host.Step(160);
-        ai.GetComponent<Driving>().enabled = false;
-        put(player, 0);                                 // not driving
+        put(player, false);
+        Assert.True(Host.StepUntil(() => ai.enabled, 150));
+        put(player, true);                              // driving, but before 5 s of play
         Assert.False(shoot.inputShoot);
-        put(player, 5);
-        ai.GetComponent<Driving>().enabled = true;
-        put(rock, 0);                                   // not a player
+        put(player, false);
+        Host.StepUntil(() => Time.time > 5, 30);
+        ai.enabled = false;
+        put(player, true);                              // not driving
         Assert.False(shoot.inputShoot);
-        put(player, 0);
+        put(player, false);
+        ai.enabled = true;
+        put(rock, true);                                // not a player
+        Assert.False(shoot.inputShoot);
+        put(player, true);
         Assert.True(shoot.inputShoot);
-        put(player, 5);                                 // the rock is still inside
+        put(player, false);                             // the rock is still inside
         Assert.True(shoot.inputShoot);
-        put(rock, -5);
+        put(rock, false);
         Assert.False(shoot.inputShoot);
         Assert.Empty(Host.Errors);
     }
