@@ -111,6 +111,7 @@ static class AccountScenes
     {
         World.Prefabs(cars: 2, wheels: 2, bullets: 2, tracks: 2);
         Host.Resource("Music/song_0", new AudioClip { name = "song_0" });
+        SelezioneScript.selLivello = 0;                   // the elevator opens the settings with 0 (a race leaves 2 or 3)
         Host.Scene("settings", () =>
         {
             World.GameControl();
