@@ -3,6 +3,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -15,6 +16,9 @@ static class World
     {
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "kart-tests", Guid.NewGuid().ToString("N"));
         Host.Reset();
+        // A new app: the game's static values start again too.
+        SelezioneScript.selLivello = SelezioneScript.multiPlayerPos = SelezioneScript.adsTimer = 0;
+        typeof(JoystickC).GetField("enumeratedJoysticks", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         return Application.persistentDataPath;
     }
 
