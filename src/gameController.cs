@@ -343,7 +343,7 @@ public class gameController : MonoBehaviour
         achievementsCondivisioni[4] = prefScript.GetBool("paparazzi");
         achievementsCondivisioni[5] = prefScript.GetBool("roctuber");
         numeroCondivisioni[0] = prefScript.GetInt("punteggi_condivisi");
-        numeroCondivisioni[1] = prefScript.GetInt("replay_condivisi");
+        numeroCondivisioni[1] = prefScript.GetInt("condivisioni_replay");
 
         partiteMultiGiocate = prefScript.GetInt("partite_giocate_multiplayer");
         partiteMultiVinte = prefScript.GetInt("vittorie_multiplayer");
