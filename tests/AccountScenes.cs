@@ -36,13 +36,6 @@ static class AccountScenes
         return "http://127.0.0.1:" + port;
     }
 
-    /// <summary>The scripts' errors, less the one a partial garage makes: AjaxCall's last step refreshes a GarageGUI that is not built.</summary>
-    public static string[] Errors()
-    {
-        return Host.Errors.Where(e => !(Application.loadedLevelName == "garege_ascensore" && e is NullReferenceException && e.StackTrace.Contains("AjaxCall")))
-                          .Select(e => e.ToString()).ToArray();
-    }
-
     public static string NewEmail() { return "u" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@mail.test"; }
 
     /// <summary>Runs frames until the condition holds, pacing them so real HTTP answers within the game's timeouts.</summary>
@@ -65,45 +58,14 @@ static class AccountScenes
         Host.Step();
     }
 
-    /// <summary>
-    /// The garage ("garege_ascensore") as the login sees it: zGameControl with Facebook, Load, the GUI camera,
-    /// and the elevator camera with ascensoreScript and LoginScript (login open, as ascensoreScript.Start leaves it
-    /// for a player with no email). The elevator script is built only as far as its Awake looks; its frames and the
-    /// garage behind it (SelectGarage, GarageGUI) are the garage tests' scene, so the garage camera here is kept
-    /// out of the scene and PrefController finds no GarageGUI to refresh at the end of a login.
-    /// </summary>
+    /// <summary>The whole garage (GarageScene) for a player with no email: ascensoreScript.Start opens the login.</summary>
     public static LoginScript Garage()
     {
-        World.Prefabs(cars: 2, wheels: 2, bullets: 2, tracks: 2);
-        Host.Scene("garege_ascensore", () =>
-        {
-            World.GameControl().AddComponent<FacebookKA>();
-            var gui = World.Obj("GUI Camera", typeof(Camera));
-            foreach (var n in new[] { "WebViewFB", "WebViewWWW", "WebViewMoreGames", "Unibill" }) World.Obj(n);
-            var cam = World.Obj("Camera Ascensore", typeof(Camera), typeof(AudioSource), typeof(ascensoreScript), typeof(LoginScript));
-            World.Child(cam, "Camera_Prova", typeof(Camera));
-            var lift = World.Child(cam, "ascensore");
-            foreach (var n in new[] { "bottone_1", "bottone_2", "bottone_3" }) World.Child(lift, n, typeof(MeshRenderer));
-            foreach (var n in new[] { "Notifiche", "Facebook", "Store" })
-                World.Child(World.Child(lift, n + "Text", typeof(TextMesh)), n + "TextBg", typeof(TextMesh));
-            var count = World.Child(World.Child(World.Child(lift, "bottone_notifiche"), "notifiche", typeof(MeshRenderer)), "NumeroNotiche", typeof(TextMesh));
-            World.Child(count, "NumeroNotificheBg", typeof(TextMesh));
-
-            var asc = cam.GetComponent<ascensoreScript>();
-            asc.enabled = false;
-            asc.guiCamObj = gui;
-            asc.asceCam = cam.GetComponent<Camera>();
-            asc.sfondo = World.Obj("sfondo").transform;
-            asc.musica = new[] { cam.GetComponent<AudioSource>() };
-            asc.clicc = new[] { new AudioClip() };
-            asc.rootCamera = Host.Prefab("CameraCenter", g => g.AddComponent<SelectGarage>()).GetComponent<SelectGarage>();
-            var login = cam.GetComponent<LoginScript>();
-            login.pulsanti = new GUISkin();
-            login.sfondo = login.marchio = login.triangolo = new Texture2D(1, 1);
-        });
-        Host.LoadScene("garege_ascensore");
+        GarageScene.Register();
+        SelezioneScript.selLivello = 0;
+        Host.LoadScene(GarageScene.Name);
         Host.Step();
-        return World.Get<LoginScript>("Camera Ascensore");
+        return GarageScene.Lift.GetComponent<LoginScript>();
     }
 
     /// <summary>The settings scene with its login open: settingsMenu, LoginSettings and Achievements on one object.</summary>

@@ -28,6 +28,15 @@ public class AccountTests : IDisposable
         return login;
     }
 
+    // A known player logs in again from settings, whose fields hold the saved account.
+    static void SettingsLogin(int money)
+    {
+        AccountScenes.Settings();
+        Pref().SetInt("my_money", money);
+        World.Tap("Send");
+        Assert.True(AccountScenes.Until(() => Host.Log.Contains("GA: GA_Login Logging:inApp")));
+    }
+
     [Fact]
     public void GarageLoginRegistersANewAccountAndLogsInAKnownOne()
     {
@@ -41,7 +50,7 @@ public class AccountTests : IDisposable
         GarageLogin(email, "secret");
         Assert.Equal(email, Pref().GetString("player_email"));
         Assert.Contains("GA: GA_Login Logging:inApp", Host.Log);
-        Assert.Empty(AccountScenes.Errors());
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]
@@ -80,7 +89,7 @@ public class AccountTests : IDisposable
         World.Tap(close);
         Assert.False(login.enabled);
         Assert.Equal("", Pref().GetString("player_email"));
-        Assert.Empty(AccountScenes.Errors());
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]
@@ -101,13 +110,8 @@ public class AccountTests : IDisposable
         Assert.True(AccountScenes.Until(() => Pref().GetString("player_email") == email));
         Assert.False(login.enabled);
 
-        Host.LoadScene("settings");                       // next visit: the fields hold the saved account
-        login = World.Get<LoginSettings>("Settings");
         int money = 9000001;                              // more than any other account of the run
-        Pref().SetInt("my_money", money);
-        Host.Step();
-        World.Tap("Send");                                // logs in: the prefs go to the server
-        Assert.True(AccountScenes.Until(() => Host.Log.Contains("GA: GA_Login Logging:inApp")));
+        SettingsLogin(money);                             // next visit logs in: the prefs go to the server
 
         World.Tap("Username");
         AccountScenes.Type(0, "racer");
@@ -117,7 +121,7 @@ public class AccountTests : IDisposable
         pref.StartCoroutine(pref.GCLeaderboard());
         Assert.True(AccountScenes.Until(() => pref.leaderboardText != ""));
         Assert.StartsWith("1 - racer: " + money + "\n", pref.leaderboardText);
-        Assert.Empty(AccountScenes.Errors());
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]
@@ -126,13 +130,8 @@ public class AccountTests : IDisposable
         string email = AccountScenes.NewEmail();
         GarageLogin(email, "secret");                     // device A registers
         string deviceA = Application.persistentDataPath;
-        Pref().SetInt("my_money", 777);
         Pref().SetString("Coppe", "31");
-        Host.LoadScene("garege_ascensore");               // and logs in: every pref goes up, encrypted
-        Host.Step();
-        var login = World.Get<LoginScript>("Camera Ascensore");
-        SendLogin(email, "secret");
-        Assert.True(AccountScenes.Until(() => !login.enabled));
+        SettingsLogin(777);                               // and logs in again: every pref goes up, encrypted
         Assert.Equal(777, Pref().GetInt("my_money"));
 
         GarageLogin(email, "secret");                     // device B, first install: takes the account's prefs
@@ -142,12 +141,9 @@ public class AccountTests : IDisposable
 
         Application.persistentDataPath = deviceA;         // device A again: its own prefs stay
         Host.Reset();
-        AccountScenes.Garage();
-        Pref().SetInt("my_money", 5);
-        SendLogin(email, "secret");
-        Assert.True(AccountScenes.Until(() => !World.Get<LoginScript>("Camera Ascensore").enabled));
+        SettingsLogin(5);
         Assert.Equal(5, Pref().GetInt("my_money"));
-        Assert.Empty(AccountScenes.Errors());
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]
@@ -171,7 +167,7 @@ public class AccountTests : IDisposable
         Assert.Equal(1, pref.chi);
         Assert.Equal(100, pref.quanto);
         Assert.True(pref.tutti);
-        Assert.Empty(AccountScenes.Errors());
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]
@@ -179,8 +175,7 @@ public class AccountTests : IDisposable
     {
         string email = AccountScenes.NewEmail();
         GarageLogin(email, "secret");
-        Assert.Empty(AccountScenes.Errors());
-        Host.Errors.Clear();
+        Assert.Empty(Host.Errors);
         Host.Scene("NetworkRoom", () =>
         {
             World.Obj("Load", typeof(SchermataRotella));
@@ -204,6 +199,6 @@ public class AccountTests : IDisposable
         pref.StartCoroutine(pref.MultiplayerFromDB());
         Assert.True(AccountScenes.Until(() => pref.mpstatus != ""));
         Assert.Equal("wrong password", pref.mpstatus);
-        Assert.Empty(AccountScenes.Errors());
+        Assert.Empty(Host.Errors);
     }
 }
