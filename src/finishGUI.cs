@@ -483,6 +483,8 @@ public class finishGUI : MonoBehaviour
                                 "Faccinep Race of Clones iOS and Android game",
                                 "http://www.gamepublisher.example/images/faccinep.png"
                             );
+                            gameControllerScript.ControlloCondivisioni(0);
+                            facebookOff = true;
                         }
                     }
                     else if (hit.transform.name == "Everyplay")

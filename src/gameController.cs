@@ -342,7 +342,7 @@ public class gameController : MonoBehaviour
         achievementsCondivisioni[3] = prefScript.GetBool("rolling_and_action");
         achievementsCondivisioni[4] = prefScript.GetBool("paparazzi");
         achievementsCondivisioni[5] = prefScript.GetBool("roctuber");
-        numeroCondivisioni[0] = prefScript.GetInt("punteggi_condivisi");
+        numeroCondivisioni[0] = prefScript.GetInt("condivisioni_fb");
         numeroCondivisioni[1] = prefScript.GetInt("condivisioni_replay");
 
         partiteMultiGiocate = prefScript.GetInt("partite_giocate_multiplayer");

@@ -19,7 +19,7 @@ public class FinishTests
     [Fact]
     public void TheFinishScreenShowsThePlacesStarsAndWinnings()
     {
-        var gc = Finish();
+        var gc = Finish(p => p.SetInt("condivisioni_fb", 9));  // shared nine results before
         var rows = Enumerable.Range(1, 5).Select(i => Text("WindowLeft/" + i + "/name")).ToArray();
         var times = Enumerable.Range(1, 5).Select(i => Text("WindowLeft/" + i + "/time").text).ToArray();
         Assert.Equal("guest", rows[0].text);
@@ -39,6 +39,10 @@ public class FinishTests
         Assert.Equal("Peace and Love", GameObject.Find("AchievementBox/AchievementText").guiText.text);
 
         RaceScene.Click("Facebook");
+        Assert.Equal(1, GameObject.Find("GUI Camera").GetComponent<FacebookKA>().PostsShared);
+        Assert.Equal(10, pref.GetInt("condivisioni_fb"));
+        Assert.True(pref.GetBool("you_know_what"));
+        RaceScene.Click("Facebook");                              // shared once only
         Assert.Equal(1, GameObject.Find("GUI Camera").GetComponent<FacebookKA>().PostsShared);
         RaceScene.Click("Everyplay");                             // the last lap's replay is shared: 200 coins
         Assert.Equal("1725", Text("TotMonete/TextMoney").text);
