@@ -33,6 +33,9 @@ static class RaceScene
         return World.Get<gameController>("zGameControl");
     }
 
+    /// <summary>Level 3: the race prefabs and the "0000_race" scene, for a race the lobby loads.</summary>
+    public static void Level3(int laps) { Prefabs(); Host.Scene("0000_race", () => Build(laps)); }
+
     static void Prefabs()
     {
         for (int i = 0; i < 3; i++)

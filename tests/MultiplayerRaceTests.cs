@@ -1,0 +1,109 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Job 24: a level-3 race, reached from the lobby, on the host's peer; the other players' cars,
+// RPCs and messages are delivered as their peers would send them.
+public class MultiplayerRaceTests
+{
+    static TextMesh Row(int i, string what) { return GameObject.Find("GUI Camera/SecondGUI/FinishBK/WindowLeft/" + i + "/" + what).GetComponent<TextMesh>(); }
+
+    /// <summary>The lobby with the race's cars and track, a room created, two players joined and the race loaded.</summary>
+    static NetworkManager Race()
+    {
+        World.Fresh();
+        NetworkScene.Resources();
+        RaceScene.Level3(1);
+        ((GameObject)Resources.Load("Tracks/Track_0000")).GetComponent<Track_Load>().bkgTex = NetworkScene.Tex("0");
+        NetworkScene.Lobby();
+        Host.Scene("prefs", () => World.GameControl());
+        Host.LoadScene("prefs");
+        var pref = World.Get<PrefController>("zGameControl");
+        pref.Blanker();
+        pref.SetInt("my_money", 500);
+        pref.SetString("user_name", "mario");
+        pref.SetString("car_0000_Wheels", "122");             // wheel 2 and gun 1 chosen
+        pref.SetString("car_0000_Bullets", "12");
+        SelezioneScript.selLivello = 3;
+        Host.LoadScene("NetworkRoom");
+        Host.Step(2);
+        int create = GUI.Controls.FindIndex(c => c.text == "Create");
+        World.Tap(GUI.Controls.Skip(create).First(c => c.kind == "Button"));
+        Host.Step();
+        Network.AddPeer(); Network.AddPeer();
+        Host.Step();
+        World.Tap(GUI.Controls.Single(c => c.kind == "Button" && c.rect.x == Screen.width * 0.9f));   // start
+        Assert.True(Host.StepUntil(() => Application.loadedLevelName == "0000_race", 400));
+        Host.Errors.Clear();                                  // the lobby's car has no race to drive in (job 23)
+        Host.Step();
+        return World.Get<NetworkManager>("GameManager");
+    }
+
+    /// <summary>Another player's car as its peer's Network.Instantiate and buffered RPCs bring it.</summary>
+    static GameObject Other(int car, string name)
+    {
+        var go = (GameObject)Network.Instantiate(Resources.Load("RacingCars/car_" + World.Id(car)), new Vector3(3 * car, 0, -8), Quaternion.identity, 0);
+        go.networkView.Deliver("SetUsername", name);
+        go.networkView.Deliver("NetGetWheels", 1);
+        go.networkView.Deliver("NetGetBullets", 0);
+        return go;
+    }
+
+    [Fact]
+    public void NetworkRaceSpawnsSyncsFiresExplodesAndTheFirstFinisherEndsItForTheOthers()
+    {
+        var nm = Race();
+        var gc = World.Get<gameController>("zGameControl");
+        Assert.Equal(3, gc.lvlScelto);
+        var mine = gc.currDriveScript;
+        Assert.Equal("car_0000", mine.name);
+        Assert.True(mine.mine);
+        Assert.Equal(new object[] { 2 }, Network.SentArgs[Network.Sent.LastIndexOf("NetGetWheels AllBuffered")]);
+        Assert.Equal(new object[] { 1 }, Network.SentArgs[Network.Sent.LastIndexOf("NetGetBullets AllBuffered")]);
+
+        var luigi = Other(1, "luigi");
+        var peach = Other(2, "peach");
+        Assert.Equal("luigi", luigi.GetComponent<AIkagnDrive>().nomeCar);
+        Assert.Contains(luigi.GetComponent<AIkagnDrive>(), gc.positions);
+
+        Host.Step(30);                                        // the others are still loading
+        Assert.False(nm.play);
+        nm.networkView.Deliver("PlayerGameLoaded");
+        nm.networkView.Deliver("PlayerGameLoaded");
+        Host.Step(4);
+        Assert.Contains("ReadyToPlay AllBuffered", Network.Sent);
+        Assert.True(nm.play);
+        Assert.True(Host.StepUntil(() => gc.start, 300));
+
+        mine.rigidbody.constraints = RigidbodyConstraints.FreezeAll;   // luigi's car right ahead of mine
+        mine.transform.position = new Vector3(10, 0, 12); luigi.transform.position = new Vector3(10, 0, 20);
+        var hp = luigi.GetComponent<health>();
+        RaceScene.Fire(true);                                 // fire: sent to every peer, shot here, luigi's car explodes
+        Assert.True(Host.StepUntil(() => hp.respawning, 90));
+        RaceScene.Fire(false);
+        Assert.Contains("NetFire AllBuffered", Network.Sent);
+        Assert.Contains("NetExplode AllBuffered", Network.Sent);
+        Assert.False(luigi.transform.Find("CarModel").gameObject.activeSelf);
+        Assert.Equal(1, gc.uccisioni);
+        peach.networkView.Deliver("NetFire");                 // peach fires on her peer
+        Assert.Single(peach.transform.Find("Weapons").audio.Played);
+
+        luigi.networkView.Deliver("NetSetPosition", "luigi", "0:40:0", "1", 40f, true);   // luigi finishes first
+        Assert.True(nm.startFinishTimer);
+        Host.Step(590);
+        Assert.False(mine.finished);
+        Host.Step(10);                                        // 20 seconds later the race ends for the others
+        Assert.Contains("EndRace AllBuffered", Network.Sent);
+        Assert.True(mine.finished);
+        Assert.Equal("luigi", Row(1, "name").text);
+        Assert.Equal("mario", Row(2, "name").text);
+        Assert.Equal("--:--:---0", Row(2, "time").text);
+        Assert.Equal(Color.yellow, Row(2, "name").color);
+        Assert.Equal("+50", GameObject.Find("GUI Camera/SecondGUI/FinishBK/MoneyGain/GainText").GetComponent<TextMesh>().text);
+        Host.Step(60);
+        Assert.NotNull(GameObject.Find("GUI Camera/SecondGUI/FinishBK/WindowRight/Back"));   // no countdown left: back
+        Assert.Null(GameObject.Find("GUI Camera/SecondGUI/FinishBK/WindowRight/Countdown"));
+        Assert.Equal(450, gc.prefScript.GetInt("my_money"));  // 500, less the room, plus the second prize of three
+        Assert.Empty(Host.Errors);
+    }
+}
