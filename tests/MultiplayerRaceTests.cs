@@ -4,12 +4,14 @@ using Xunit;
 
 // Job 24: a level-3 race, reached from the lobby, on the host's peer; the other players' cars,
 // RPCs and messages are delivered as their peers would send them.
-public class MultiplayerRaceTests
+public class MultiplayerRaceTests : System.IDisposable
 {
+    public void Dispose() { SelezioneScript.selLivello = 0; }   // as leaving multiplayer does; other tests read it
+
     static TextMesh Row(int i, string what) { return GameObject.Find("GUI Camera/SecondGUI/FinishBK/WindowLeft/" + i + "/" + what).GetComponent<TextMesh>(); }
 
-    /// <summary>The lobby with the race's cars and track, a room created, two players joined and the race loaded.</summary>
-    static NetworkManager Race()
+    /// <summary>The lobby with the race's cars and track (wheel 2 and gun 1 chosen).</summary>
+    static NetworkManager Lobby()
     {
         World.Fresh();
         NetworkScene.Resources();
@@ -22,21 +24,34 @@ public class MultiplayerRaceTests
         pref.Blanker();
         pref.SetInt("my_money", 500);
         pref.SetString("user_name", "mario");
-        pref.SetString("car_0000_Wheels", "122");             // wheel 2 and gun 1 chosen
+        pref.SetString("car_0000_Wheels", "122");
         pref.SetString("car_0000_Bullets", "12");
         SelezioneScript.selLivello = 3;
         Host.LoadScene("NetworkRoom");
         Host.Step(2);
-        int create = GUI.Controls.FindIndex(c => c.text == "Create");
-        World.Tap(GUI.Controls.Skip(create).First(c => c.kind == "Button"));
+        return World.Get<NetworkManager>("GameManager");
+    }
+
+    static void Tap(string label) { World.Tap(GUI.Controls.Skip(GUI.Controls.FindIndex(c => c.text == label)).First(c => c.kind == "Button")); }
+
+    static gameController Loaded()
+    {
+        Assert.True(Host.StepUntil(() => Application.loadedLevelName == "0000_race", 400));
+        Host.Errors.Clear();                                  // the lobby's car has no race to drive in (job 23)
+        Host.Step();
+        return World.Get<gameController>("zGameControl");
+    }
+
+    /// <summary>A room created in the lobby, two players joined and the race started.</summary>
+    static gameController Race()
+    {
+        Lobby();
+        Tap("Create");
         Host.Step();
         Network.AddPeer(); Network.AddPeer();
         Host.Step();
         World.Tap(GUI.Controls.Single(c => c.kind == "Button" && c.rect.x == Screen.width * 0.9f));   // start
-        Assert.True(Host.StepUntil(() => Application.loadedLevelName == "0000_race", 400));
-        Host.Errors.Clear();                                  // the lobby's car has no race to drive in (job 23)
-        Host.Step();
-        return World.Get<NetworkManager>("GameManager");
+        return Loaded();
     }
 
     /// <summary>Another player's car as its peer's Network.Instantiate and buffered RPCs bring it.</summary>
@@ -52,8 +67,8 @@ public class MultiplayerRaceTests
     [Fact]
     public void NetworkRaceSpawnsSyncsFiresExplodesAndTheFirstFinisherEndsItForTheOthers()
     {
-        var nm = Race();
-        var gc = World.Get<gameController>("zGameControl");
+        var gc = Race();
+        var nm = World.Get<NetworkManager>("GameManager");
         Assert.Equal(3, gc.lvlScelto);
         var mine = gc.currDriveScript;
         Assert.Equal("car_0000", mine.name);
@@ -105,5 +120,48 @@ public class MultiplayerRaceTests
         Assert.Null(GameObject.Find("GUI Camera/SecondGUI/FinishBK/WindowRight/Countdown"));
         Assert.Equal(450, gc.prefScript.GetInt("my_money"));  // 500, less the room, plus the second prize of three
         Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void AJoinedPlayerWaitsForTheHostWinsAndSeesTheCountdownBeforeGoingBack()
+    {
+        var nm = Lobby();
+        MasterServer.AddHost(new HostData { gameType = "FaccineP", gameName = "luigi", comment = "luigi-l@x%race%0%1%bot%bot%bot%bot" });
+        Host.Step(40);
+        Tap("Play");                                          // quick play
+        Host.Step();
+        Assert.True(Network.isClient);
+        nm.networkView.Deliver("SendNumJoined", 1, 1);        // the host's answers: my place, the prizes, the race
+        nm.networkView.Deliver("UpdateArrayVincita", 1);
+        nm.networkView.Deliver("LoadLevel", "0000_race", 0);
+        var gc = Loaded();
+        var mine = gc.currDriveScript;
+        Assert.Equal(new Vector3(3, 0, -8), mine.transform.position);   // the second place on the grid
+        Assert.Contains("PlayerGameLoaded Server", Network.Sent);
+        Other(1, "luigi");
+        Host.Step(150);
+        Assert.False(gc.start);                               // no start before the host says so
+        nm.networkView.Deliver("ReadyToPlay");
+        Assert.True(Host.StepUntil(() => gc.start, 300));
+
+        foreach (var w in new[] { 4, 1, 2, 3, 4 }) { mine.transform.position = RaceScene.Way[w - 1]; Host.Step(2); }
+        Assert.True(mine.finished);                           // one lap: first, and the others' countdown starts
+        Assert.True(nm.startFinishTimer);
+        Assert.Equal("mario", Row(1, "name").text);
+        Assert.Equal("+250", GameObject.Find("GUI Camera/SecondGUI/FinishBK/MoneyGain/GainText").GetComponent<TextMesh>().text);
+        var right = "GUI Camera/SecondGUI/FinishBK/WindowRight/";
+        Assert.Equal("20", GameObject.Find(right + "Countdown").guiText.text);
+        Assert.Null(GameObject.Find(right + "Back"));
+        Host.Step(600);
+        Assert.Contains("EndRace AllBuffered", Network.Sent);
+        Assert.Equal(1, Network.Sent.Count(x => x == "NetSetPosition AllBuffered"));   // not ended twice
+        Assert.Equal(700, gc.prefScript.GetInt("my_money"));  // 500, less joining, plus the first prize of two
+        Assert.Equal(1, gc.prefScript.GetInt("vittorie_multiplayer"));
+        Assert.True(gc.prefScript.GetBool("gangsta_party"));
+        Assert.Empty(Host.Errors);
+        RaceScene.Click("Back");                              // back to the lobby (a scene not built here)
+        Host.Step(3);
+        Assert.Equal("_Loader", Host.LoadRequests.Last());
+        Assert.False(Network.isClient);
     }
 }
