@@ -7,7 +7,7 @@ using Xunit;
 public class AccountTests : IDisposable
 {
     public AccountTests() { World.Fresh(); Environment.SetEnvironmentVariable("KART_SERVER", AccountScenes.Server); }
-    public void Dispose() { Environment.SetEnvironmentVariable("KART_SERVER", null); }
+    public void Dispose() { Environment.SetEnvironmentVariable("KART_SERVER", World.Closed); }
 
     static PrefController Pref(string holder = "zGameControl") { return World.Get<PrefController>(holder); }
 

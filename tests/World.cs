@@ -11,11 +11,15 @@ using Xunit;
 
 static class World
 {
+    public const string Closed = "http://127.0.0.1:1";
+
     /// <summary>Empties the world and points the prefs at a new empty folder.</summary>
     public static string Fresh()
     {
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "kart-tests", Guid.NewGuid().ToString("N"));
         Host.Reset();
+        // No test asks a host off this machine: with no server started, the game's requests meet a closed loopback port.
+        if (Environment.GetEnvironmentVariable("KART_SERVER") == null) Environment.SetEnvironmentVariable("KART_SERVER", Closed);
         // A new app: the game's static values start again too.
         SelezioneScript.selLivello = SelezioneScript.multiPlayerPos = SelezioneScript.adsTimer = 0;
         typeof(JoystickC).GetField("enumeratedJoysticks", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
