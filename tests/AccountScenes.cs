@@ -45,7 +45,7 @@ static class AccountScenes
         {
             if (condition()) return true;
             Host.Step();
-            Thread.Sleep(5);
+            Thread.Sleep(15);
         }
         return condition();
     }
