@@ -32,6 +32,10 @@ public class FinishTests
         Assert.All(new[] { 1, 2, 3 }, i => Assert.Same(GameObject.Find("GUI Camera").GetComponent<finishGUI>().stellaPiena,
             GameObject.Find("GUI Camera/SecondGUI/FinishBK/Stelle/Stella" + i).GetComponent<SpriteRenderer>().sprite));
         Assert.Equal("1525", Text("TotMonete/TextMoney").text);
+        var cam = GameObject.Find("Main Camera");                // the camera has moved to the finish view in front of the car
+        var car = gc.currDriveScript.transform;
+        Assert.True(Vector3.Distance(car.position + car.forward * 1.25f + car.up * 0.5f, cam.transform.position) < 0.01f);
+        Assert.Equal(0.01f, cam.camera.nearClipPlane);
         var pref = gc.prefScript;
         Assert.Equal(1525, pref.GetInt("my_money"));
         Assert.Equal("30", pref.GetString("Coppe"));
