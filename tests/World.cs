@@ -79,12 +79,7 @@ static class World
     public static string[] Texts() { return GUI.Controls.Select(c => c.text).Where(t => !string.IsNullOrEmpty(t)).ToArray(); }
 
     /// <summary>Taps the first control drawn last frame whose text is the given one, and runs a frame.</summary>
-    public static void Tap(string text)
-    {
-        var c = GUI.Controls.First(x => x.text == text);
-        GUI.QueueTap(c.rect.center.x, c.rect.center.y);
-        Host.Step();
-    }
+    public static void Tap(string text) { Tap(GUI.Controls.First(x => x.text == text)); }
 
     public static void Tap(GUIControl c)
     {

@@ -56,12 +56,13 @@ namespace UnityEngine
         }
         public static bool HasProLicense() { return false; }
         public static void LoadLevel(string name) { Host.RequestLoad(name); }
-        public static void LoadLevel(int index) { Host.RequestLoad(Host.Levels.Count > index && index >= 0 ? Host.Levels[index] : index.ToString()); }
+        public static void LoadLevel(int index) { Host.RequestLoad(LevelName(index)); }
+        static string LevelName(int index) { return Host.Levels.Count > index && index >= 0 ? Host.Levels[index] : index.ToString(); }
         public static AsyncOperation LoadLevelAsync(string name) { var op = new AsyncOperation(); Host.RequestLoad(name, op); return op; }
         public static AsyncOperation LoadLevelAsync(int index)
         {
             var op = new AsyncOperation();
-            Host.RequestLoad(Host.Levels.Count > index && index >= 0 ? Host.Levels[index] : index.ToString(), op);
+            Host.RequestLoad(LevelName(index), op);
             return op;
         }
         public static void OpenURL(string url) { OpenedURLs.Add(url); Debug.Log("OpenURL " + url); }

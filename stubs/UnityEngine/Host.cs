@@ -28,7 +28,6 @@ namespace UnityEngine
         public static bool Echo;
         /// <summary>Scene names the game asked to load, in order.</summary>
         public static readonly List<string> LoadRequests = new List<string>();
-        public static int frameCount;
 
         /// <summary>Empties the world: objects, scenes, resources, time, input, network, prefs cache.</summary>
         public static void Reset()
@@ -36,7 +35,7 @@ namespace UnityEngine
             foreach (var g in objects.ToArray()) { g.destroyed = true; foreach (var c in g.components) c.destroyed = true; }
             objects.Clear(); destroyQueue.Clear(); builders.Clear(); resources.Clear(); Levels.Clear();
             Log.Clear(); Errors.Clear(); LoadRequests.Clear();
-            building = prefab = 0; pendingLevel = null; pendingOp = null; frameCount = 0;
+            building = prefab = 0; pendingLevel = null; pendingOp = null;
             Time.Reset(); Application.Reset(); Input.Reset(); GUI.Reset(); Random.InitState(1);
             Physics.Reset(); Network.Reset(); Screen.width = 1024; Screen.height = 768;
             QualitySettings.currentLevel = QualityLevel.Good; Handheld.Movies.Clear();
@@ -76,7 +75,7 @@ namespace UnityEngine
             try { Action b; if (builders.TryGetValue(name, out b)) b(); }
             finally { building--; }
             AwakePending();
-            foreach (var mb in Behaviours()) if (mb.awoken) Send(mb, "OnLevelWasLoaded", Application.loadedLevel);
+            SendAll("OnLevelWasLoaded", Application.loadedLevel);
         }
 
         internal static void RequestLoad(string name, AsyncOperation op = null)
@@ -100,25 +99,24 @@ namespace UnityEngine
 
         static void Frame(float dt)
         {
-            frameCount++;
             Time.Advance(dt);
             Input.BeginFrame();
             foreach (var mb in Behaviours())
                 if (mb.awoken && !mb.started && mb.enabled && Alive(mb)) { mb.started = true; Send(mb, "Start"); }
             if (Time.deltaTime > 0f)
             {
-                foreach (var mb in Behaviours()) if (mb.started && mb.enabled && Alive(mb)) Send(mb, "FixedUpdate");
+                Tick("FixedUpdate");
                 Physics.Step(Time.deltaTime);
                 RunRoutines(typeof(WaitForFixedUpdate));
             }
             Physics.MouseEvents();
-            foreach (var mb in Behaviours()) if (mb.started && mb.enabled && Alive(mb)) Send(mb, "Update");
+            Tick("Update");
             RunInvokes();
             RunRoutines(null);
-            foreach (var mb in Behaviours()) if (mb.started && mb.enabled && Alive(mb)) Send(mb, "LateUpdate");
+            Tick("LateUpdate");
             Camera.PreCull();
             GUI.BeginFrame();
-            foreach (var mb in Behaviours()) if (mb.started && mb.enabled && Alive(mb)) Send(mb, "OnGUI");
+            Tick("OnGUI");
             GUI.EndFrame();
             RunRoutines(typeof(WaitForEndOfFrame));
             Network.Pump();
@@ -135,6 +133,18 @@ namespace UnityEngine
                 LoadScene(level);
                 if (op != null) op.done = true;
             }
+        }
+
+        /// <summary>A per-frame message, to the started and enabled scripts of active objects.</summary>
+        static void Tick(string name)
+        {
+            foreach (var mb in Behaviours()) if (mb.started && mb.enabled && Alive(mb)) Send(mb, name);
+        }
+
+        /// <summary>A message to every awoken script in the scene (level loaded, pause, quit, network events).</summary>
+        internal static void SendAll(string name, object arg = null)
+        {
+            foreach (var mb in Behaviours().ToArray()) if (mb.awoken) Send(mb, name, arg);
         }
 
         static bool Alive(Component c) { return !c.destroyed && c.go != null && !c.go.destroyed && c.go.inScene && c.go.activeInHierarchy; }
@@ -218,7 +228,7 @@ namespace UnityEngine
                     else if (mb.awoken)
                     {
                         if (mb.enabled) Send(mb, "OnDisable");
-                        foreach (var r in mb.routines) r.done = true;
+                        mb.StopAllCoroutines();
                     }
                 }
             }
@@ -298,7 +308,7 @@ namespace UnityEngine
                     object w = c.waiting;
                     bool ready;
                     if (phase != null) ready = w != null && w.GetType() == phase;
-                    else if (w == null || w is WaitForFixedUpdate) ready = phase == null && w == null;
+                    else if (w == null || w is WaitForFixedUpdate) ready = w == null;
                     else if (w is float) ready = Time.time >= (float)w - 1e-5f;
                     else if (w is WWW) ready = ((WWW)w).isDone;
                     else if (w is AsyncOperation) ready = ((AsyncOperation)w).isDone;
@@ -350,20 +360,20 @@ namespace UnityEngine
             {
                 if (mb.enabled && c.go.activeInHierarchy) Send(mb, "OnDisable");
                 Send(mb, "OnDestroy");
-                foreach (var r in mb.routines) r.done = true;
+                mb.StopAllCoroutines();
             }
             c.destroyed = true;
         }
 
         internal static void Quit()
         {
-            foreach (var mb in Behaviours().ToArray()) if (mb.awoken) Send(mb, "OnApplicationQuit");
+            SendAll("OnApplicationQuit");
         }
 
         /// <summary>Sends OnApplicationPause(paused) to every script, as the player does.</summary>
         public static void Pause(bool paused)
         {
-            foreach (var mb in Behaviours().ToArray()) if (mb.awoken) Send(mb, "OnApplicationPause", paused);
+            SendAll("OnApplicationPause", paused);
         }
 
         // ---- Instantiate ----

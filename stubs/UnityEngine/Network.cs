@@ -130,7 +130,7 @@ namespace UnityEngine
         internal static void Later(Action a) { messages.Add(a); }
         static void Broadcast(string message, object arg = null)
         {
-            messages.Add(() => { foreach (var mb in Host.Behaviours().ToArray()) if (mb.awoken) Host.Send(mb, message, arg); });
+            messages.Add(() => Host.SendAll(message, arg));
         }
 
         public static NetworkPlayer player { get { return new NetworkPlayer { index = isServer ? 0 : 1 }; } }
@@ -204,7 +204,7 @@ namespace UnityEngine
         internal static void Reset() { registered.Clear(); received = new HostData[0]; mine = null; }
         static void Tell(MasterServerEvent e)
         {
-            Network.Later(() => { foreach (var mb in Host.Behaviours().ToArray()) if (mb.awoken) Host.Send(mb, "OnMasterServerEvent", e); });
+            Network.Later(() => Host.SendAll("OnMasterServerEvent", e));
         }
         public static void RegisterHost(string gameType, string gameName, string comment = "")
         {
