@@ -189,9 +189,11 @@ public class GarageTests
         Host.Step(60);
         Assert.True(G.Drawn("2/12") && G.Button(G.Skin.customStyles[3]) != null);
 
-        Assert.Equal("stat1", Tv(1));                       // the TV turns to the stats after 3 s
+        Key("right"); Host.Step(60);
+        Assert.Equal("stat2", Tv(2));                       // the TV turns to the shown car's stats after 3 s
         G.Press(16);
-        Assert.Equal("logo1", Tv(1));
+        Assert.Equal("logo2", Tv(2));
+        Key("left");
         var r = G.Gui.textureButton[2].pixelInset;          // the easter egg
         for (int i = 0; i < 21; i++) { GUI.QueueTap(r.center.x, r.center.y); Host.Step(); }
         Assert.True(pref.GetBool("bazinga"));

@@ -119,12 +119,13 @@ namespace UnityEngine
         {
             string folder = path.Trim('/');
             var found = Host.resources.Where(r => type.IsInstanceOfType(r.Value) &&
-                    (folder.Length == 0 || r.Key.StartsWith(folder + "/", StringComparison.OrdinalIgnoreCase)))
-                .Select(r => r.Value).ToList();
+                    (folder.Length == 0 || r.Key.StartsWith(folder + "/", StringComparison.OrdinalIgnoreCase))).ToList();
             string dir = Path.Combine(Folder, folder);
             if (type.IsAssignableFrom(typeof(TextAsset)) && Directory.Exists(dir))
-                found.AddRange(Directory.GetFiles(dir, "*", SearchOption.AllDirectories).Select(Text));
-            return found.OrderBy(o => o.name, StringComparer.Ordinal).ToArray();
+                found.AddRange(Directory.GetFiles(dir, "*", SearchOption.AllDirectories)
+                    .Select(f => new KeyValuePair<string, Object>(f.Substring(Folder.Length + 1), Text(f))));
+            // As Unity, a folder's assets come in the order of their file names (their paths).
+            return found.OrderBy(r => r.Key, StringComparer.Ordinal).Select(r => r.Value).ToArray();
         }
 
         static TextAsset Text(string file)
