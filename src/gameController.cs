@@ -482,6 +482,7 @@ public class gameController : MonoBehaviour
     public void FineCorsaPref (int pos) {
         MoveJoystick.enabled = false;
         prefScript.SetInt("numero_morti",morti,true);
+        prefScript.SetInt("numero_uccisioni",uccisioni,true);
         if ( pos == 1 ) {
             vittorieConsecutive +=1 ;
             prefScript.SetInt("primo_di_fila" , vittorieConsecutive, true);
@@ -555,6 +556,7 @@ public class gameController : MonoBehaviour
             achievementsScript.NewAchievement("miss_me_if_you_can");
         }
         ControlloSoldi(monetePG);
+        prefScript.SetInt("monete_guadagnate",soldiGuadagnati,false);
         prefScript.SetInt("my_money",monetePG + prefScript.GetInt("my_money"),false);
     }
 

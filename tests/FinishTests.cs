@@ -38,6 +38,7 @@ public class FinishTests
         Assert.Equal(0.01f, cam.camera.nearClipPlane);
         var pref = gc.prefScript;
         Assert.Equal(1525, pref.GetInt("my_money"));
+        Assert.Equal(525, pref.GetInt("monete_guadagnate"));     // the race's earnings count for the money achievements
         Assert.Equal("30", pref.GetString("Coppe"));
         Assert.True(pref.GetBool("peace_and_love"));             // won without firing a shot
         Assert.Equal("Peace and Love", GameObject.Find("AchievementBox/AchievementText").guiText.text);
