@@ -9,6 +9,7 @@ public class GUIcamera : MonoBehaviour {
 	public AIkagnDrive aiScript;
 	public AudioClip audioGame;
 	public Texture fireTexture, pauseTexture;
+	public GUIStyle wrongWayStyle;
 	public bool musicSet, soundSet;
 	public bool neverFire = true;
 
@@ -57,7 +58,7 @@ public class GUIcamera : MonoBehaviour {
 		if (playerCar == null)
 			return;
 		if (contromano)
-			GUI.Label(new Rect(0, Screen.height / 4, Screen.width, Screen.height / 8), langScript.Translate("wrong_way"), GUI.skin.customStyles[0]);
+			GUI.Label(new Rect(0, Screen.height / 4, Screen.width, Screen.height / 8), langScript.Translate("wrong_way"), wrongWayStyle);
 		if (!gameControllerScript.start)
 			return;
 		GUI.DrawTexture(fireRect, fireTexture);

@@ -46,7 +46,7 @@ static class RaceScene
                 var info = Add<bulletInfo>(g);
                 info.damage = 2; info.rateOfFire = 5; info.heatTime = 2; info.bulletSpeed = 10; info.sciopo = new AudioClip(); info.pitch = 1;
                 var s = Trigger(C(g, "Shooot", typeof(bullet), typeof(Rigidbody)), Vector3.zero, new Vector3(0.5f, 0.5f, 2));
-                s.rigidbody.useGravity = false; s.rigidbody.mass = 2;
+                s.rigidbody.useGravity = false; s.rigidbody.mass = 2; s.layer = Bullets;
                 C(s, "BulletTrace");
             }));
         Host.Resource("Rockets/0000", Host.Prefab("0000"));
@@ -79,7 +79,7 @@ static class RaceScene
             C(C(g, "Pilots"), "pilot", typeof(Animation));
             C(g, "CarModel", typeof(SwiftShadow), typeof(AudioSource));
             var weapons = Trigger(C(g, "Weapons", typeof(AIshoot), typeof(AudioSource)), new Vector3(0, 0, 9), new Vector3(4, 2, 10));
-            weapons.collider.enabled = false;
+            weapons.collider.enabled = false; weapons.layer = Weapons;
             weapons.GetComponent<AIshoot>().death = new AudioClip();
             var smoke = C(g, "Smoke");
             for (int i = 0; i < 5; i++) C(smoke, "s" + i);
@@ -91,7 +91,7 @@ static class RaceScene
             for (int i = 0; i < 4; i++)
             {
                 var w = cc.wheelsColliders[i] = Add<WheelCollider>(C(g, "wheel" + i));
-                w.transform.localPosition = new Vector3(i % 2 == 0 ? -1 : 1, 0, i < 2 ? 1 : -1);
+                w.transform.localPosition = new Vector3(i % 2 == 0 ? -1 : 1, -0.4f, i < 2 ? 1 : -1);
                 w.radius = 0.1f;
                 C(w.gameObject, "trail", typeof(TrailRenderer));
                 cc.wheelsModels[i] = C(models, "model" + i).transform;
@@ -109,8 +109,12 @@ static class RaceScene
         });
     }
 
+    // the layers of the project's physics settings: the cars' fire zones see neither bullets nor the ground
+    const int Bullets = 8, Weapons = 9, Ground = 10;
+
     static void Build(int laps)
     {
+        Physics.IgnoreLayerCollision(Bullets, Weapons); Physics.IgnoreLayerCollision(Ground, Weapons);
         var zg = World.GameControl();
         var load = GameObject.Find("Load");
         Add<GoogleAdsExample>(load);
@@ -125,6 +129,8 @@ static class RaceScene
         gc.otherPlayers = Enumerable.Range(1, 4).Select(i => (GameObject)Resources.Load("RacingCars/car_" + World.Id(i))).ToArray();
         gc.ExplosionEffects = new[] { Host.Prefab("Explosion", g => Add<ParticleSystem>(g)).transform };
 
+        var ground = World.Obj("Ground", typeof(BoxCollider));   // its top at y = -0.5, under the wheels
+        ground.layer = Ground; ground.transform.position = new Vector3(0, -1, 0); ground.transform.localScale = new Vector3(400, 1, 400);
         var starts = World.Obj("StartPositions");            // the player's car starts last, at (0, 0, -20)
         for (int i = 0; i < 5; i++) C(starts, "start" + i).transform.position = new Vector3(i == 4 ? 0 : i % 2 * 6 - 3, 0, i < 2 ? -8 : i < 4 ? -14 : -20);
         World.Obj("Coins");
@@ -139,7 +145,7 @@ static class RaceScene
 
         var gui = World.Obj("GUI Camera", typeof(Camera), typeof(AudioSource), typeof(GUIcamera), typeof(VideoRecording), typeof(FacebookKA), typeof(finishGUI));
         var hud = gui.GetComponent<GUIcamera>();
-        hud.fireTexture = new Texture2D(1, 1); hud.pauseTexture = new Texture2D(1, 1); hud.audioGame = new AudioClip();
+        hud.fireTexture = new Texture2D(1, 1); hud.pauseTexture = new Texture2D(1, 1); hud.audioGame = new AudioClip(); hud.wrongWayStyle = new GUIStyle();
         var fin = gui.GetComponent<finishGUI>();
         fin.stellaPiena = new Sprite(); fin.transparent = new Texture2D(1, 1);
         fin.back = Sprites(); fin.reload = Sprites(); fin.next = Sprites(); fin.facebook = Sprites(); fin.everyplay = Sprites();

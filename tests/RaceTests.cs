@@ -55,7 +55,7 @@ public class RaceTests
             me.transform.position = new Vector3(20, 0, 20); Host.Step();
         }
         Assert.Equal(0, me.lap);
-        Assert.Contains("WRONG WAY!", World.Texts());
+        Assert.Same(World.Get<GUIcamera>("GUI Camera").wrongWayStyle, GUI.Controls.First(c => c.text == "WRONG WAY!").style);
         Host.Step(65);
         Assert.DoesNotContain("WRONG WAY!", World.Texts());
         foreach (int w in new[] { 3, 4 }) { me.transform.position = RaceScene.Way[w - 1]; Host.Step(2); }
@@ -66,7 +66,7 @@ public class RaceTests
     [Fact]
     public void HeldFireOverheatsAndBulletsSmokeExplodeAndRespawnTheCarAhead()
     {
-        var gc = RaceScene.Load(prefs: p => p.SetInt("numero_uccisioni", 9));
+        var gc = RaceScene.Load(1, p => p.SetInt("numero_uccisioni", 9));
         Host.StepUntil(() => gc.start, 150);
         var me = gc.currDriveScript.gameObject; var target = gc.positions.First(p => !p.mine);
         target.enabled = false;
@@ -89,7 +89,6 @@ public class RaceTests
         Assert.True(Host.StepUntil(() => !gun.overHeat, 90));
         Assert.False(hp.respawning);
         Assert.Equal(100, hp.currentHp);
-        Assert.Equal(1.5f, target.transform.position.y);
         Assert.False(GameObject.Find("GUI Camera").GetComponent<GUIcamera>().neverFire);
 
         World.Tap(GUI.Controls.First(c => c.image == World.Get<GUIcamera>("GUI Camera").pauseTexture));
@@ -100,5 +99,26 @@ public class RaceTests
         Assert.Equal(0, Camera.main.audio.volume);
         World.Tap("Resume");
         Assert.Equal(1, Time.timeScale);
+
+        // the car put back 1.5 above the blast falls on the track and finishes; the kills are kept at the player's finish
+        foreach (var car in new[] { me, target.gameObject }) car.rigidbody.constraints = RigidbodyConstraints.None;
+        target.enabled = true;
+        Assert.True(Host.StepUntil(() => target.transform.position.y < 0.5f, 30));
+        Assert.True(Host.StepUntil(() => target.finished, 1500, 1f / 15));
+        Assert.True(RaceScene.Drive(me, () => gc.currDriveScript.finished));
+        Host.Step();
+        Assert.True(gc.prefScript.GetInt("numero_uccisioni") >= 10);   // computer cars' extra bullets take the prefab's owner: more may count
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void ComputerCarsShootThePlayerWhoseDeathsCount()
+    {
+        var gc = RaceScene.Load(prefs: p => p.SetInt("numero_morti", 9));
+        var me = gc.currDriveScript.gameObject; var cpu = gc.positions.First(p => !p.mine).transform;
+        var hp = me.GetComponent<health>();
+        Assert.True(Host.StepUntil(() => cpu.position.z > 8, 600));      // past the finish line, before way001
+        Assert.True(Host.StepUntil(() => { me.transform.position = cpu.position + cpu.forward * 8; return hp.respawning; }, 90));
+        Assert.True(gc.prefScript.GetBool("zombie"));              // the tenth death
     }
 }

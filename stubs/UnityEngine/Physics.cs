@@ -1,6 +1,8 @@
 // Stand-in for the Unity 4 engine (UnityEngine): plain physics, not a physics engine.
 // Rigidbodies integrate velocity and forces; wheel colliders push their body forward by
-// motorTorque; colliders are boxes (or spheres) for raycasts, trigger enter/exit and OnMouseDown.
+// motorTorque while they stand on ground (a body with no wheel on the ground falls); colliders are
+// boxes (or spheres) for raycasts, trigger enter/exit (a rigidbody on one side, layer pairs the
+// project ignores left out) and OnMouseDown.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -105,7 +107,8 @@ namespace UnityEngine
         public Vector3 center;
         public float radius = 0.5f, suspensionDistance = 0.1f, mass = 1f, motorTorque, brakeTorque, steerAngle, rpm;
         public WheelFrictionCurve forwardFriction, sidewaysFriction;
-        public bool isGrounded { get { return enabled; } }
+        internal bool grounded;
+        public bool isGrounded { get { return enabled && grounded; } }
         public bool GetGroundHit(out WheelHit hit)
         {
             hit = new WheelHit { point = transform.position - transform.up * radius, normal = transform.up, forwardDir = transform.forward, sidewaysDir = transform.right };
@@ -128,8 +131,21 @@ namespace UnityEngine
     {
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
         static readonly HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
+        static readonly HashSet<int> ignoredLayers = new HashSet<int>();
 
-        internal static void Reset() { touching.Clear(); gravity = new Vector3(0f, -9.81f, 0f); }
+        internal static void Reset() { touching.Clear(); ignoredLayers.Clear(); gravity = new Vector3(0f, -9.81f, 0f); }
+
+        /// <summary>The layer collision matrix of the project's physics settings.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            int pair = Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2);
+            if (ignore) ignoredLayers.Add(pair); else ignoredLayers.Remove(pair);
+        }
+        static bool Ignored(Collider a, Collider b)
+        {
+            int l1 = a.gameObject.layer, l2 = b.gameObject.layer;
+            return ignoredLayers.Contains(Math.Min(l1, l2) * 32 + Math.Max(l1, l2));
+        }
 
         static IEnumerable<Collider> Colliders()
         {
@@ -172,10 +188,13 @@ namespace UnityEngine
             {
                 if (b.isKinematic) { b.force = Vector3.zero; continue; }
                 var wheels = b.GetComponentsInChildren<WheelCollider>();
+                foreach (var w in wheels) w.grounded = OnGround(w, b);
+                bool standing = wheels.Any(w => w.isGrounded);
                 foreach (var w in wheels)
                     if (w.isGrounded && w.radius > 0f) b.force += b.transform.forward * (w.motorTorque / w.radius);
-                Vector3 acc = b.force / b.mass + (b.useGravity && wheels.Length == 0 ? gravity : Vector3.zero);
+                Vector3 acc = b.force / b.mass + (b.useGravity && !standing ? gravity : Vector3.zero);
                 b.velocity = (b.velocity + acc * dt) * Mathf.Clamp01(1f - b.drag * dt);
+                if (standing && b.velocity.y < 0f) b.velocity = new Vector3(b.velocity.x, 0f, b.velocity.z);
                 b.force = Vector3.zero;
                 var c = b.constraints;
                 b.velocity = new Vector3((c & RigidbodyConstraints.FreezePositionX) != 0 ? 0f : b.velocity.x, (c & RigidbodyConstraints.FreezePositionY) != 0 ? 0f : b.velocity.y, (c & RigidbodyConstraints.FreezePositionZ) != 0 ? 0f : b.velocity.z);
@@ -191,7 +210,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < all.Length; j++)
                 {
                     Collider a = all[i], c = all[j];
-                    if (!(a.isTrigger || c.isTrigger) || a.attachedRigidbody == c.attachedRigidbody && a.attachedRigidbody != null) continue;
+                    if (!(a.isTrigger || c.isTrigger) || a.attachedRigidbody == c.attachedRigidbody || Ignored(a, c)) continue;
                     if (a.bounds.Intersects(c.bounds)) now.Add(new KeyValuePair<Collider, Collider>(a, c));
                 }
             foreach (var p in now) if (!touching.Contains(p)) Notify(p, "OnTriggerEnter");
@@ -199,6 +218,15 @@ namespace UnityEngine
                 if (!now.Contains(p)) { if (p.Key != null && p.Value != null) Notify(p, "OnTriggerExit"); }
             touching.Clear();
             touching.UnionWith(now);
+        }
+
+        /// <summary>Ground under a wheel: a solid collider of another body within its radius and suspension.</summary>
+        static bool OnGround(WheelCollider w, Rigidbody body)
+        {
+            var ray = new Ray(w.transform.position, -w.transform.up);
+            RaycastHit h;
+            return Colliders().Any(c => !c.isTrigger && !(c is WheelCollider) && c.attachedRigidbody != body && !Ignored(c, w)
+                && c.Raycast(ray, out h, w.radius + w.suspensionDistance));
         }
 
         static void Notify(KeyValuePair<Collider, Collider> p, string message)
