@@ -17,6 +17,7 @@
 //   /web/usergame/info      game,name,email,password,udid[,last_update] -> {"status":"ok","last_update":"UNIX","time_now":"UNIX",
 //                           "notifications":{"type":"0","id":"0","value":"0"}} or {"status":"error","msg":...,"error":...}
 //   /web/game/info          game -> {"version":"1.1","notifications":[{"id","title","text","type","item_cat","items","value","from","to"},...]}
+//                           read at each request from InfoFile, game-info.json beside the exe (its fields: see the README)
 //   anything else           -> 404
 using System;
 using System.Collections.Generic;
@@ -26,12 +27,14 @@ using System.Net;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
+using SimpleJSON;
 
 public static class Program {
     // PrefController.EncryptString's parameters: Rijndael, 256-bit block, ECB, PKCS7, UTF-8 text, base64.
     const string Key = "KEY_PLACEHOLDER_0123456789ABCDEF";
     const string IV = "IV_PLACEHOLDER_0123456789ABCDEFG";
-    const string Version = "1.1"; // the game's own "Versione": equal means no "update needed" message
+    /// <summary>The version and notifications /web/game/info serves; tests may point it at a file of their own.</summary>
+    public static string InfoFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "game-info.json");
 
     class Account {
         public string Name, Email, Password, Udid, Social = "inApp";
@@ -167,13 +170,10 @@ public static class Program {
             }
 
             case "/web/game/info": {
-                string from = DateTime.UtcNow.AddDays(-1).ToString("yyyy-MM-dd"), to = DateTime.UtcNow.AddDays(30).ToString("yyyy-MM-dd");
-                note = "version " + Version + ", 2 notifications";
-                // type 1: sale, item_cat 3 = bullets and wheels (0 cars, 1 bullets, 2 wheels), items "0,1" (or "A" for all), value = % off.
-                // type 2: link, value = URL opened on tap (no '_' in it: the game splits on '_').
-                return "{\"version\":" + Q(Version) + ",\"notifications\":["
-                     + Note("1", "SALE@30% OFF", "30% off the first bullets and wheels!", "1", "3", "0,1", "30", from, to) + ","
-                     + Note("2", "NEWS@New tracks", "Tap to read the news", "2", "0", "0", "http://www.racing.example/news", from, to) + "]}";
+                JSONNode info = JSON.Parse(File.ReadAllText(InfoFile)), notes = info["notifications"];
+                note = "version " + info["version"].Value + ", " + notes.Count + " notifications";
+                return "{\"version\":" + Q(info["version"]) + ",\"notifications\":["
+                     + string.Join(",", Enumerable.Range(0, notes.Count).Select(i => Note(notes[i]))) + "]}";
             }
 
             default:
@@ -258,9 +258,8 @@ public static class Program {
         return "[" + string.Join(",", d.Select(kv => "[" + Q(kv.Key) + "," + Q(kv.Value) + "]")) + "]";
     }
 
-    static string Note(string id, string title, string text, string type, string cat, string items, string value, string from, string to) {
-        return "{\"id\":" + Q(id) + ",\"title\":" + Q(title) + ",\"text\":" + Q(text) + ",\"type\":" + Q(type) + ",\"item_cat\":" + Q(cat)
-             + ",\"items\":" + Q(items) + ",\"value\":" + Q(value) + ",\"from\":" + Q(from) + ",\"to\":" + Q(to) + "}";
+    static string Note(JSONNode n) {
+        return "{" + string.Join(",", new[] { "id", "title", "text", "type", "item_cat", "items", "value", "from", "to" }.Select(k => Q(k) + ":" + Q(n[k]))) + "}";
     }
 
     // A JSON string literal.
