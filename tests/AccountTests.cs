@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -163,7 +164,18 @@ public class AccountTests : IDisposable
         Assert.False(pref.tutti);
         Assert.Equal("http://www.racing.example/news", pref.urlNotification);
 
-        pref.LocalNotifications("0_1_A_0_");              // type 0: every bullet free
+        string shipped = Program.InfoFile;                // news of the test's own: a newer version, type 0: every bullet free
+        Program.InfoFile = Path.GetTempFileName();
+        File.WriteAllText(Program.InfoFile, @"{""version"":""1.2"",""notifications"":[{""title"":""FREE"",""type"":""0"",""item_cat"":""1"",""items"":""A"",""value"":""0""}]}");
+        try
+        {
+            World.Fresh();
+            AccountScenes.Garage();
+            pref = Pref();
+            Assert.True(AccountScenes.Until(() => pref.numLocNot > 0));
+        }
+        finally { Program.InfoFile = shipped; }
+        Assert.Equal("1.2", pref.serverVersion);
         Assert.Equal(1, pref.chi);
         Assert.Equal(100, pref.quanto);
         Assert.True(pref.tutti);
