@@ -80,7 +80,7 @@ public class SettingsTests
         Press("custom5");                           // exit
         Assert.False(menu.enabled);
         Assert.Equal(0, SelezioneScript.selLivello);
-        Assert.True(Host.StepUntil(() => Application.loadedLevelName == "garege_ascensore", 30));
+        Assert.True(Host.StepUntil(() => Application.loadedLevelName == "garege_ascensore", 200));   // after the loading screen's 5 s
         Assert.Empty(Host.Errors);
 
         Host.Reset();                               // what was saved outlives a restart
@@ -160,7 +160,7 @@ public class SettingsTests
         Load(level: 3);
         Assert.NotNull(Shown(Lang.Translate("career_complete")));
         Press("custom5");
-        Assert.True(Host.StepUntil(() => Application.loadedLevelName == "garege_ascensore", 30));
+        Assert.True(Host.StepUntil(() => Application.loadedLevelName == "garege_ascensore", 200));
     }
 
     [Fact]

@@ -54,7 +54,7 @@ namespace UnityEngine
             if (persistentDataPath == null)
                 persistentDataPath = Path.Combine(Path.GetTempPath(), "kart-" + System.Diagnostics.Process.GetCurrentProcess().Id);
         }
-        public static bool HasProLicense() { return false; }
+        public static bool HasProLicense() { return true; }   // the Unity 4 Pro player the game was built for
         public static void LoadLevel(string name) { Host.RequestLoad(name); }
         public static void LoadLevel(int index) { Host.RequestLoad(LevelName(index)); }
         static string LevelName(int index) { return Host.Levels.Count > index && index >= 0 ? Host.Levels[index] : index.ToString(); }

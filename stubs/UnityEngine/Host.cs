@@ -126,7 +126,8 @@ namespace UnityEngine
                 DestroyNow(d.Key);
             }
             objects.RemoveAll(g => g.destroyed);
-            if (pendingLevel != null)
+            // An async load is held while its operation does not allow activation, as in Unity.
+            if (pendingLevel != null && (pendingOp == null || pendingOp.allowSceneActivation))
             {
                 string level = pendingLevel; var op = pendingOp;
                 pendingLevel = null; pendingOp = null;
