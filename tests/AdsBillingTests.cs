@@ -21,17 +21,25 @@ public class AdsBillingTests
 
     // Job 2
     [Fact]
-    public void TheLoadingScreenShowsATipTwiceABannerAndFromTheThirdRaceAnInterstitialThenLoadsTheLevel()
+    public void EachLoadingScreenShowsATipTwiceAndABannerFor5sThenDestroysItAndFromTheThirdRaceAnInterstitialStopsTimeUntilClosed()
     {
         string dir = World.Fresh();
-        SelezioneScript.adsTimer = 0;
-        RaceScene("Track0"); RaceScene("Track0");
+        SelezioneScript.adsTimer = 1;
+        var screen = RaceScene("Track0");                    // the second race
         Assert.False(World.Get<GoogleAdsExample>("Load").interloaded);
-        var screen = RaceScene("Track0");                    // the third race loads an interstitial
-        Assert.True(World.Get<GoogleAdsExample>("Load").interloaded);
-
-        World.Get<PrefController>("zGameControl").SetInt("my_money", 777, false);
         screen.enabled = true;                               // the race ends: its caller shows the loading screen
+        screen.StartCoroutine(screen.LoadLevel("Track0"));
+        Host.Step(150);                                      // 5 s: the level waits behind the screen and its banner
+        Assert.True(screen != null && screen.enabled);
+        Assert.Single(GoogleMobileAd.Banners);
+        Assert.True(Host.StepUntil(() => screen == null));
+        Assert.Empty(GoogleMobileAd.Banners);                // destroyed before the level came in
+
+        screen = World.Get<LoadScreen>("Load");              // the third race loads an interstitial
+        Host.Step();
+        Assert.True(World.Get<GoogleAdsExample>("Load").interloaded);
+        World.Get<PrefController>("zGameControl").SetInt("my_money", 777, false);
+        screen.enabled = true;
         screen.StartCoroutine(screen.LoadLevel("chooseTrack"));
         Host.Step();
 
@@ -41,14 +49,19 @@ public class AdsBillingTests
         Assert.Contains(labels[0].text, tips);
         Assert.Equal(labels[0].text, labels[1].text);
         Assert.Contains(GUI.Controls, c => c.kind == "Texture" && screen.loadTexture.Contains(c.image));
-        Assert.Single(GoogleMobileAd.Banners);
         Assert.True(GoogleMobileAd.IsInterstitialOpen);
         Assert.Equal(0, SelezioneScript.adsTimer);
         Assert.Contains("my_money\t777", File.ReadAllText(Path.Combine(dir, "PlayerPrefs.txt")));
 
-        Host.StepUntil(() => Application.loadedLevelName == "chooseTrack");
-        Assert.Equal(new[] { "chooseTrack" }, Host.LoadRequests);
+        Host.Step(300);                                      // while the ad is open time stands still
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal("Track0", Application.loadedLevelName);
+        Assert.Single(GoogleMobileAd.Banners);               // the one of this screen only
+        GoogleMobileAd.CloseInterstitial();
         Assert.Equal(1f, Time.timeScale);
+        Assert.True(Host.StepUntil(() => Application.loadedLevelName == "chooseTrack"));
+        Assert.Equal(new[] { "Track0", "chooseTrack" }, Host.LoadRequests);
+        Assert.Empty(GoogleMobileAd.Banners);
     }
 
     [Fact]
@@ -89,6 +102,7 @@ public class AdsBillingTests
         Host.Step();
         Assert.True(ads.interloaded);
         ads.ShowInterstitial();
+        Host.Step();                                         // the device answers on a later frame
         Assert.Equal(0f, Time.timeScale);
         GoogleMobileAd.CloseInterstitial();
         Assert.Equal(1f, Time.timeScale);

@@ -3,9 +3,10 @@
 // hidden, destroyed). LoadInterstitialAd() fires "on_interstitial_ad_loaded" on the next frame, as
 // the network answers later (or "on_interstitial_ad_failed_loading" when the host set
 // GoogleMobileAd.TestNoFill);
-// ShowInterstitialAd() on a loaded ad fires "on_interstitial_ad_opened", and the ad stays open until
-// the host closes it with GoogleMobileAd.CloseInterstitial() ("on_interstitial_ad_closed"), as a user
-// closing it would. State resets with the world.
+// ShowInterstitialAd() on a loaded ad opens it and fires "on_interstitial_ad_opened" on the next
+// frame, as the device answers later; the ad stays open until the host closes it with
+// GoogleMobileAd.CloseInterstitial() ("on_interstitial_ad_closed"), as a user closing it would.
+// State resets with the world.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -74,9 +75,7 @@ public static class GoogleMobileAd
     {
         if (!S.interstitialReady || S.interstitialOpen) { Debug.Log("AdMob: no interstitial to show"); return; }
         S.interstitialReady = false;
-        S.interstitialOpen = true;
-        Debug.Log("AdMob: interstitial opened");
-        S.events.dispatch(INTERSTITIAL_AD_OPENED);
+        S.StartCoroutine(S.Open());
     }
 
     /// <summary>Host hook (not in the plugin): the user closes the open interstitial.</summary>
@@ -104,5 +103,13 @@ internal class GoogleMobileAdState : MonoBehaviour
         Debug.Log("AdMob: interstitial loaded");
         interstitialReady = true;
         events.dispatch(GoogleMobileAd.INTERSTITIAL_AD_LOADED);
+    }
+
+    public System.Collections.IEnumerator Open()
+    {
+        yield return null;
+        interstitialOpen = true;
+        Debug.Log("AdMob: interstitial opened");
+        events.dispatch(GoogleMobileAd.INTERSTITIAL_AD_OPENED);
     }
 }
