@@ -136,16 +136,9 @@ namespace UnityEngine
         internal static void Reset() { touching.Clear(); ignoredLayers.Clear(); gravity = new Vector3(0f, -9.81f, 0f); }
 
         /// <summary>The layer collision matrix of the project's physics settings.</summary>
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-        {
-            int pair = Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2);
-            if (ignore) ignoredLayers.Add(pair); else ignoredLayers.Remove(pair);
-        }
-        static bool Ignored(Collider a, Collider b)
-        {
-            int l1 = a.gameObject.layer, l2 = b.gameObject.layer;
-            return ignoredLayers.Contains(Math.Min(l1, l2) * 32 + Math.Max(l1, l2));
-        }
+        public static void IgnoreLayerCollision(int layer1, int layer2) { ignoredLayers.Add(Pair(layer1, layer2)); }
+        static int Pair(int layer1, int layer2) { return Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2); }
+        static bool Ignored(Collider a, Collider b) { return ignoredLayers.Contains(Pair(a.gameObject.layer, b.gameObject.layer)); }
 
         static IEnumerable<Collider> Colliders()
         {
