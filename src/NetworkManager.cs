@@ -595,7 +595,6 @@ public class NetworkManager : MonoBehaviour {
 		if(Application.loadedLevelName=="NetworkRoom" || Application.loadedLevelName=="_Loader"){
 			
 			IAPshop=GameObject.Find("Unibill").GetComponent<UM_BillingExample>();
-			IAPshop.enabled=false;
 			bestemmia=true;
 		}
 		//se sono nei livelli in singleplayer, uccidi il network manager

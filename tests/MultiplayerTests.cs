@@ -177,10 +177,15 @@ public class MultiplayerTests
         Host.Step();
         Assert.False(Network.isClient);
         Assert.Equal("Not enough coins! You need 30 more coins. Get more in the store!", Alert().text);
-        World.Tap(GUI.Controls.Last());                     // the alert's shop button
+        World.Tap(GUI.Controls.Last());                     // the alert's shop button: the products, over the lobby
         Host.Step();
-        Assert.DoesNotContain("Play", World.Texts());       // the shop is over the lobby
+        Assert.Contains("Vault of coins", World.Texts());
+        Assert.DoesNotContain("Play", World.Texts());
         Assert.Null(Alert());
+        var shop = World.Get<UM_BillingExample>("Unibill");
+        World.Tap(GUI.Controls.Single(c => c.kind == "Button" && c.style == shop.IAPSkin.customStyles[4]));   // close: the lobby again
+        Host.Step();
+        Assert.Contains("Play", World.Texts());
 
         NetworkScene.Enter(money: 500, bars: "1100000000");
         Room2();

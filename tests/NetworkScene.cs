@@ -85,8 +85,9 @@ static class NetworkScene
             }
             nm.costToPlay = 50; nm.costToJoin = 50; nm.costToCreate = 100; nm.costTacca = 30;
             nm.countDownSeconds = 30; nm.refreshHostTime = 1;
-            var shop = World.Obj("Unibill", typeof(UM_BillingExample)).GetComponent<UM_BillingExample>();
-            shop.IAPSkin = new GUISkin(); shop.caselle = new Texture[] { Tex("c") }; shop.background = Tex("bk");
+            var shop = World.Obj("Unibill", typeof(AudioSource), typeof(UM_BillingExample)).GetComponent<UM_BillingExample>();
+            shop.IAPSkin = new GUISkin(); shop.background = Tex("bk");
+            shop.caselle = new Texture[] { Tex("c"), Tex("c"), Tex("c"), Tex("c") }; shop.inappProds = new System.Collections.Generic.List<UM_BillingExample.InAppProds>();
             World.Obj("UnityAds", typeof(UnityAdsTest));
             var box = World.Obj("AchievementBox", typeof(achievementsGUI), typeof(AudioSource));
             World.Child(box, "AchievementLabel", typeof(GUITexture));
