@@ -57,7 +57,7 @@ public class MultiplayerRaceTests : System.IDisposable
     /// <summary>Another player's car as its peer's Network.Instantiate and buffered RPCs bring it.</summary>
     static GameObject Other(int car, string name)
     {
-        var go = (GameObject)Network.Instantiate(Resources.Load("RacingCars/car_" + World.Id(car)), new Vector3(3 * car, 0, -8), Quaternion.identity, 0);
+        var go = (GameObject)Network.InstantiateAs(Network.connections[car - 1], Resources.Load("RacingCars/car_" + World.Id(car)), new Vector3(3 * car, 0, -8), Quaternion.identity, 0);
         go.networkView.Deliver("SetUsername", name);
         go.networkView.Deliver("NetGetWheels", 1);
         go.networkView.Deliver("NetGetBullets", 0);
@@ -80,6 +80,7 @@ public class MultiplayerRaceTests : System.IDisposable
         var peach = Other(2, "peach");
         Assert.Equal("luigi", luigi.GetComponent<AIkagnDrive>().nomeCar);
         Assert.Contains(luigi.GetComponent<AIkagnDrive>(), gc.positions);
+        Assert.Same(mine.transform, Camera.main.GetComponent<cameraScript>().carPosition);    // the camera stays on my car
 
         Host.Step(30);                                        // the others are still loading
         Assert.False(nm.play);
@@ -93,11 +94,12 @@ public class MultiplayerRaceTests : System.IDisposable
         mine.rigidbody.constraints = RigidbodyConstraints.FreezeAll;   // luigi's car right ahead of mine
         mine.transform.position = new Vector3(10, 0, 12); luigi.transform.position = new Vector3(10, 0, 20);
         var hp = luigi.GetComponent<health>();
-        RaceScene.Fire(true);                                 // fire: sent to every peer, shot here, luigi's car explodes
-        Assert.True(Host.StepUntil(() => hp.respawning, 90));
+        RaceScene.Fire(true);                                 // fire: sent to every peer, shot here, until luigi's car is out of health
+        Assert.True(Host.StepUntil(() => hp.currentHp <= 0, 90));
         RaceScene.Fire(false);
         Assert.Contains("NetFire AllBuffered", Network.Sent);
-        Assert.Contains("NetExplode AllBuffered", Network.Sent);
+        Assert.DoesNotContain("NetExplode AllBuffered", Network.Sent);   // luigi's car is his: his peer explodes it
+        luigi.networkView.Deliver("NetExplode");
         Assert.False(luigi.transform.Find("CarModel").gameObject.activeSelf);
         Assert.Equal(1, gc.uccisioni);
         peach.networkView.Deliver("NetFire");                 // peach fires on her peer

@@ -2,7 +2,8 @@
 // one peer. RPCs run the [RPC] method on the view's object for All/AllBuffered, and for Server
 // when this peer is the server; messages to Others are recorded. The messages Unity sends
 // (OnServerInitialized, OnConnectedToServer, OnDisconnectedFromServer, OnMasterServerEvent ...)
-// arrive at the end of the frame.
+// arrive at the end of the frame. A view belongs to the peer whose Network.Instantiate made it,
+// else to the server (player 0, as this peer is until it joins one); isMine: it belongs to Network.player.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -63,12 +64,14 @@ namespace UnityEngine
     public class NetworkView : Behaviour
     {
         static int nextView = 1;
+        internal static NetworkPlayer instantiating;
         public Component observed;
         public NetworkStateSynchronization stateSynchronization = NetworkStateSynchronization.ReliableDeltaCompressed;
         public int group;
         public NetworkViewID viewID = new NetworkViewID { id = nextView++ };
-        public bool isMine { get { return true; } }
-        public NetworkPlayer owner { get { return new NetworkPlayer(); } }
+        readonly NetworkPlayer creator = instantiating;     // readonly, so Instantiate does not copy the original's
+        public bool isMine { get { return owner == Network.player; } }
+        public NetworkPlayer owner { get { return creator; } }
 
         public void RPC(string name, RPCMode mode, params object[] args)
         {
@@ -133,7 +136,7 @@ namespace UnityEngine
             messages.Add(() => Host.SendAll(message, arg));
         }
 
-        public static NetworkPlayer player { get { return new NetworkPlayer { index = isServer ? 0 : 1 }; } }
+        public static NetworkPlayer player { get { return new NetworkPlayer { index = isClient ? 1 : 0 }; } }
         public static NetworkPlayer[] connections { get { return peers.ToArray(); } }
         public static NetworkPeerType peerType { get { return isServer ? NetworkPeerType.Server : isClient ? NetworkPeerType.Client : NetworkPeerType.Disconnected; } }
         public static bool HavePublicAddress() { return false; }
@@ -178,10 +181,21 @@ namespace UnityEngine
         }
         public static Object Instantiate(Object prefab, Vector3 position, Quaternion rotation, int group)
         {
-            Object o = Object.Instantiate(prefab, position, rotation);
-            GameObject go = o as GameObject ?? ((Component)o).gameObject;
-            NetworkView view = go.networkView ?? go.AddComponent<NetworkView>();
-            var info = new NetworkMessageInfo { sender = player, networkView = view, timestamp = Time.time };
+            return InstantiateAs(player, prefab, position, rotation, group);
+        }
+        /// <summary>Host side: another peer's Network.Instantiate arriving here; the views made are that peer's.</summary>
+        public static Object InstantiateAs(NetworkPlayer peer, Object prefab, Vector3 position, Quaternion rotation, int group)
+        {
+            Object o; GameObject go; NetworkView view;
+            NetworkView.instantiating = peer;
+            try
+            {
+                o = Object.Instantiate(prefab, position, rotation);
+                go = o as GameObject ?? ((Component)o).gameObject;
+                view = go.networkView ?? go.AddComponent<NetworkView>();
+            }
+            finally { NetworkView.instantiating = new NetworkPlayer(); }
+            var info = new NetworkMessageInfo { sender = peer, networkView = view, timestamp = Time.time };
             foreach (var mb in go.GetComponents<MonoBehaviour>()) Host.Send(mb, "OnNetworkInstantiate", info);
             return o;
         }
