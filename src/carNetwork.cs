@@ -5,15 +5,15 @@ public class carNetwork : MonoBehaviour {
     public NetworkView carNetTrasform;
     void Update()
     {
-        networkView.RPC("updatePos", RPCMode.OthersBuffered, carNetTrasform.observed.transform);
+        networkView.RPC("updatePos", RPCMode.OthersBuffered, carNetTrasform.observed.transform.position, carNetTrasform.observed.transform.rotation);
     }
 
 
     [RPC]
-    void updatePos(Transform obsTransform)
+    void updatePos(Vector3 obsPosition, Quaternion obsRotation)
     {
-        transform.position = obsTransform.position;
-        transform.rotation = obsTransform.rotation;
+        transform.position = obsPosition;
+        transform.rotation = obsRotation;
 
         
     }

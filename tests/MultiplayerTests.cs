@@ -98,7 +98,7 @@ public class MultiplayerTests
     }
 
     [Fact]
-    public void CarSendsItsTransformEachFrameAndTheReceiverCopiesIt()
+    public void CarSendsItsPositionAndRotationEachFrameAndTheReceiverCopiesThem()
     {
         World.Fresh();
         Host.Scene("race", () =>

@@ -4,6 +4,7 @@
 // (OnServerInitialized, OnConnectedToServer, OnDisconnectedFromServer, OnMasterServerEvent ...)
 // arrive at the end of the frame. A view belongs to the peer whose Network.Instantiate made it,
 // else to the server (player 0, as this peer is until it joins one); isMine: it belongs to Network.player.
+// An RPC with an argument of a type Unity's RPCs do not carry is not sent, and an error is logged.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -73,14 +74,26 @@ namespace UnityEngine
         public bool isMine { get { return owner == Network.player; } }
         public NetworkPlayer owner { get { return creator; } }
 
+        // The types Unity's RPCs carry; bool too, as the game's NetSetPosition and QuitAllClients send one.
+        static readonly Type[] carried = { typeof(int), typeof(float), typeof(string), typeof(NetworkPlayer), typeof(NetworkViewID), typeof(Vector3), typeof(Quaternion), typeof(bool) };
+        /// <summary>As Unity, an RPC with an argument of another type is not sent: an error is logged.</summary>
+        static bool Refused(string name, object[] args)
+        {
+            object odd = args.FirstOrDefault(a => a != null && !carried.Contains(a.GetType()));
+            if (odd != null) Debug.LogError("Sending RPC '" + name + "' failed because '" + odd.GetType().Name + "' parameter is not supported");
+            return odd != null;
+        }
+
         public void RPC(string name, RPCMode mode, params object[] args)
         {
+            if (Refused(name, args)) return;
             Network.Sent.Add(name + " " + mode); Network.SentArgs.Add(args);
             bool local = mode == RPCMode.All || mode == RPCMode.AllBuffered || (mode == RPCMode.Server && Network.isServer);
             if (local) Deliver(name, args);
         }
         public void RPC(string name, NetworkPlayer target, params object[] args)
         {
+            if (Refused(name, args)) return;
             Network.Sent.Add(name + " " + target); Network.SentArgs.Add(args);
             if (target.index == Network.player.index) Deliver(name, args);
         }
