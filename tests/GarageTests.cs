@@ -262,10 +262,14 @@ public class GarageTests
         G.Press(3);                                           // play: wheels saved, on to the bullets
         Host.Step(30);
         Assert.Equal("120", pref.GetString("car_0000_Wheels"));
+        NetworkScene.Resources();                             // the lobby's car and track, then play: to _Loader
+        NetworkScene.Lobby("_Loader");
         G.Press(4);
         Host.Step(200);
-        Assert.Equal("_Loader", Host.LoadRequests.Last());
+        Assert.Equal("_Loader", Application.loadedLevelName);
         Assert.Equal(3, SelezioneScript.selLivello);
+        G.Shows("250", "Play", "Create");                     // the lobby, drawn by _Loader's GameManager
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]

@@ -56,14 +56,13 @@ static class NetworkScene
         World.Child(g, "CarModel", typeof(SwiftShadow), typeof(AudioSource));
     }
 
-    /// <summary>The lobby scene (NetworkRoom or _Loader) as the garage loads it for multiplayer.</summary>
+    /// <summary>The lobby scene NetworkRoom; or _Loader, which the garage loads for multiplayer: there the
+    /// scripts look up GameManager, Unibill and UnityAds, and skip Load and AchievementBox.</summary>
     public static void Lobby(string name = "NetworkRoom")
     {
         Host.Scene(name, () =>
         {
-            var load = World.Obj("Load", typeof(SchermataRotella), typeof(GoogleAdsExample), typeof(LoadScreen));
-            var ls = load.GetComponent<LoadScreen>();
-            ls.loadTexture = new Texture[] { Tex("bg") }; ls.customStyle = new GUIStyle();
+            if (name == "NetworkRoom") Loading();
             var gm = World.Obj("GameManager", typeof(PrefController), typeof(LanguageController), typeof(GA_TelbeTor_Events),
                 typeof(MultiplayerTaccheScript), typeof(GameManager), typeof(NetworkView), typeof(AudioSource));
             var lang = gm.GetComponent<LanguageController>();
@@ -89,10 +88,17 @@ static class NetworkScene
             shop.IAPSkin = new GUISkin(); shop.background = Tex("bk");
             shop.caselle = new Texture[] { Tex("c"), Tex("c"), Tex("c"), Tex("c") }; shop.inappProds = new System.Collections.Generic.List<UM_BillingExample.InAppProds>();
             World.Obj("UnityAds", typeof(UnityAdsTest));
-            var box = World.Obj("AchievementBox", typeof(achievementsGUI), typeof(AudioSource));
-            World.Child(box, "AchievementLabel", typeof(GUITexture));
-            World.Child(box, "AchievementText", typeof(GUIText));
         });
+    }
+
+    /// <summary>The loading screen and the achievements banner: the lobby's, not _Loader's.</summary>
+    static void Loading()
+    {
+        var ls = World.Obj("Load", typeof(SchermataRotella), typeof(GoogleAdsExample), typeof(LoadScreen)).GetComponent<LoadScreen>();
+        ls.loadTexture = new Texture[] { Tex("bg") }; ls.customStyle = new GUIStyle();
+        var box = World.Obj("AchievementBox", typeof(achievementsGUI), typeof(AudioSource));
+        World.Child(box, "AchievementLabel", typeof(GUITexture));
+        World.Child(box, "AchievementText", typeof(GUIText));
     }
 
     /// <summary>A fresh world with blank prefs, multiplayer chosen, and the lobby loaded.</summary>
