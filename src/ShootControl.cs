@@ -149,6 +149,7 @@ public class ShootControl : MonoBehaviour {
 				bullets =  Instantiate(singleBullet,Vector3.zero,Quaternion.identity) as GameObject;
 				bullets.transform.parent = container.transform;
 				bullets.GetComponent<bullet>().shootControl = this;
+				bullets.GetComponent<bullet>().mine = gameObject.GetComponent<AIkagnDrive>().mine;
 
 				if(newScale < 1)
 				{

@@ -107,7 +107,7 @@ public class RaceTests
         Assert.True(Host.StepUntil(() => target.finished, 1500, 1f / 15));
         Assert.True(RaceScene.Drive(me, () => gc.currDriveScript.finished));
         Host.Step();
-        Assert.True(gc.prefScript.GetInt("numero_uccisioni") >= 10);   // computer cars' extra bullets take the prefab's owner: more may count
+        Assert.Equal(10, gc.prefScript.GetInt("numero_uccisioni"));
         Assert.Empty(Host.Errors);
     }
 
@@ -120,5 +120,22 @@ public class RaceTests
         Assert.True(Host.StepUntil(() => cpu.position.z > 8, 600));      // past the finish line, before way001
         Assert.True(Host.StepUntil(() => { me.transform.position = cpu.position + cpu.forward * 8; return hp.respawning; }, 90));
         Assert.True(gc.prefScript.GetBool("zombie"));              // the tenth death
+    }
+
+    [Fact]
+    public void AComputerCarsKillIsNotThePlayers()
+    {
+        var gc = RaceScene.Load();
+        Host.StepUntil(() => gc.start && Time.time > 5, 300);
+        var cpus = gc.positions.Where(p => !p.mine).ToArray(); var shooter = cpus[0]; var target = cpus[1];
+        target.enabled = false;                                    // every computer car drew the player's bullets, "Bullets/0000"
+        shooter.rigidbody.constraints = RigidbodyConstraints.FreezeAll; target.rigidbody.constraints = RigidbodyConstraints.FreezeAll ^ RigidbodyConstraints.FreezePositionY;   // it falls back after its respawn
+        target.transform.position = new Vector3(0, 0, 20); target.transform.rotation = Quaternion.identity;
+        var hp = target.GetComponent<health>();
+        System.Func<bool, bool> explodedWhile = held => { shooter.transform.position = new Vector3(0, 0, 5); shooter.transform.rotation = Quaternion.identity; return hp.respawning == held; };
+        for (int kill = 0; kill < 2; kill++)                      // held in place, not sent back as a stuck car; the second kill is an extra bullet's
+            Assert.True(Host.StepUntil(() => explodedWhile(false), 200, 1f / 40) && Host.StepUntil(() => explodedWhile(true), 400, 1f / 40));
+        Assert.True(GameObject.Find(shooter.name + "-BulletPool").transform.childCount > 1);   // the pool of one ran dry: extra bullets were made
+        Assert.Equal(0, gc.uccisioni);
     }
 }
