@@ -4,7 +4,7 @@
  * each shader group, TextureCombineUtility builds one atlas material and returns where each
  * texture sits in the atlas. Each mesh's UVs are then remapped into its atlas rectangle. The
  * meshes are merged with MeshCombineUtility and placed under a new parent object that copies this
- * object's position and rotation.
+ * object's position, rotation and scale.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -38,6 +38,9 @@ public class OptimizedCombineChildren : MonoBehaviour {
 					// Materials beyond the mesh's sub-mesh count reuse the last sub-mesh: with 3
 					// materials and 2 sub-meshes the indices are 0, 1, 1.
 					instance.subMeshIndex = Math.Min(m, instance.mesh.subMeshCount - 1);
+					// Each further material gets its own copy of the mesh, so each copy's UVs are
+					// remapped once, into that material's atlas slot.
+					if (m > 0) instance.mesh = (Mesh)Instantiate(instance.mesh);
 					
 					if (!shaderCombineList.ContainsKey(materials[m].shader.ToString())) {
 						shaderCombineList.Add(materials[m].shader.ToString(), new Dictionary<Material, List<MeshCombineUtility.MeshInstance>>());
@@ -62,8 +65,8 @@ public class OptimizedCombineChildren : MonoBehaviour {
 		
 			TextureCombineUtility.TexturePosition[] positions;
             Material newMat = TextureCombineUtility.combine(materials, out positions, textureAtlasProperties);
-			// A null positions array means no atlas was returned, and that shader group is skipped
-			// entirely.
+			// A null positions array means no atlas was returned: that shader group's meshes are then
+			// combined material by material further down, each keeping its own material.
 			if (positions != null) {
 				
 				List<MeshCombineUtility.MeshInstance> combineList = new List<MeshCombineUtility.MeshInstance>();
@@ -113,6 +116,7 @@ public class OptimizedCombineChildren : MonoBehaviour {
 				GameObject child = new GameObject("Combined "+gameObject.name+" "+combine.Key+" Mesh Parent");
 				child.transform.position = transform.position;
 				child.transform.rotation = transform.rotation;
+				child.transform.localScale = transform.lossyScale;
 				
 				for (int i=0;i<newMesh.Length;i++) {
 					// Create a mesh and add it to a child gameobject of this object
@@ -130,9 +134,22 @@ public class OptimizedCombineChildren : MonoBehaviour {
 					meshFilter.mesh = newMesh[i];
 					
 				}
+			} else {
+				foreach (KeyValuePair<Material , List<MeshCombineUtility.MeshInstance>> combinelist in combine.Value) {
+					foreach (Mesh mesh in MeshCombineUtility.Combine(combinelist.Value.ToArray())) {
+						GameObject meshObject = new GameObject("Combined "+gameObject.name+" Mesh");
+						meshObject.transform.position = transform.position;
+						meshObject.transform.rotation = transform.rotation;
+						meshObject.transform.localScale = transform.lossyScale;
+						meshObject.tag = gameObject.tag;
+						meshObject.layer = gameObject.layer;
+						((MeshFilter)meshObject.AddComponent(typeof(MeshFilter))).mesh = mesh;
+						((MeshRenderer)meshObject.AddComponent(typeof(MeshRenderer))).sharedMaterial = combinelist.Key;
+					}
+				}
 			}
 		}
-		// Destroying this object also removes the original children, so only the combined parents
+		// Destroying this object also removes the original children, so only the combined objects
 		// remain.
 		Destroy(gameObject);
 	}

@@ -387,4 +387,28 @@ public class SmallComponentsTests
         Assert.Equal(new[] { 0f, 1f, 0f }, quad.uv.Select(v => v.x));                // the shared mesh is untouched
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void EachSubMeshTakesItsOwnSlotScaleIsKeptAndUntexturedMeshesStay()
+    {
+        World.Fresh();
+        var two = new Mesh { vertices = new[] { Vector3.zero, Vector3.right, Vector3.up }, uv = new[] { Vector2.zero, new Vector2(1, 0), new Vector2(0, 1) } };
+        two.SetTriangles(new[] { 0, 1, 2 }, 0); two.SetTriangles(new[] { 2, 1, 0 }, 1);
+        var props = World.Obj("Props");
+        props.transform.localScale = new Vector3(2, 2, 2);
+        var p = Piece(props, new Vector3(1, 0, 0), two, "a");
+        p.renderer.sharedMaterials = new[] { p.renderer.sharedMaterial, new Material(Shader.Find("Diffuse")) { mainTexture = new Texture2D(4, 4) { name = "b" } } };
+        Piece(props, Vector3.zero, two, "plain").renderer.sharedMaterial = new Material(Shader.Find("Unlit")) { name = "plain" };
+        props.AddComponent<OptimizedCombineChildren>();
+        Host.Step();
+
+        var made = Object.FindObjectsOfType<MeshFilter>();
+        var atlased = made.Single(f => f.renderer.sharedMaterial.name != "plain");
+        Mesh m = atlased.sharedMesh;
+        Assert.Equal(new[] { 0f, 0.5f, 0f, 0.5f, 1f, 0.5f }, m.uv.Select(v => v.x));    // a left, b right
+        Assert.Equal(new[] { 0, 1, 2, 5, 4, 3 }, m.triangles);
+        Assert.Equal(new Vector3(4, 0, 0), atlased.transform.TransformPoint(m.vertices[1]));
+        Assert.Equal(new[] { 0f, 1f, 0f }, made.Single(f => f.renderer.sharedMaterial.name == "plain").sharedMesh.uv.Select(v => v.x));
+        Assert.Empty(Host.Errors);
+    }
 }
