@@ -33,6 +33,8 @@ public class SchermataRotella : MonoBehaviour {
 		GUI.color=new Color(1,1,1,1f);
 		GUIUtility.RotateAroundPivot(rotAngle,pivotPoint);
 		GUI.DrawTextureWithTexCoords(loSize,rotella,new Rect(0,0,1,1));
+		// OnGUI runs for several events each frame: the spinner and the timer move once, on repaint.
+		if(Event.current.type != EventType.Repaint) return;
 		// Turns 40 degrees per second; the rotation applies around the screen centre.
 		rotAngle+=40*Time.deltaTime;
 		// The timer counts up to 5 seconds, then resets to zero and disables the component, ready
