@@ -1,11 +1,11 @@
 /*
- * Connects Unity Ads callbacks to this component and adds 200 coins each time a video completes.
- * Awake registers the callbacks and uses the loaded scene name to find the garage or
+ * Connects Unity Ads callbacks to this component and adds 200 coins each time a video completes
+ * unskipped. Awake registers the callbacks and uses the loaded scene name to find the garage or
  * track-selection GUI, recording which one in dove, along with the PrefController that stores the
  * money. VideoOpener shows a video only after the campaigns-available callback has set its flag.
  * It enables the rotella component while the ad opens, and the show, hide and completion callbacks
- * disable it again. Completion calls VideoPurchaseFree, which saves the new total and copies it
- * into the GUI for that scene.
+ * disable it again. Completion without a skip calls VideoPurchaseFree, which saves the new total
+ * and copies it into the GUI for that scene.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -85,7 +85,10 @@ public class UnityAdsTest : MonoBehaviour
 	{
 		Debug.Log("ADS: VIDEO COMPLETE : " + rewardItemKey + " - " + skipped);
 		this.rewa = "IMPACT: VIDEO COMPLETE : " + rewardItemKey + " - " + skipped;
-		this.VideoPurchaseFree();
+		if (!skipped)
+		{
+			this.VideoPurchaseFree();
+		}
 	}
 
 	public void UnityAdsVideoStarted()

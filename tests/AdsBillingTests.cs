@@ -244,6 +244,13 @@ public class AdsBillingTests
         Assert.Equal(1200, Prefs.GetInt("my_money"));
         Assert.Equal("1200", World.Get<chooseLvl>("Main Camera").moneyStr);
         Assert.Contains("1200", World.Texts());
+
+        UnityAds.TestSkip = true;                            // a skipped video gives nothing
+        video.VideoOpener();
+        Host.Step(2);
+        Assert.Equal(2, UnityAds.VideosShown);
+        Assert.False(spinner.enabled);
+        Assert.Equal(1200, Prefs.GetInt("my_money"));
     }
 
     [Fact]

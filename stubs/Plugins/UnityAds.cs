@@ -1,8 +1,8 @@
 // Stand-in for the Unity Ads plugin (UnityAds, UnityAdsExternal): no video is played. As with the
 // service, answers come on later frames: the frame after the campaigns-available delegate is set, it
 // is called (or the fetch-failed one, when the host set UnityAds.TestNoCampaigns). show() plays a
-// "video" over the next frames: show and video started on the next frame, video completed (not
-// skipped) and hide on the one after. Delegates reset with the world; those of destroyed scripts are
+// "video" over the next frames: show and video started on the next frame, video completed (skipped
+// when the host set UnityAds.TestSkip) and hide on the one after. Delegates reset with the world; those of destroyed scripts are
 // not called.
 using System.Collections;
 using UnityEngine;
@@ -44,6 +44,8 @@ public static class UnityAds
 
     /// <summary>Host hook: the campaign fetch fails (set before the game sets its delegates).</summary>
     public static bool TestNoCampaigns { get { return S.noCampaigns; } set { S.noCampaigns = value; } }
+    /// <summary>Host hook: the user skips the videos shown from now on.</summary>
+    public static bool TestSkip { get { return S.skip; } set { S.skip = value; } }
     /// <summary>Host view: how many videos were shown since the world was reset.</summary>
     public static int VideosShown { get { return S.videosShown; } }
 }
@@ -55,7 +57,7 @@ public static class UnityAdsExternal
 
 internal class UnityAdsState : MonoBehaviour
 {
-    public bool ready, noCampaigns;
+    public bool ready, noCampaigns, skip;
     public int videosShown;
     public UnityAds.UnityAdsCampaignsAvailable campaignsAvailable;
     public UnityAds.UnityAdsCampaignsFetchFailed campaignsFetchFailed;
@@ -78,7 +80,7 @@ internal class UnityAdsState : MonoBehaviour
         foreach (var h in PluginState.Live(show)) h();
         foreach (var h in PluginState.Live(videoStarted)) h();
         yield return null;
-        foreach (var h in PluginState.Live(videoCompleted)) h(rewardItemKey, false);
+        foreach (var h in PluginState.Live(videoCompleted)) h(rewardItemKey, skip);
         foreach (var h in PluginState.Live(hide)) h();
     }
 }
