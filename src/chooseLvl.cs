@@ -539,6 +539,7 @@ public class chooseLvl : MonoBehaviour
 							
 							myMoney-= traksData[currTrk].prezzo;
 							ControlloSoldi(false, traksData[currTrk].prezzo);
+							prefScript.SetInt("monete_spese", soldiSpesi, false);
 							moneyStr= myMoney.ToString();
 							moneyPgRectA= new Rect((percWidth* (84- (moneyStr.Length* 2))), (percHeight* 3f), (2f* percWidth), (4f* percWidth));
 							moneyPgRectB= new Rect((percWidth* (86- (moneyStr.Length* 2))), (percHeight* 3f), ((moneyStr.Length* 2+8)* percWidth), (4f* percWidth));

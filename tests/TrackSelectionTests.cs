@@ -63,6 +63,7 @@ public class TrackSelectionTests
         Host.Step(200);
         Assert.Equal("110", pref.GetString("Piste_Sbloccate"));
         Assert.Equal(1000, pref.GetInt("my_money"));
+        Assert.Equal(2000, pref.GetInt("monete_spese"));           // toward the spending achievements
         Assert.Equal("Track1", Host.LoadRequests.Last());
         Assert.Empty(Host.Errors);
     }
