@@ -37,7 +37,12 @@ public class LanguageController : MonoBehaviour {
 					newLang = "es";
 					break;
 				case "po":
-					newLang = "pt";
+					// Polish starts as Portuguese does.
+					newLang = Application.systemLanguage == SystemLanguage.Polish ? "pl" : "pt";
+					break;
+				case "es":
+					// Estonian, not Spanish (Spanish starts with "sp").
+					newLang = "et";
 					break;
 				}
 			}

@@ -41,6 +41,8 @@ public class LanguageTests
             new { sys = SystemLanguage.English, code = "en", font = "latin" },
             new { sys = SystemLanguage.Unknown, code = "en", font = "latin" },
             new { sys = SystemLanguage.German, code = "en", font = "latin" },   // no file for it
+            new { sys = SystemLanguage.Polish, code = "en", font = "latin" },   // not Portuguese
+            new { sys = SystemLanguage.Estonian, code = "en", font = "latin" }, // not Spanish
         };
         foreach (var c in cases)
         {
