@@ -34,7 +34,7 @@ public class achievementsGUI : MonoBehaviour {
             prefScript = GameObject.Find("zGameControl").GetComponent<PrefController>();
             langScript = GameObject.Find("zGameControl").GetComponent<LanguageController>();
         }
-        else if (Application.loadedLevelName == "NetworkRoom")
+        else if (Application.loadedLevelName == "NetworkRoom" || Application.loadedLevelName == "_Loader")
         {
             prefScript = GameObject.Find("GameManager").GetComponent<PrefController>();
             langScript = GameObject.Find("GameManager").GetComponent<LanguageController>();

@@ -259,5 +259,19 @@ public class SettingsTests
 
         Host.Reset();
         Assert.True(Prefs.GetBool("sherlock_clones"));
+
+        Host.Scene("_Loader", () =>                  // the multiplayer loader: prefs on GameManager
+        {
+            World.GameControl("GameManager");
+            var loaderBox = World.Obj("AchievementBox", typeof(AudioSource), typeof(achievementsGUI));
+            World.Child(loaderBox, "AchievementLabel", typeof(GUITexture));
+            World.Child(loaderBox, "AchievementText", typeof(GUIText));
+        });
+        Host.LoadScene("_Loader");
+        Host.Step();
+        World.Get<achievementsGUI>("AchievementBox").NewAchievement("diy");
+        Assert.True(World.Get<GUIText>("AchievementText").enabled);
+        Assert.True(Prefs.GetBool("diy"));
+        Assert.Empty(Host.Errors);
     }
 }
