@@ -627,7 +627,7 @@ public class GarageGUI : MonoBehaviour {
 			
 			if (idPosizione > 0) {
 				
-				if(lerpFactor > 0.7f) {
+				if(lerpFactor >= 0.9f) {
 					GUI.Box(box, GUIContent.none, pulsanti.box);
 					if (GUI.Button(arrowSx, String.Empty, pulsanti.customStyles[0])) {
 						if(!poraccio && trasl != 0) {
@@ -1304,10 +1304,9 @@ public class GarageGUI : MonoBehaviour {
 			}
 			
 			cameraList[idPosizione].transform.position = new Vector3(trasl-0.1f, posY[1],-3.38f);
-			
-			idWheel = 2;
-			originWheel = allWheels;
 		}
+		idWheel = 2;
+		originWheel = allWheels;
 		tmpCarCntrl = rootCamera.AccendiSpegniRuote(true);
 	
 	}
