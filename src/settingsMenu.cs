@@ -349,7 +349,9 @@ public class settingsMenu : MonoBehaviour {
 					a = 0;
 				}
 			}
-			b -= Time.deltaTime*a;
+			if (Event.current.type == EventType.Repaint) {
+				b -= Time.deltaTime*a;
+			}
 
 			if(b <= -780f){
 				a=0;
@@ -448,6 +450,8 @@ public class settingsMenu : MonoBehaviour {
 				if (!stop) {
 						audioS.clip = canzoni [canzCorrente];
 						audioS.Play ();
+						daPlayare = false;
+						buttonSongs = pulsanti.customStyles [25];
 				}
 
 		if (groupie == false && canzCorrente == canzoni.Length - 1) {

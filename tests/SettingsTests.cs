@@ -182,12 +182,13 @@ public class SettingsTests
         Assert.NotNull(Shown("c_song"));
         Assert.Single(Banner.Played);
 
-        Press("custom53");                          // play
-        Assert.True(audio.isPlaying);
-        Assert.NotNull(Styled("custom25"));
+        Assert.True(audio.isPlaying);               // prev and next play: the button stops
         Press("custom25");                          // stop
         Assert.False(audio.isPlaying);
         Assert.NotNull(Styled("custom53"));
+        Press("custom53");                          // play
+        Assert.True(audio.isPlaying);
+        Assert.NotNull(Styled("custom25"));
     }
 
     [Fact]
