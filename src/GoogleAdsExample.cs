@@ -55,6 +55,14 @@ public class GoogleAdsExample : MonoBehaviour {
 
 
     }
+
+    void OnDestroy() {
+        // The ad service outlives the scene: this object's listeners leave with it.
+        GoogleMobileAd.removeEventListener("on_interstitial_ad_loaded", OnInterstisialsLoaded);
+        GoogleMobileAd.removeEventListener("on_interstitial_ad_opened", OnInterstisialsOpen);
+        GoogleMobileAd.removeEventListener("on_interstitial_ad_closed", OnInterstisialsDone);
+        GoogleMobileAd.removeEventListener("on_interstitial_ad_failed_loading", OnInterstisialsDone);
+    }
 	
 	public void LoadBanner(bool top=true){
 

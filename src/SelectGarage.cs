@@ -412,6 +412,7 @@ public class SelectGarage : MonoBehaviour {
         if (!guiScript.poraccio) {
             currentGarage = currentGarage + i;
             currentCar = currentCar + i;
+            tempRoll = 0f;
 
 			posGarage += i;
 			// ruoto la posizione delle auto

@@ -372,9 +372,11 @@ public class ascensoreScript : MonoBehaviour {
 						stoSuGui = true;	// Gui
 					}else if(btnPressed == "MoreGames") {
 						moregames.localScale = Vector3.one * 0.8f;
-						stoSuFB = true;	// AppWeb
-						webviewwwwmore.ShowToolBar(true);
-						webviewwwwmore.Show();
+						if(nomeBott == btnPressed) {	// solo se il dito è rilasciato sul bottone, come gli altri
+							stoSuFB = true;	// AppWeb
+							webviewwwwmore.ShowToolBar(true);
+							webviewwwwmore.Show();
+						}
 					}
 					
 					nomeBott = string.Empty;	// Resetta il nome che hai trovato

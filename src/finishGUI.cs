@@ -211,7 +211,8 @@ public class finishGUI : MonoBehaviour
 				if (idPg <= 3) 
                 {
 					newStars = 4 - idPg;
-					starTot += newStars;
+					// starTot already holds this track's saved cups: only a better result adds
+					starTot += Mathf.Max(0, newStars - int.Parse(prefScript.GetString("Coppe")[gameControllerScript.idTrack].ToString()));
 					StartCoroutine(TurnOnStars());	
 				}
 
