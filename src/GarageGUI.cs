@@ -503,6 +503,8 @@ public class GarageGUI : MonoBehaviour {
 				rootCamera.prefScript.SetString("car_selected", rootCamera.CurrentCarName(), false);
 				
 				rootCamera.prefScript.UnlockCar(rootCamera.carUnlokedList);
+				rootCamera.prefScript.SetInt("my_money", myMoney, false);
+				rootCamera.prefScript.SetInt("monete_spese", soldiSpesi, false);
 				
 				if(btn == 2) { 
 					idPosizione = 2;
@@ -1107,6 +1109,9 @@ public class GarageGUI : MonoBehaviour {
 	private void ShopsDisable (bool equip, String newEquip, String oldEquip) { //Brutto nome per una funzione che da poche informazioni
 		
 		if(newEquip != oldEquip) {
+			// ciò che è stato comprato si salva col suo prezzo
+			rootCamera.prefScript.SetInt("my_money", myMoney, false);
+			rootCamera.prefScript.SetInt("monete_spese", soldiSpesi, false);
 			rootCamera.NewEquip(equip, newEquip);
 		}
 		

@@ -246,6 +246,27 @@ public class GarageTests
     }
 
     [Fact]
+    public void ACarAndAWheelSavedAsBoughtAreSavedAsPaidFor()
+    {
+        var pref = G.Open(money: 1500, selLivello: 2);
+        Key("right");
+        G.Press(2);                                           // buy car 1 for 1000
+        Host.Step(60);
+        G.Press(3);                                           // its wheel shop: the car is saved as bought
+        Host.Step(30);
+        Assert.Equal("110000000000", pref.GetString("PG_Sbloccati"));
+        Assert.Equal(500, pref.GetInt("my_money"));
+        G.Press(1);
+        G.Press(2);                                           // buy wheel 1 for 200
+        G.Press(5);                                           // back: the wheel is kept
+        Host.Step(30);
+        Assert.Equal("120", pref.GetString("car_0001_Wheels"));
+        Assert.Equal(300, pref.GetInt("my_money"));
+        Assert.Equal(1200, pref.GetInt("monete_spese"));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
     public void OwnedEquipmentIsEquippedFreeTooFewCoinsAlertAndMultiplayerGoesToTheLoader()
     {
         var pref = G.Open(money: 250, selLivello: 3, prefs: p => p.SetString("car_0000_Wheels", "210"));
