@@ -503,6 +503,8 @@ public class GarageGUI : MonoBehaviour {
 				rootCamera.prefScript.SetString("car_selected", rootCamera.CurrentCarName(), false);
 				
 				rootCamera.prefScript.UnlockCar(rootCamera.carUnlokedList);
+				rootCamera.prefScript.SetInt("my_money", myMoney, false);
+				rootCamera.prefScript.SetInt("monete_spese", soldiSpesi, false);
 				
 				if(btn == 2) { 
 					idPosizione = 2;
@@ -627,7 +629,7 @@ public class GarageGUI : MonoBehaviour {
 			
 			if (idPosizione > 0) {
 				
-				if(lerpFactor > 0.7f) {
+				if(lerpFactor >= 0.9f) {
 					GUI.Box(box, GUIContent.none, pulsanti.box);
 					if (GUI.Button(arrowSx, String.Empty, pulsanti.customStyles[0])) {
 						if(!poraccio && trasl != 0) {
@@ -1107,6 +1109,9 @@ public class GarageGUI : MonoBehaviour {
 	private void ShopsDisable (bool equip, String newEquip, String oldEquip) { //Brutto nome per una funzione che da poche informazioni
 		
 		if(newEquip != oldEquip) {
+			// ciò che è stato comprato si salva col suo prezzo
+			rootCamera.prefScript.SetInt("my_money", myMoney, false);
+			rootCamera.prefScript.SetInt("monete_spese", soldiSpesi, false);
 			rootCamera.NewEquip(equip, newEquip);
 		}
 		
@@ -1304,10 +1309,9 @@ public class GarageGUI : MonoBehaviour {
 			}
 			
 			cameraList[idPosizione].transform.position = new Vector3(trasl-0.1f, posY[1],-3.38f);
-			
-			idWheel = 2;
-			originWheel = allWheels;
 		}
+		idWheel = 2;
+		originWheel = allWheels;
 		tmpCarCntrl = rootCamera.AccendiSpegniRuote(true);
 	
 	}

@@ -182,12 +182,13 @@ public class SettingsTests
         Assert.NotNull(Shown("c_song"));
         Assert.Single(Banner.Played);
 
-        Press("custom53");                          // play
-        Assert.True(audio.isPlaying);
-        Assert.NotNull(Styled("custom25"));
+        Assert.True(audio.isPlaying);               // prev and next play: the button stops
         Press("custom25");                          // stop
         Assert.False(audio.isPlaying);
         Assert.NotNull(Styled("custom53"));
+        Press("custom53");                          // play
+        Assert.True(audio.isPlaying);
+        Assert.NotNull(Styled("custom25"));
     }
 
     [Fact]
@@ -259,5 +260,19 @@ public class SettingsTests
 
         Host.Reset();
         Assert.True(Prefs.GetBool("sherlock_clones"));
+
+        Host.Scene("_Loader", () =>                  // the multiplayer loader: prefs on GameManager
+        {
+            World.GameControl("GameManager");
+            var loaderBox = World.Obj("AchievementBox", typeof(AudioSource), typeof(achievementsGUI));
+            World.Child(loaderBox, "AchievementLabel", typeof(GUITexture));
+            World.Child(loaderBox, "AchievementText", typeof(GUIText));
+        });
+        Host.LoadScene("_Loader");
+        Host.Step();
+        World.Get<achievementsGUI>("AchievementBox").NewAchievement("diy");
+        Assert.True(World.Get<GUIText>("AchievementText").enabled);
+        Assert.True(Prefs.GetBool("diy"));
+        Assert.Empty(Host.Errors);
     }
 }
