@@ -100,7 +100,7 @@ public class LoginScript : MonoBehaviour {
 					GUI.Label (emailRect, "", pulsanti.customStyles[42]);
 					GUI.Label (passRect, "", pulsanti.customStyles[43]);
 					myemail = GUI.TextField (emailRectText, myemail.ToLower (), 25, pulsanti.customStyles[46]).Replace ("\n", "");
-					mypass = GUI.TextField (passRectText, mypass.ToLower (), 25, pulsanti.customStyles[46]).Replace ("\n", "");
+					mypass = GUI.TextField (passRectText, mypass, 25, pulsanti.customStyles[46]).Replace ("\n", "");
 					// testi di login
 					GUI.Label (accediConRect, translateText[4], pulsanti.customStyles [30]);
 					GUI.Label (oppureRect, translateText[5], pulsanti.customStyles [30]);

@@ -65,7 +65,7 @@ public class LoginSettings : MonoBehaviour {
 	private void Start()
 		{
 			myname 		= setMenu.prefScript.GetString ("user_name");
-			myudid 		= setMenu.prefScript.GetString ("player_email");
+			myudid 		= SystemInfo.deviceUniqueIdentifier;
 			myemail 	= setMenu.prefScript.GetString ("player_email");
 			mypass 		= setMenu.prefScript.GetString ("player_password");
 		}
@@ -86,7 +86,7 @@ public class LoginSettings : MonoBehaviour {
 					GUI.Label (emailRect, "", pulsanti.customStyles[42]);
 					GUI.Label (passRect, "", pulsanti.customStyles[43]);
 						myemail = GUI.TextField (emailRectText, myemail.ToLower (), 25, pulsanti.customStyles[46]).Replace ("\n", "");
-					mypass = GUI.TextField (passRectText, mypass.ToLower (), 25, pulsanti.customStyles[46]).Replace ("\n", "");
+					mypass = GUI.TextField (passRectText, mypass, 25, pulsanti.customStyles[46]).Replace ("\n", "");
 					// testi di login
 					GUI.Label (accediConRect, setMenu.translateTextLogin[4], pulsanti.customStyles [30]);
 					GUI.Label (oppureRect, setMenu.translateTextLogin[5], pulsanti.customStyles [30]);

@@ -42,13 +42,13 @@ public class AccountTests : IDisposable
     public void GarageLoginRegistersANewAccountAndLogsInAKnownOne()
     {
         string email = AccountScenes.NewEmail();
-        GarageLogin(email, "secret");
+        GarageLogin(email, "Secret");
         Assert.Equal(email, Pref().GetString("player_email"));
-        Assert.Equal("secret", Pref().GetString("player_password"));
+        Assert.Equal("Secret", Pref().GetString("player_password"));
         Assert.Equal(email, World.Get<ascensoreScript>("Camera Ascensore").emailUtente);
         Assert.Contains("GA: GA_Login Registering:inApp", Host.Log);
 
-        GarageLogin(email, "secret");
+        GarageLogin(email, "Secret");
         Assert.Equal(email, Pref().GetString("player_email"));
         Assert.Contains("GA: GA_Login Logging:inApp", Host.Log);
         Assert.Empty(Host.Errors);
@@ -107,9 +107,11 @@ public class AccountTests : IDisposable
         World.Fresh();
         login = AccountScenes.Settings();
         string email = AccountScenes.NewEmail();
-        SendLogin(email, "secret");
+        SendLogin(email, "Secret");
         Assert.True(AccountScenes.Until(() => Pref().GetString("player_email") == email));
         Assert.False(login.enabled);
+        Assert.Equal("Secret", Pref().GetString("player_password"));
+        Assert.Equal(SystemInfo.deviceUniqueIdentifier, Pref().GetString("player_udid"));
 
         int money = 9000001;                              // more than any other account of the run
         SettingsLogin(money);                             // next visit logs in: the prefs go to the server
