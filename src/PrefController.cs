@@ -548,6 +548,10 @@ int notificaID;
 
             WWW download = new WWW(daUrl + "/leaderboardspec", form);
             yield return download;
+            if (!string.IsNullOrEmpty(download.error)) {
+                rotellaScrpt.enabled = false;
+                yield break;
+            }
             JSONNode dwLeader = JSON.Parse(download.text);
             string tmpLeader = string.Empty;
 
@@ -583,6 +587,10 @@ int notificaID;
 
         Debug.Log(downloader.text);
         JSONNode ajaxparse = JSON.Parse(downloader.text);
+        if (!string.IsNullOrEmpty(downloader.error) || ajaxparse == null) {
+            rotellaScrpt.enabled = false;
+            yield break;
+        }
 
         mpstatus = (string) ajaxparse["status"];				
         mplast_update = (string) ajaxparse["last_update"];
@@ -709,6 +717,7 @@ int notificaID;
             if (wwwcheck.error != null) {
 
                 connection = false;
+                loginerror = langScript.Translate("no_internet");
                 rotellaScrpt.enabled = false;
             }
             else {
@@ -734,6 +743,7 @@ int notificaID;
 
                 if (!string.IsNullOrEmpty(download.error)) {
                     Debug.Log("Error downloading: " + download.error);
+                    loginerror = langScript.Translate("no_internet");
                     rotellaScrpt.enabled = false;
                 }
                 else {
@@ -805,6 +815,10 @@ int notificaID;
 
                             WWW syncload = new WWW(daUrl + "/sync", sync);
                             yield return syncload;
+                            if (!string.IsNullOrEmpty(syncload.error)) {
+                                rotellaScrpt.enabled = false;
+                                yield break;
+                            }
 
                             JSONNode ajaxsync = JSON.Parse(syncload.text);
 
@@ -858,6 +872,10 @@ int notificaID;
                 }
             }
         }
+        else {
+            loginerror = langScript.Translate("no_internet");
+        }
+        rotellaScrpt.enabled = false;
         if(thisLevel == "000" && Application.loadedLevelName != "Shop" && Application.loadedLevelName != "map") {
 
         }
@@ -875,6 +893,7 @@ int notificaID;
         tipoPromo = 	int.Parse(note[0].ToString());
 
         if(tipoPromo < 2) {
+            tutti = false;
             for (int i = 0; i < note.Length; i++) {
                 if (note[i] == '_' || note[i] == ',') {
                     taglioCount++;

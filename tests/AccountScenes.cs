@@ -4,6 +4,7 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using UnityEngine;
 
@@ -34,6 +35,28 @@ static class AccountScenes
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
         return "http://127.0.0.1:" + port;
+    }
+
+    /// <summary>A server answering the connection check with "ok", this path with this body, and any other with 404.</summary>
+    public static string Answering(string path, string body)
+    {
+        string at = Nowhere();
+        var listener = new HttpListener();
+        listener.Prefixes.Add(at + "/");
+        listener.Start();
+        new Thread(() =>
+        {
+            while (true)
+            {
+                var c = listener.GetContext();
+                string asked = c.Request.Url.AbsolutePath;
+                if (asked != path && asked != "/checkconnection.html") c.Response.StatusCode = 404;
+                byte[] reply = Encoding.UTF8.GetBytes(asked == path ? body : "ok");
+                c.Response.OutputStream.Write(reply, 0, reply.Length);
+                c.Response.Close();
+            }
+        }) { IsBackground = true }.Start();
+        return at;
     }
 
     public static string NewEmail() { return "u" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@mail.test"; }

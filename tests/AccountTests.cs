@@ -81,6 +81,23 @@ public class AccountTests : IDisposable
         Assert.True(World.Get<FacebookKA>("zGameControl").IsLoggedIn);
         Assert.Equal("facebook", World.Get<ascensoreScript>("Camera Ascensore").emailUtente);
 
+        World.Fresh();                                    // the login request fails after the check: said, and the login stays
+        Environment.SetEnvironmentVariable("KART_SERVER", AccountScenes.Answering("/", ""));
+        login = AccountScenes.Garage();
+        SendLogin(email, "secret");
+        Assert.True(AccountScenes.Until(() => World.Texts().Contains("No internet connection. Check your connection and try again.")));
+        Assert.True(login.enabled);
+
+        World.Fresh();                                    // another error from the server: the spinner goes too
+        Environment.SetEnvironmentVariable("KART_SERVER", AccountScenes.Answering("/web/login", "{\"status\":\"error\",\"msg\":\"closed\",\"error\":\"3\"}"));
+        AccountScenes.Garage();
+        AccountScenes.Type(0, email);
+        World.Tap("Forgot your password?");               // the spinner's first showing, for a failed request
+        Assert.True(AccountScenes.Until(() => Host.Log.Any(l => l.StartsWith("Error downloading"))));
+        SendLogin(email, "secret");
+        Assert.True(AccountScenes.Until(() => Host.Log.Contains("the error is: \"closed\"")));
+        Assert.False(World.Get<SchermataRotella>("Load").enabled);
+
         World.Fresh();
         Environment.SetEnvironmentVariable("KART_SERVER", AccountScenes.Nowhere());
         login = AccountScenes.Garage();
@@ -137,8 +154,18 @@ public class AccountTests : IDisposable
         SettingsLogin(777);                               // and logs in again: every pref goes up, encrypted
         Assert.Equal(777, Pref().GetInt("my_money"));
 
-        GarageLogin(email, "secret");                     // device B, first install: takes the account's prefs
-        Assert.Equal(777, Pref().GetInt("my_money"));
+        World.Fresh();                                    // device B, first install: the connection drops before the sync
+        var login = AccountScenes.Garage();
+        SendLogin(email, "secret");
+        Assert.True(AccountScenes.Until(() => Host.Log.Any(l => l.StartsWith("nuvole"))));
+        Environment.SetEnvironmentVariable("KART_SERVER", AccountScenes.Nowhere());
+        Assert.True(AccountScenes.Until(() => !login.enabled));
+        Assert.False(World.Get<SchermataRotella>("Load").enabled);
+        Assert.Empty(Host.Errors);
+        Environment.SetEnvironmentVariable("KART_SERVER", AccountScenes.Server);
+        Host.Reset();                                     // its next start logs in again and takes the account's prefs
+        AccountScenes.Garage();
+        Assert.True(AccountScenes.Until(() => Pref().GetInt("my_money") == 777));
         Assert.Equal("31", Pref().GetString("Coppe"));
         Assert.True(Pref().GetBool("install"));
 
@@ -207,6 +234,11 @@ public class AccountTests : IDisposable
         string[] lines = pref.leaderboardText.TrimEnd('\n').Split('\n');
         Assert.InRange(lines.Length, 1, 10);
         for (int i = 0; i < lines.Length; i++) Assert.Matches("^" + (i + 1) + " - .*: [0-9]+$", lines[i]);
+        pref.StartCoroutine(pref.GCLeaderboard());        // the connection drops after the check: the spinner goes
+        Environment.SetEnvironmentVariable("KART_SERVER", AccountScenes.Nowhere());
+        Assert.True(AccountScenes.Until(() => !World.Get<SchermataRotella>("Load").enabled, 90));
+        Assert.Empty(Host.Errors);
+        Environment.SetEnvironmentVariable("KART_SERVER", AccountScenes.Server);
 
         pref.SetString("player_password", "wrong");       // a stale password reads back the server's message
         pref.mpstatus = "";

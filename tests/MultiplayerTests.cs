@@ -28,6 +28,8 @@ public class MultiplayerTests
     public void LobbyBuysBarsListsRoomsWithPrizesJoinsAndGivesTheMoneyBack()
     {
         NetworkScene.Enter(money: 500);
+        AccountScenes.Until(() => Host.Errors.Count > 0, 40);   // the account status asked on entering: no server answers
+        Assert.Empty(Host.Errors);
         Assert.Equal("2220000000", Bars());
         Assert.Contains("500", World.Texts());
 

@@ -97,10 +97,10 @@ namespace SimpleJSON
 
     public static class JSON
     {
-        // Empty or blank text gives the empty node; malformed text throws FormatException.
+        // Empty or blank text (a failed WWW's) gives null, as the library's Parse does; malformed text throws FormatException.
         public static JSONNode Parse(string text)
         {
-            if (string.IsNullOrEmpty(text) || text.Trim().Length == 0) return JSONNode.Missing;
+            if (string.IsNullOrEmpty(text) || text.Trim().Length == 0) return null;
             int pos = 0;
             JSONNode node = ParseValue(text, ref pos);
             SkipSpace(text, ref pos);
