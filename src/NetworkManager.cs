@@ -46,6 +46,8 @@ public class NetworkManager : MonoBehaviour {
 	public int costToCreate;
 	public int costToJoin;
 	public int costTacca;
+	//quanto ho pagato per entrare nel server di un altro giocatore
+	private int costPaid;
 	
 	private PrefController prefScript;
 	
@@ -468,10 +470,10 @@ public class NetworkManager : MonoBehaviour {
 	private string testMessage = "Test in progress.";
 	private string shouldEnableNatMessage = string.Empty;
 	private ConnectionTesterStatus connectionTestResult = ConnectionTesterStatus.Undetermined;
+	private float timer;
 	
 	void TestConnection (){
 		// Start/Poll the connection test, report the results in a label and react to the results accordingly
-        	float timer=Time.time;
 		connectionTestResult = Network.TestConnection();
 		switch (connectionTestResult)
 		{ 
@@ -672,6 +674,9 @@ public class NetworkManager : MonoBehaviour {
 	
 	void OnFailedToConnect(NetworkConnectionError error) {
 		debug.text = "Error: " + error.ToString() + "\n" + debug.text;
+		//non sono entrato: mi ridanno i soldi e i pulsanti rispondono di nuovo
+		GetMyMoneyBack();
+		buttonIsPushed=false;
 	}
 	
 	void OnPlayerDisconnected(NetworkPlayer player) {
@@ -715,10 +720,12 @@ public class NetworkManager : MonoBehaviour {
 	}
 	void OnPlayerConnected(NetworkPlayer player) {
 		numJoined++;	
-		playersArray[numJoined]=player;
+		playersArray[emptySP]=player;
 		//imposta numJoined nel client, e di ogni network player
 		networkView.RPC("SendNumJoined",RPCMode.Others,numJoined,emptySP);
-		emptySP++;
+		//il prossimo posto libero: il primo non tenuto da un giocatore connesso
+		emptySP=1;
+		while(emptySP<playersArray.Length && System.Array.IndexOf(Network.connections,playersArray[emptySP])>=0) emptySP++;
 	}
 	
 	int SearchDisconnectedPlayer(NetworkPlayer player){
@@ -788,7 +795,7 @@ public class NetworkManager : MonoBehaviour {
 			
 			string part=i<stringToEdit.Length?stringToEdit[i]:string.Empty;
 			if(i==index){
-				newComment=newComment+value+"%";
+				newComment=newComment+value+(i<commentArayLenght-1?"%":string.Empty);
 			}else if(i==commentArayLenght-1){
 				newComment=newComment+part+string.Empty;
 			}else{
@@ -1078,6 +1085,7 @@ public class NetworkManager : MonoBehaviour {
 										//ho abbastanza tacche entor nel server
 										if(tacchePiene>0){
 											myMoney-=costToJoin;
+											costPaid=costToJoin;
 											prefScript.SetInt("my_money",myMoney,true);
 											//mi connetto al server occupando 1 posto
 											JoinServer(hostList[i]);
@@ -1128,7 +1136,7 @@ public class NetworkManager : MonoBehaviour {
 			myMoney+=costToCreate;
 			prefScript.SetInt("my_money",myMoney,true);
 		}else{ //se il server è un'altro giocatore
-			myMoney+=costToJoin;
+			myMoney+=costPaid;
 			prefScript.SetInt("my_money",myMoney,true);
 		}
 			
@@ -1317,6 +1325,7 @@ public class NetworkManager : MonoBehaviour {
 									
 									if(hostToConnect!=-1){
 										myMoney-=costToPlay;
+										costPaid=costToPlay;
 										prefScript.SetInt("my_money",myMoney,true);
 										JoinServer(hostList[hostToConnect]);
 									}else{

@@ -148,10 +148,22 @@ public class MultiplayerTests
         Host.Step(31);
         Assert.Contains("00:29", World.Texts());
 
-        Network.AddPeer();                                  // another player joins
+        var a = Network.AddPeer();                          // another player joins
         Host.Step();
         Assert.Equal(1, nm.numJoined);
         Assert.Contains("SendNumJoined Others", Network.Sent);
+        nm.networkView.Deliver("SendCommentToServer", "mario-%Lago%0%1%1%bot%bot%bot");
+        var b = Network.AddPeer();                          // a second one joins, the first leaves, two more join
+        Host.Step();
+        Network.CloseConnection(a, true);
+        Host.Step();
+        Network.AddPeer(); var d = Network.AddPeer();
+        Host.Step();
+        Assert.Equal(new object[] { 3, 3 }, Network.SentArgs[Network.Sent.LastIndexOf("SendNumJoined Others")]);   // the last one in a free place
+        Network.CloseConnection(b, true); Network.CloseConnection(d, true);
+        Host.Step();
+        Assert.Equal("mario...", nm.namesMesh[0].text);     // the host keeps its place
+        Assert.Equal(1, nm.numJoined);
         World.Tap(StartOrBack(921.6f));                     // start
         Assert.Equal(new[] { 250, 0, 0, 0, 0 }, nm.vincita);
         Assert.Equal("2210000000", Pref.GetString("multiplayer_bars"));
@@ -208,6 +220,12 @@ public class MultiplayerTests
         Host.Step();
         Assert.Equal("2200000000", Bars());
         Assert.Equal(440, Pref.GetInt("my_money"));
+        Network.ConnectError = NetworkConnectionError.ConnectionFailed;   // the room can't be reached: the coins come back
+        World.Tap(GUI.Controls.Single(c => c.kind == "Button" && c.text == "50" && c.rect.x < 700));
+        Host.Step();
+        Assert.False(Network.isClient);
+        Assert.Equal(440, Pref.GetInt("my_money"));
+        Network.ConnectError = NetworkConnectionError.NoError;
         World.Tap(GUI.Controls.Single(c => c.kind == "Button" && c.text == "50" && c.rect.x < 700));   // join the room
         Host.Step();
         Assert.True(Network.isClient);
@@ -221,9 +239,11 @@ public class MultiplayerTests
     [Fact]
     public void PrizesGrowWithThePlayersInTheRoom()
     {
-        NetworkScene.Enter();
+        var nm = NetworkScene.Enter(nat: ConnectionTesterStatus.PublicIPPortBlocked);   // the NAT probe runs 10 s
         for (int n = 1; n <= 4; n++) Room2(players: n, comment: "room" + n + "%Lago%0%0%bot%bot%bot%bot");
-        Host.Step(40);
+        Host.Step(280);
+        Assert.False(nm.doneTesting);
+        Host.Step(60);
         var labels = GUI.Controls.Where(c => c.kind == "Label").Select(c => c.text).ToList();
         var prizes = Enumerable.Range(1, 4).Select(n => string.Join(" ", labels.GetRange(labels.IndexOf("room" + n) - 3, 3)));
         Assert.Equal(new[] { "250 0 0", "250 50 0", "200 100 50", "250 100 50" }, prizes);

@@ -102,7 +102,7 @@ static class NetworkScene
     }
 
     /// <summary>A fresh world with blank prefs, multiplayer chosen, and the lobby loaded.</summary>
-    public static NetworkManager Enter(int money = 500, string bars = null, bool unlimited = false)
+    public static NetworkManager Enter(int money = 500, string bars = null, bool unlimited = false, ConnectionTesterStatus nat = ConnectionTesterStatus.PublicIPIsConnectable)
     {
         World.Fresh();
         Resources();
@@ -116,6 +116,7 @@ static class NetworkScene
         if (bars != null) pref.SetString("multiplayer_bars", bars);
         pref.SetBool("multiplayer", unlimited);
         SelezioneScript.selLivello = 3;
+        Network.TestResult = nat;
         Host.LoadScene("NetworkRoom");
         Host.Step(2);
         return World.Get<NetworkManager>("GameManager");

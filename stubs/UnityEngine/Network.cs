@@ -122,11 +122,14 @@ namespace UnityEngine
     {
         static readonly List<Action> messages = new List<Action>();
         static readonly List<NetworkPlayer> peers = new List<NetworkPlayer>();
+        static int lastPeer;
         public static bool isServer, isClient;
         public static string incomingPassword = "";
         public static int maxConnections;
         /// <summary>What the connection test reports.</summary>
         public static ConnectionTesterStatus TestResult = ConnectionTesterStatus.PublicIPIsConnectable;
+        /// <summary>What a Connect meets: another value than NoError sends OnFailedToConnect with it, and this peer stays disconnected.</summary>
+        public static NetworkConnectionError ConnectError = NetworkConnectionError.NoError;
         /// <summary>Every RPC sent, as "name mode".</summary>
         public static readonly List<string> Sent = new List<string>();
         /// <summary>The arguments of each RPC in Sent.</summary>
@@ -134,7 +137,8 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            messages.Clear(); peers.Clear(); Sent.Clear(); SentArgs.Clear(); isServer = isClient = false; incomingPassword = "";
+            messages.Clear(); peers.Clear(); Sent.Clear(); SentArgs.Clear(); isServer = isClient = false; incomingPassword = ""; lastPeer = 0;
+            ConnectError = NetworkConnectionError.NoError;
             TestResult = ConnectionTesterStatus.PublicIPIsConnectable; MasterServer.Reset();
         }
         internal static void Pump()
@@ -163,10 +167,10 @@ namespace UnityEngine
             Broadcast("OnServerInitialized");
             return NetworkConnectionError.NoError;
         }
-        /// <summary>The host side: another peer joins this server.</summary>
+        /// <summary>The host side: another peer joins this server (each with a new index, as Unity gives).</summary>
         public static NetworkPlayer AddPeer()
         {
-            var p = new NetworkPlayer { index = peers.Count + 1 };
+            var p = new NetworkPlayer { index = ++lastPeer };
             peers.Add(p);
             Broadcast("OnPlayerConnected", p);
             return p;
@@ -176,6 +180,7 @@ namespace UnityEngine
         public static NetworkConnectionError Connect(string ip, int port, string password = "")
         {
             if (isServer || isClient) return NetworkConnectionError.AlreadyConnectedToAnotherServer;
+            if (ConnectError != NetworkConnectionError.NoError) { Broadcast("OnFailedToConnect", ConnectError); return NetworkConnectionError.NoError; }
             isClient = true;
             peers.Clear(); peers.Add(new NetworkPlayer { index = 0 });
             Broadcast("OnConnectedToServer");
