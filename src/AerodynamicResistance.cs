@@ -1,5 +1,5 @@
 /*
- * Adds drag each frame by opposing the rigidbody's velocity, measured along the object's own axes.
+ * Adds drag each physics step by opposing the rigidbody's velocity, measured along the object's own axes.
  */
 using UnityEngine;
 
@@ -10,7 +10,7 @@ public class AerodynamicResistance : MonoBehaviour
 {
 	public Vector3 coefficients = new Vector3 (3.0f, 4.0f, 0.5f);
 
-	void Update ()
+	void FixedUpdate ()
 	{
 
 		Vector3 localVelocity = transform.InverseTransformDirection (rigidbody.velocity);

@@ -18,7 +18,7 @@ public class Wing:MonoBehaviour {
         }
     }
  
-    void Update() {
+    void FixedUpdate() {
         if (body != null)
         {
             float lift =  liftCoefficient* body.velocity.sqrMagnitude;

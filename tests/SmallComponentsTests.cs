@@ -198,6 +198,9 @@ public class SmallComponentsTests
         Assert.Empty(Host.Errors);
     }
 
+    /// <summary>Ten frames of a paused game (time scale 0, as the HUD's pause sets it), then one 0.1 s frame.</summary>
+    static void PauseThenStep() { Time.timeScale = 0; Host.Step(10); Time.timeScale = 1; Host.Step(1, 0.1f); }
+
     [Fact]
     public void DragOpposesLocalVelocityLiftGrowsWithSpeedAndOnlyPlayersAreBoosted()
     {
@@ -206,17 +209,21 @@ public class SmallComponentsTests
         car.transform.rotation = Quaternion.Euler(0, 90, 0);  // forward is +x
         car.AddComponent<AerodynamicResistance>();
         car.rigidbody.velocity = new Vector3(10, 0, 1);      // 10 forward, 1 sideways (left)
-        Host.Step(2, 0.1f);
+        Host.Step(1, 0.1f);
         // forward: -2*0.5*100 = -100 N, sideways: -2*3*1 = -6 N, over 100 kg for 0.1 s
         Assert.Equal(9.9f, car.rigidbody.velocity.x, 3);
         Assert.Equal(0.994f, car.rigidbody.velocity.z, 3);
+        PauseThenStep();
+        Assert.Equal(9.802f, car.rigidbody.velocity.x, 3);   // one step's drag, not one per paused frame
 
         World.Fresh();
         var plane = Body("plane", Vector3.zero, mass: 10f);
         World.Child(plane, "Wing", typeof(Wing)).GetComponent<Wing>().liftCoefficient = 0.5f;
         plane.rigidbody.velocity = new Vector3(0, 0, 10);
-        Host.Step(2, 0.1f);
+        Host.Step(1, 0.1f);
         Assert.Equal(0.5f, plane.rigidbody.velocity.y, 3);  // 0.5*100 N over 10 kg for 0.1 s
+        PauseThenStep();
+        Assert.Equal(1.001f, plane.rigidbody.velocity.y, 3);
 
         World.Fresh();
         var other = Body("AI car", new Vector3(0, 0, -1), "Untagged");
