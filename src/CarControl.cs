@@ -120,7 +120,7 @@ public class CarControl : MonoBehaviour
 			{
 				if (!(this.wheelsModels[l] == null))
 				{
-					this.wheelsModels[l].transform.localEulerAngles = new Vector3(-(this.wheelsModels[l].transform.localEulerAngles.x + this.currentSpeed), 0f, 0f);
+					this.wheelsModels[l].transform.Rotate(this.currentSpeed, 0f, 0f);
 				}
 			}
 		}

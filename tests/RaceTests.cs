@@ -25,11 +25,15 @@ public class RaceTests
         Assert.Equal(player.transform.position + new Vector3(-4, 6, -4), cam.position);   // the camera has moved back to its play place
 
         float fastest = 0;
+        var wheel = gc.currCarControl.wheelsModels[0]; var turn = wheel.localRotation; int forward = 0, back = 0;
         Assert.True(RaceScene.Drive(player, () =>
         {
             fastest = Mathf.Max(fastest, player.rigidbody.velocity.magnitude);
+            if (gc.currCarControl.currentSpeed > 1) { if ((Quaternion.Inverse(turn) * wheel.localRotation * Vector3.up).z > 0) forward++; else back++; }
+            turn = wheel.localRotation;
             return gc.currDriveScript.lap >= 1;
         }));
+        Assert.True(forward > 100 && back == 0, forward + " " + back);   // each frame the wheel's top rolls forward
         Assert.Equal(25, gc.monetePG);                    // the coin on the grid
         Assert.True(fastest > gc.currCarControl.topSpeed / 3.44f + 3);   // the sprint pad pushed past top speed
         Assert.True(gc.currDriveScript.lapTime[0] > 10);
