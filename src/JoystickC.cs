@@ -118,6 +118,11 @@ public class JoystickC : MonoBehaviour {
 		}
 	}
 	
+	//The list holds one scene's joysticks: once one is destroyed, the next joystick to wake up collects them again
+	void OnDestroy() {
+		enumeratedJoysticks = false;
+	}
+	
 	public void Enable() {
 		enabled = true;
 	}

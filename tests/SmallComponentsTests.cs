@@ -394,4 +394,29 @@ public class SmallComponentsTests
         Assert.Equal(new[] { 0f, 1f, 0f }, quad.uv.Select(v => v.x));                // the shared mesh is untouched
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void AJoystickSceneLoadedAgainRelaysAFingerToItsNewJoysticks()
+    {
+        World.Fresh();
+        Host.Scene("pads", () =>
+        {
+            foreach (float x in new[] { 0f, 500f })   // two pads, 500 px apart
+            {
+                var go = World.Obj("Pad" + x, typeof(GUITexture), typeof(JoystickC));
+                go.tag = "joystick"; go.guiTexture.texture = new Texture2D(1, 1); go.guiTexture.pixelInset = new Rect(x, 0, 0, 0);
+            }
+        });
+        Host.LoadScene("pads");
+        Host.Step();
+        Host.LoadScene("pads");
+        Host.Step();
+        var pads = Object.FindObjectsOfType<JoystickC>().OrderBy(j => j.name).ToArray();
+        Touch(T(230.4f, 230.4f, TouchPhase.Began, 1));   // on the left pad
+        Assert.True(pads[0].isFingerDown);
+        Touch(T(730.4f, 230.4f, TouchPhase.Moved, 1));   // onto the right pad, which takes the finger from the left one
+        Assert.True(pads[1].isFingerDown);
+        Assert.False(pads[0].isFingerDown);
+        Assert.Empty(Host.Errors);
+    }
 }
