@@ -151,11 +151,11 @@ public class gameController : MonoBehaviour
     void Awake ()
     {
         Time.timeScale = 1;
+        LetturaPista();
         if (idTrack < 2) {
             handicap = 10 - (idTrack * 5);
         }
 
-        LetturaPista();
         infoPista = ( (GameObject)Resources.Load("Tracks/Track_" + idPista,typeof(GameObject))).GetComponent<Track_Load>();
 
         prefScript = GetComponent<PrefController>();
@@ -184,7 +184,7 @@ public class gameController : MonoBehaviour
         {
             prefScript.SetInt("track_selected",idTrack,true);
             coinsGUI.SetActive(true);
-            for (int i = 1; i < otherPlayers.Length; i++)
+            for (int i = 0; i < otherPlayers.Length; i++)
             {
                 if (otherPlayers[i].name == currentPlayer.name)
                     otherPlayers[i] = otherPlayerRiserva;
@@ -397,7 +397,7 @@ public class gameController : MonoBehaviour
         float timerLoad = 10;
 
         while ( true ) {
-            timerLoad -= Time.deltaTime;
+            timerLoad -= 0.1f;
 
             if (timerLoad <= 0 || netManagerScript.numGameLoaded == netManagerScript.numJoined ) {
                 GameObject.Find("GameManager").networkView.RPC("ReadyToPlay",RPCMode.AllBuffered);
@@ -548,7 +548,7 @@ public class gameController : MonoBehaviour
             }
             // salvataggio best times
             string tag = "_Career_Record";
-            if (prefScript.GetFloat(infoPista.trackName + tag) > currDriveScript.totalTime)
+            if (prefScript.GetFloat(infoPista.trackName + tag) > currDriveScript.totalTime || prefScript.GetFloat(infoPista.trackName + tag) == 0)
                 prefScript.SetFloat( infoPista.trackName + tag , currDriveScript.totalTime, false);
         }
         if ( achievementsFirstTime[1] == false && monetePG == 0 ){

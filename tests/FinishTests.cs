@@ -40,6 +40,7 @@ public class FinishTests
         Assert.Equal(1525, pref.GetInt("my_money"));
         Assert.Equal(525, pref.GetInt("monete_guadagnate"));     // the race's earnings count for the money achievements
         Assert.Equal("30", pref.GetString("Coppe"));
+        Assert.Equal(gc.currDriveScript.totalTime, pref.GetFloat("0000_race_Career_Record"));   // the track's first time is its record
         Assert.True(pref.GetBool("peace_and_love"));             // won without firing a shot
         Assert.Equal("Peace and Love", GameObject.Find("AchievementBox/AchievementText").guiText.text);
 
@@ -73,5 +74,8 @@ public class FinishTests
         RaceScene.Click("Next");
         Host.Step(10);
         Assert.Equal("0001_race", Host.LoadRequests.Last());
+        Assert.True(Host.StepUntil(() => Application.loadedLevelName == "0001_race", 400));
+        var cpus = World.Get<gameController>("zGameControl").positions.Where(p => !p.mine);
+        Assert.Equal(new[] { 30f, 30f, 30f, 30f }, cpus.Select(p => p.GetComponent<CarControl>().topSpeed));   // 35, less track 1's handicap of 5
     }
 }
