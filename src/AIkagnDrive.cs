@@ -78,7 +78,7 @@ public class AIkagnDrive : MonoBehaviour {
 	void Awake()
 	{
 		
-		if(Application.loadedLevelName != "garege_ascensore"  && Application.loadedLevelName != "NetworkRoom")
+		if(Application.loadedLevelName != "garege_ascensore"  && Application.loadedLevelName != "NetworkRoom" && Application.loadedLevelName != "_Loader")
 		{
 			// Starting at -1 makes the first crossing of the end line only arm lap timing, moving
 			// lap to 0.
@@ -126,6 +126,9 @@ public class AIkagnDrive : MonoBehaviour {
 			shootScript = this.GetComponent<ShootControl>();
 
 			hlt = this.GetComponent<health>();
+		}else{
+			// In the garage and the lobbies the car only stands there: no Start, no Update.
+			this.enabled = false;
 		}
 	}
 

@@ -19,7 +19,7 @@ public class CarControl : MonoBehaviour
 		this.gameControlNet = null;
 		// Outside the garage and network-lobby scenes the car is set up for a race, with a random
 		// base engine pitch between 0.6 and 0.8.
-		if (Application.loadedLevelName != "garege_ascensore" && Application.loadedLevelName != "NetworkRoom")
+		if (Application.loadedLevelName != "garege_ascensore" && Application.loadedLevelName != "NetworkRoom" && Application.loadedLevelName != "_Loader")
 		{
 			this.gameControl = GameObject.Find("zGameControl").GetComponent<gameController>();
 			this.prefScript = this.gameControl.prefScript;
@@ -49,7 +49,7 @@ public class CarControl : MonoBehaviour
 				this.skidder[i].enabled = false;
 			}
 		}
-		if (Application.loadedLevelName == "NetworkRoom")
+		if (Application.loadedLevelName == "NetworkRoom" || Application.loadedLevelName == "_Loader")
 		{
 			this.gameControlNet = GameObject.Find("GameManager").GetComponent<GameManager>();
 			this.prefScript = GameObject.Find("GameManager").GetComponent<PrefController>();
@@ -241,7 +241,7 @@ public class CarControl : MonoBehaviour
 	{
 		int num = 0;
 		// In the network lobby Awake skipped the AI script, so it is fetched here.
-		if (Application.loadedLevelName == "NetworkRoom")
+		if (Application.loadedLevelName == "NetworkRoom" || Application.loadedLevelName == "_Loader")
 		{
 			num = this.gameControlNet.lvlScelto;
 			this.aiScript = base.transform.GetComponent<AIkagnDrive>();

@@ -49,7 +49,7 @@ public class ShootControl : MonoBehaviour {
 		gameControl=null;
 		gameControlNet=null;
 		healthScript=GetComponent<health>();
-		if (Application.loadedLevelName!="NetworkRoom" && Application.loadedLevelName!="garege_ascensore"){//solo se non ci troviamo nella rete
+		if (Application.loadedLevelName!="NetworkRoom" && Application.loadedLevelName!="_Loader" && Application.loadedLevelName!="garege_ascensore"){//solo se non ci troviamo nella rete
 			gameControl = GameObject.Find("zGameControl").GetComponent<gameController>();
 			// The bullet number is padded to four digits: bulletInt 7 loads "Bullets/0007".
 			bulletGO = Resources.Load("Bullets/" + bulletInt.ToString().PadLeft(4,'0')) as GameObject;
@@ -61,7 +61,7 @@ public class ShootControl : MonoBehaviour {
 		// BulletTrace mesh.
 		newScale = 1f/(shootPoint.Length * .5f); // fixing bullet length on mesh display
 		
-		if (Application.loadedLevelName=="NetworkRoom")
+		if (Application.loadedLevelName=="NetworkRoom" || Application.loadedLevelName=="_Loader")
 		{
 			gameControlNet=  GameObject.Find("GameManager").GetComponent<GameManager> ();
 			netManagerScript =  GameObject.Find("GameManager").GetComponent<NetworkManager>();
@@ -187,7 +187,7 @@ public class ShootControl : MonoBehaviour {
 	public void BulletMaker (int myBullet=0)
 	{
 		int lvlScelto=0;
-		if (Application.loadedLevelName=="NetworkRoom"){
+		if (Application.loadedLevelName=="NetworkRoom" || Application.loadedLevelName=="_Loader"){
 			lvlScelto=gameControlNet.lvlScelto;
 		}else
 		{

@@ -1,7 +1,7 @@
 /*
  * Tracks a kart's hit points, shows pilot shaking and smoke as health falls, and runs the
  * explosion and respawn. Awake and Start gather child parts and are skipped in the garage and
- * network room scenes. ApplyDamage lowers health and, at zero, explodes the kart: directly for
+ * network lobby scenes. ApplyDamage lowers health and, at zero, explodes the kart: directly for
  * levels below 3, otherwise through a buffered NetExplode RPC. It then counts a death or a kill on
  * the game controller. Explode hides the body, borrows a pooled explosion effect and starts
  * Respawn, which restores everything. The respawning flag blocks damage until Respawn finishes.
@@ -43,8 +43,8 @@ public class health : MonoBehaviour {
 	///  SETUP INIZIALE = prendo riferimenti oggetti figli
 	/// </summary>
 	void Awake () {
-		// In these two scenes none of the lookups below run, so every reference stays null.
-		if (Application.loadedLevelName != "garege_ascensore" && Application.loadedLevelName != "NetworkRoom") {
+		// In these scenes none of the lookups below run, so every reference stays null.
+		if (Application.loadedLevelName != "garege_ascensore" && Application.loadedLevelName != "NetworkRoom" && Application.loadedLevelName != "_Loader") {
 			pilota = transform.Find("Pilots");
 	
 			Transform ruoteTemp = transform.Find("WheelModels");
@@ -93,7 +93,7 @@ public class health : MonoBehaviour {
 	}
 
 	void Start() {
-		if (Application.loadedLevelName != "garege_ascensore" && Application.loadedLevelName != "NetworkRoom") {
+		if (Application.loadedLevelName != "garege_ascensore" && Application.loadedLevelName != "NetworkRoom" && Application.loadedLevelName != "_Loader") {
 			mine = GetComponent<AIkagnDrive>().mine;
 
 		}

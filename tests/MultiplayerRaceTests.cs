@@ -11,13 +11,13 @@ public class MultiplayerRaceTests : System.IDisposable
     static TextMesh Row(int i, string what) { return GameObject.Find("GUI Camera/SecondGUI/FinishBK/WindowLeft/" + i + "/" + what).GetComponent<TextMesh>(); }
 
     /// <summary>The lobby with the race's cars and track (wheel 2 and gun 1 chosen).</summary>
-    static NetworkManager Lobby()
+    static NetworkManager Lobby(string room = "NetworkRoom")
     {
         World.Fresh();
         NetworkScene.Resources();
         RaceScene.Level3(1);
         ((GameObject)Resources.Load("Tracks/Track_0000")).GetComponent<Track_Load>().bkgTex = NetworkScene.Tex("0");
-        NetworkScene.Lobby();
+        NetworkScene.Lobby(room);
         Host.Scene("prefs", () => World.GameControl());
         Host.LoadScene("prefs");
         var pref = World.Get<PrefController>("zGameControl");
@@ -27,17 +27,29 @@ public class MultiplayerRaceTests : System.IDisposable
         pref.SetString("car_0000_Wheels", "122");
         pref.SetString("car_0000_Bullets", "12");
         SelezioneScript.selLivello = 3;
-        Host.LoadScene("NetworkRoom");
+        Host.LoadScene(room);
         Host.Step(2);
         return World.Get<NetworkManager>("GameManager");
     }
 
     static void Tap(string label) { World.Tap(GUI.Controls.Skip(GUI.Controls.FindIndex(c => c.text == label)).First(c => c.kind == "Button")); }
 
+    /// <summary>Quick play in the lobby: joined, my place given by the host, my car spawned.</summary>
+    static NetworkManager Joined(string room)
+    {
+        var nm = Lobby(room);
+        MasterServer.AddHost(new HostData { gameType = "FaccineP", gameName = "luigi", comment = "luigi-l@x%race%0%1%bot%bot%bot%bot" });
+        Host.Step(40);
+        Tap("Play");                                          // quick play
+        Host.Step();
+        Assert.True(Network.isClient);
+        nm.networkView.Deliver("SendNumJoined", 1, 1);        // the host's answer: my place
+        return nm;
+    }
+
     static gameController Loaded()
     {
         Assert.True(Host.StepUntil(() => Application.loadedLevelName == "0000_race", 400));
-        Host.Errors.Clear();                                  // the lobby's car has no race to drive in (job 23)
         Host.Step();
         return World.Get<gameController>("zGameControl");
     }
@@ -127,14 +139,8 @@ public class MultiplayerRaceTests : System.IDisposable
     [Fact]
     public void AJoinedPlayerWaitsForTheHostWinsAndSeesTheCountdownBeforeGoingBack()
     {
-        var nm = Lobby();
-        MasterServer.AddHost(new HostData { gameType = "FaccineP", gameName = "luigi", comment = "luigi-l@x%race%0%1%bot%bot%bot%bot" });
-        Host.Step(40);
-        Tap("Play");                                          // quick play
-        Host.Step();
-        Assert.True(Network.isClient);
-        nm.networkView.Deliver("SendNumJoined", 1, 1);        // the host's answers: my place, the prizes, the race
-        nm.networkView.Deliver("UpdateArrayVincita", 1);
+        var nm = Joined("NetworkRoom");
+        nm.networkView.Deliver("UpdateArrayVincita", 1);      // the prizes, then the race
         nm.networkView.Deliver("LoadLevel", "0000_race", 0);
         var gc = Loaded();
         var mine = gc.currDriveScript;
@@ -165,5 +171,14 @@ public class MultiplayerRaceTests : System.IDisposable
         Host.Step(3);
         Assert.Equal("_Loader", Host.LoadRequests.Last());
         Assert.False(Network.isClient);
+    }
+
+    [Fact]
+    public void MyCarStandsInTheLobbyTheGarageLoadsWithItsGun()
+    {
+        Joined("_Loader");
+        Host.Step();
+        Assert.NotNull(Object.FindObjectOfType<CarControl>().GetComponentInChildren<bulletInfo>());
+        Assert.Empty(Host.Errors);
     }
 }
