@@ -201,7 +201,8 @@ public class AIkagnDrive : MonoBehaviour {
 				pc++;
 			}
 
-			targetDir = path.corners[pc] - transform.position;
+			// With no path to follow (fewer than two corners), the car aims straight at the expected waypoint.
+			targetDir = (pc < path.corners.Length ? path.corners[pc] : waypoints[pp].position) - transform.position;
 			// Signed angle in degrees against the world forward axis, negative when the target
 			// lies to the left, fed straight in as steering input.
 			angle = getAngle(targetDir);
