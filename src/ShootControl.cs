@@ -90,15 +90,15 @@ public class ShootControl : MonoBehaviour {
 			}
 			if(!overHeat && lastBulletTime < Time.time - rateOfFire )
 			{
-				// A lvlScelto below 3 fires locally; any higher value sends a buffered NetFire RPC
-				// to all peers.
+				// A lvlScelto below 3 fires locally; any higher value sends a NetFire RPC to all
+				// peers, unbuffered, so players who join later do not replay past shots.
 				if (gameControl.lvlScelto<3)
 				{
 					Fire();
 				}
 				else
 				{
-					networkView.RPC("NetFire", RPCMode.AllBuffered);
+					networkView.RPC("NetFire", RPCMode.All);
 
 				}
 				lastBulletTime = Time.time;

@@ -240,7 +240,7 @@ public class health : MonoBehaviour {
 		rigidbody.isKinematic = false;
 		pilota.localPosition = pilotaPos;
 		pilota.localRotation = Quaternion.identity;
-		currentHp = 100;
+		currentHp = maxHp;
 		
 		rigidbody.useGravity = true;
 		rigidbody.velocity = Vector3.zero;
@@ -257,9 +257,9 @@ public class health : MonoBehaviour {
 		for (int j = 0; j < 3; j++) {
 			for (int i = 0;i<animPiloti.Length;i++) {
 				// Integer Random.Range excludes its upper bound, so caso is 1 or 2 and each pilot
-				// waits one or two seconds.
+				// waits one or two seconds; 2 plays the other order.
 				int caso = Random.Range(1,3);
-				if (caso > 2) {
+				if (caso > 1) {
 					animPiloti[i].animation.Play("Jumping", PlayMode.StopSameLayer);
 					animPiloti[i].animation.Play("Looking", PlayMode.StopSameLayer);
 				} else {

@@ -109,7 +109,7 @@ public class MultiplayerRaceTests : System.IDisposable
         RaceScene.Fire(true);                                 // fire: sent to every peer, shot here, until luigi's car is out of health
         Assert.True(Host.StepUntil(() => hp.currentHp <= 0, 90));
         RaceScene.Fire(false);
-        Assert.Contains("NetFire AllBuffered", Network.Sent);
+        Assert.Contains("NetFire All", Network.Sent);
         Assert.DoesNotContain("NetExplode AllBuffered", Network.Sent);   // luigi's car is his: his peer explodes it
         luigi.networkView.Deliver("NetExplode");
         Assert.False(luigi.transform.Find("CarModel").gameObject.activeSelf);
