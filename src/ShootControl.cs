@@ -49,7 +49,7 @@ public class ShootControl : MonoBehaviour {
 		gameControl=null;
 		gameControlNet=null;
 		healthScript=GetComponent<health>();
-		if (Application.loadedLevelName!="NetworkRoom" && Application.loadedLevelName!="garege_ascensore"){//solo se non ci troviamo nella rete
+		if (Application.loadedLevelName!="NetworkRoom" && Application.loadedLevelName!="_Loader" && Application.loadedLevelName!="garege_ascensore"){//solo se non ci troviamo nella rete
 			gameControl = GameObject.Find("zGameControl").GetComponent<gameController>();
 			// The bullet number is padded to four digits: bulletInt 7 loads "Bullets/0007".
 			bulletGO = Resources.Load("Bullets/" + bulletInt.ToString().PadLeft(4,'0')) as GameObject;
@@ -61,7 +61,7 @@ public class ShootControl : MonoBehaviour {
 		// BulletTrace mesh.
 		newScale = 1f/(shootPoint.Length * .5f); // fixing bullet length on mesh display
 		
-		if (Application.loadedLevelName=="NetworkRoom")
+		if (Application.loadedLevelName=="NetworkRoom" || Application.loadedLevelName=="_Loader")
 		{
 			gameControlNet=  GameObject.Find("GameManager").GetComponent<GameManager> ();
 			netManagerScript =  GameObject.Find("GameManager").GetComponent<NetworkManager>();
@@ -90,15 +90,15 @@ public class ShootControl : MonoBehaviour {
 			}
 			if(!overHeat && lastBulletTime < Time.time - rateOfFire )
 			{
-				// A lvlScelto below 3 fires locally; any higher value sends a buffered NetFire RPC
-				// to all peers.
+				// A lvlScelto below 3 fires locally; any higher value sends a NetFire RPC to all
+				// peers, unbuffered, so players who join later do not replay past shots.
 				if (gameControl.lvlScelto<3)
 				{
 					Fire();
 				}
 				else
 				{
-					networkView.RPC("NetFire", RPCMode.AllBuffered);
+					networkView.RPC("NetFire", RPCMode.All);
 
 				}
 				lastBulletTime = Time.time;
@@ -187,7 +187,7 @@ public class ShootControl : MonoBehaviour {
 	public void BulletMaker (int myBullet=0)
 	{
 		int lvlScelto=0;
-		if (Application.loadedLevelName=="NetworkRoom"){
+		if (Application.loadedLevelName=="NetworkRoom" || Application.loadedLevelName=="_Loader"){
 			lvlScelto=gameControlNet.lvlScelto;
 		}else
 		{
