@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 5-9: accounts on the game server stand-in (login from the garage and from settings, sync, news, leaderboard).
+// Accounts on the game server stand-in (login from the garage and from settings, sync, news, leaderboard).
 public class AccountTests : IDisposable
 {
     public AccountTests() { World.Fresh(); Environment.SetEnvironmentVariable("KART_SERVER", AccountScenes.Server); }

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using Prefs = PreviewLabs.PlayerPrefs;
 
-// Jobs 2, 18, 19, 20 and 26: the loading screen, the in-app shop, rewarded video, banner and
+// The loading screen, the in-app shop, rewarded video, banner and
 // interstitial ads, replay sharing; through the game's classes on the plugin stand-ins.
 public class AdsBillingTests
 {
@@ -19,7 +19,6 @@ public class AdsBillingTests
         return screen;
     }
 
-    // Job 2
     [Fact]
     public void EachLoadingScreenShowsATipTwiceAndABannerFor5sThenDestroysItAndFromTheThirdRaceAnInterstitialStopsTimeUntilClosed()
     {
@@ -79,7 +78,6 @@ public class AdsBillingTests
         Assert.DoesNotContain(Host.Log, l => l.Contains("interstitial"));
     }
 
-    // Job 20
     [Fact]
     public void OneBannerIsShownHiddenAndDestroyedAndAnOpenInterstitialStopsTime()
     {
@@ -149,7 +147,6 @@ public class AdsBillingTests
         return World.Get<UM_BillingExample>("Unibill");
     }
 
-    // Job 18
     [Fact]
     public void TheShopListsTheProductsBuyingAnswersUnpaidAndCloseHandsBack()
     {
@@ -221,7 +218,6 @@ public class AdsBillingTests
         Assert.Equal(500, Prefs.GetInt("my_money"));
     }
 
-    // Job 19
     [Fact]
     public void ARewardedVideoOnceCampaignsAreReadyAdds200CoinsSavedAndShown()
     {

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 22: the finish screen (finishGUI) after the player's last lap.
+// The finish screen (finishGUI) after the player's last lap.
 public class FinishTests
 {
     static TextMesh Text(string path) { return GameObject.Find("GUI Camera/SecondGUI/FinishBK/" + path).GetComponent<TextMesh>(); }

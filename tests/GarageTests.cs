@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using G = GarageScene;
 
-// Jobs 13, 14, 8 (garage half), 15, 16 and 32: the garage scene.
+// The garage scene.
 public class GarageTests
 {
     static void Close() { World.Tap(G.Button(G.Skin.customStyles[34])); Host.Step(); }

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 1: the intro of the first scene, as the example runs it.
+// The intro of the first scene, as the example runs it.
 public class IntroTests
 {
     [Fact]

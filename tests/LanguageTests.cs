@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 4: the language (LanguageController) on zGameControl.
+// The language (LanguageController) on zGameControl.
 public class LanguageTests
 {
     static LanguageController Start(SystemLanguage system)

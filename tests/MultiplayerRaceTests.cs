@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 24: a level-3 race, reached from the lobby, on one peer (host or joined); the other players' cars,
+// A level-3 race, reached from the lobby, on one peer (host or joined); the other players' cars,
 // RPCs and messages are delivered as their peers would send them.
 public class MultiplayerRaceTests : System.IDisposable
 {

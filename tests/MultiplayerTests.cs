@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 23, 24, 25, 27: the multiplayer lobby, the level-3 race, the minimal lobby, car position sync.
+// The multiplayer lobby, the level-3 race, the minimal lobby, car position sync.
 public class MultiplayerTests
 {
     const string Room = "luigi-l@x%Lago%0%0%bot%bot%bot%bot";

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 3: the preferences (PrefController).
+// The preferences (PrefController).
 public class PreferencesTests
 {
     static PrefController Settings()

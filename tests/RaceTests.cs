@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 21: the single-player race (gameController, the car scripts, the HUD on GUI Camera).
+// The single-player race (gameController, the car scripts, the HUD on GUI Camera).
 public class RaceTests
 {
     static GameObject Player(gameController gc) { return gc.currDriveScript.gameObject; }

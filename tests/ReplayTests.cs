@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 26: the replay of the last lap (VideoRecording on GUI Camera), shared from the finish screen.
+// The replay of the last lap (VideoRecording on GUI Camera), shared from the finish screen.
 public class ReplayTests
 {
     [Fact]

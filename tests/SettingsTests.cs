@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using Prefs = PreviewLabs.PlayerPrefs;
 
-// Jobs 10, 11, 12: the settings screen (settingsMenu), the achievements list (Achievements) and the
+// The settings screen (settingsMenu), the achievements list (Achievements) and the
 // achievement banner (achievementsGUI), in the "settings" scene.
 public class SettingsTests
 {

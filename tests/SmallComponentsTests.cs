@@ -3,7 +3,7 @@ using IxdaRen.SwiftShadows;
 using UnityEngine;
 using Xunit;
 
-// Jobs 28-31: the touch joystick, cameras and spinners, physics helpers, visual helpers.
+// The touch joystick, cameras and spinners, physics helpers, visual helpers.
 public class SmallComponentsTests
 {
     static Touch T(float x, float y, TouchPhase phase, int finger = 0) { return new Touch(finger, new Vector2(x, y), phase); }

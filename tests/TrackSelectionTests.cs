@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using G = GarageScene;
 
-// Job 17: track selection (chooseLvl). Tracks: 0 free; 1 needs 3 stars or 2000 coins; 2 needs 6 stars or 4000.
+// Track selection (chooseLvl). Tracks: 0 free; 1 needs 3 stars or 2000 coins; 2 needs 6 stars or 4000.
 public class TrackSelectionTests
 {
     static PrefController Open(string cups, int money = 100, int level = 2)
