@@ -218,7 +218,7 @@ public class NetworkManager : MonoBehaviour {
 		string[] splitLevel = trackComponent.trackName.Split('_');
 		trackName=splitLevel[1];
 		if(splitLevel.Length>=3) trackName=trackName+" "+splitLevel[2];
-		trackLoadName=(string)trackComponent.trackName;
+		trackLoadName=trackComponent.trackName;
 		
 		//carico la texture della traccia di gioco
 		trackIcon=trackComponent.bkgTex;
