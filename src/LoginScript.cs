@@ -247,9 +247,9 @@ public class LoginScript : MonoBehaviour {
 					ascScrp.AccendiSpegniLogin (false);
 				}
 	}
-	public string ConnectionError(bool asd)
+	public string ConnectionError(bool noInternet)
 		{
-			if(asd==true)
+			if(noInternet==true)
 				{
 					messaggioMulti		= langScript.Translate("no_internet");
 				}
