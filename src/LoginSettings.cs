@@ -191,9 +191,9 @@ public class LoginSettings : MonoBehaviour {
 						StartCoroutine (setMenu.prefScript.AjaxCall (myname, myemail, mypass, myudid, "inApp", "000"));
 						enabled = false;
 	}
-	public string ConnectionError(bool asd)
+	public string ConnectionError(bool noInternet)
 		{
-			if(asd==true)
+			if(noInternet==true)
 				{
 					messaggioMulti		= setMenu.translateTextLogin[9];
 				}
