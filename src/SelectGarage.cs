@@ -430,7 +430,7 @@ public class SelectGarage : MonoBehaviour {
 
     private void RotateCars() {
         // Ruoto tutte le auto sul posto a velocità standard
-		for(int i = 0; i < 3; i++) {
+		for(int i = 0; i < carsModelRotate.Length; i++) {
 			float tmpTime = Time.deltaTime * velocityRotate;
 			modelList[ carsModelRotate[i] ].Rotate( tmpTime * Vector3.up );
 		}
@@ -439,7 +439,7 @@ public class SelectGarage : MonoBehaviour {
     private void CarPositioner() {
 
 		// Setto le auto al loro posto corrispondendi nel garage
-        for (int i = 0; i < 3; i++) {
+        for (int i = 0; i < carsModelRotate.Length; i++) {
 
 			int tmpCar = currentGarage + i - 1;
 			int tmpPos = currentCar + i - 1;
