@@ -601,17 +601,17 @@ public class SelectGarage : MonoBehaviour {
     }
 
     public CarControl AccendiSpegniRuote(bool stato) {
-        CarControl CCell = statsAllAuto[currentCar];
-        int currrentPossibleWheels = CCell.wheelsModels.Length;
-        for (int j = 0; j < currrentPossibleWheels; j++) {
-            if (CCell.wheelsModels[j] != null) {
-                CCell.wheelsModels[j].GetChild(0).gameObject.GetComponent<MeshRenderer>().enabled = stato;
+        CarControl carWheels = statsAllAuto[currentCar];
+        int maxWheelCar = carWheels.wheelsModels.Length;
+        for (int j = 0; j < maxWheelCar; j++) {
+            if (carWheels.wheelsModels[j] != null) {
+                carWheels.wheelsModels[j].GetChild(0).gameObject.GetComponent<MeshRenderer>().enabled = stato;
             }
         }
         if (stato) {
             return null;
         } else {
-            return CCell;
+            return carWheels;
         }
     }
 
