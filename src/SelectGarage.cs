@@ -431,8 +431,7 @@ public class SelectGarage : MonoBehaviour {
     private void RotateCars() {
         // Ruoto tutte le auto sul posto a velocità standard
 		for(int i = 0; i < carsModelRotate.Length; i++) {
-			float tmpTime = Time.deltaTime * velocityRotate;
-			modelList[ carsModelRotate[i] ].Rotate( tmpTime * Vector3.up );
+			modelList[ carsModelRotate[i] ].Rotate( Time.deltaTime * velocityRotate * Vector3.up );
 		}
     }
 
