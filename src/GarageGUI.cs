@@ -1308,7 +1308,7 @@ public class GarageGUI : MonoBehaviour {
 				wheelsPullShop[trasl*4 + i].rotation = wheelPos[i].rotation;
 			}
 			
-			cameraList[idPosizione].transform.position = new Vector3(trasl-0.1f, posY[1],-3.38f);
+			cameraList[idPosizione].transform.position = new Vector3(trasl + posX[1], posY[1], posZ[1]);
 		}
 		idWheel = 2;
 		originWheel = allWheels;
