@@ -649,15 +649,15 @@ public class GarageGUI : MonoBehaviour {
 					
 					for (int i = 0; i < stats.Length; i++) {
 						
-						int intero = Mathf.RoundToInt(stats[i])%2;
-						int floating = (Mathf.RoundToInt(stats[i]-intero)/2);
+						int taccheMezze = Mathf.RoundToInt(stats[i])%2;
+						int tacchePiene = (Mathf.RoundToInt(stats[i]-taccheMezze)/2);
 						for (int j = 0; j < 5; j++) {
 							Rect rectangolo = new Rect(63*percWidth + (3.2f*percWidth)*j, (posTacche+12.75f*i)*percHeight, 5.25f*percWidth, 10.55f*percHeight);
 							Texture pngTmp = taccaVuota;
 							
-							if(j < floating + intero) {
+							if(j < tacchePiene + taccheMezze) {
 								pngTmp = taccaMezza;
-								if (j < floating) {
+								if (j < tacchePiene) {
 									pngTmp = taccaPiena;
 								}
 							}
