@@ -156,7 +156,7 @@ public class GarageGUI : MonoBehaviour {
 	
 	private int maxTrasl;
 	
-	private int tmpI;
+	private int shopIndex;
 	
 	private String GAstring;
 	
@@ -966,9 +966,9 @@ public class GarageGUI : MonoBehaviour {
 	
 	private void ShopsUpdate() {
 		
-		tmpI = idPosizione - 1;
+		shopIndex = idPosizione - 1;
 		
-		cameraList[idPosizione].transform.position = new Vector3(trasl + posX[tmpI], posY[tmpI], posZ[tmpI]);
+		cameraList[idPosizione].transform.position = new Vector3(trasl + posX[shopIndex], posY[shopIndex], posZ[shopIndex]);
 		
 		if(idPosizione == 1) {
 			goBullet[trasl].Rotate(Vector3.down * Time.deltaTime * 100f);
