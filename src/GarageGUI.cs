@@ -156,7 +156,7 @@ public class GarageGUI : MonoBehaviour {
 	
 	private int maxTrasl;
 	
-	private int tmpI;
+	private int shopIndex;
 	
 	private String GAstring;
 	
@@ -649,15 +649,15 @@ public class GarageGUI : MonoBehaviour {
 					
 					for (int i = 0; i < stats.Length; i++) {
 						
-						int intero = Mathf.RoundToInt(stats[i])%2;
-						int floating = (Mathf.RoundToInt(stats[i]-intero)/2);
+						int taccheMezze = Mathf.RoundToInt(stats[i])%2;
+						int tacchePiene = (Mathf.RoundToInt(stats[i]-taccheMezze)/2);
 						for (int j = 0; j < 5; j++) {
 							Rect rectangolo = new Rect(63*percWidth + (3.2f*percWidth)*j, (posTacche+12.75f*i)*percHeight, 5.25f*percWidth, 10.55f*percHeight);
 							Texture pngTmp = taccaVuota;
 							
-							if(j < floating + intero) {
+							if(j < tacchePiene + taccheMezze) {
 								pngTmp = taccaMezza;
-								if (j < floating) {
+								if (j < tacchePiene) {
 									pngTmp = taccaPiena;
 								}
 							}
@@ -966,9 +966,9 @@ public class GarageGUI : MonoBehaviour {
 	
 	private void ShopsUpdate() {
 		
-		tmpI = idPosizione - 1;
+		shopIndex = idPosizione - 1;
 		
-		cameraList[idPosizione].transform.position = new Vector3(trasl + posX[tmpI], posY[tmpI], posZ[tmpI]);
+		cameraList[idPosizione].transform.position = new Vector3(trasl + posX[shopIndex], posY[shopIndex], posZ[shopIndex]);
 		
 		if(idPosizione == 1) {
 			goBullet[trasl].Rotate(Vector3.down * Time.deltaTime * 100f);
@@ -1308,7 +1308,7 @@ public class GarageGUI : MonoBehaviour {
 				wheelsPullShop[trasl*4 + i].rotation = wheelPos[i].rotation;
 			}
 			
-			cameraList[idPosizione].transform.position = new Vector3(trasl-0.1f, posY[1],-3.38f);
+			cameraList[idPosizione].transform.position = new Vector3(trasl + posX[1], posY[1], posZ[1]);
 		}
 		idWheel = 2;
 		originWheel = allWheels;

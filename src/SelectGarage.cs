@@ -430,16 +430,15 @@ public class SelectGarage : MonoBehaviour {
 
     private void RotateCars() {
         // Ruoto tutte le auto sul posto a velocità standard
-		for(int i = 0; i < 3; i++) {
-			float tmpTime = Time.deltaTime * velocityRotate;
-			modelList[ carsModelRotate[i] ].Rotate( tmpTime * Vector3.up );
+		for(int i = 0; i < carsModelRotate.Length; i++) {
+			modelList[ carsModelRotate[i] ].Rotate( Time.deltaTime * velocityRotate * Vector3.up );
 		}
     }
 
     private void CarPositioner() {
 
 		// Setto le auto al loro posto corrispondendi nel garage
-        for (int i = 0; i < 3; i++) {
+        for (int i = 0; i < carsModelRotate.Length; i++) {
 
 			int tmpCar = currentGarage + i - 1;
 			int tmpPos = currentCar + i - 1;
@@ -601,17 +600,17 @@ public class SelectGarage : MonoBehaviour {
     }
 
     public CarControl AccendiSpegniRuote(bool stato) {
-        CarControl CCell = statsAllAuto[currentCar];
-        int currrentPossibleWheels = CCell.wheelsModels.Length;
-        for (int j = 0; j < currrentPossibleWheels; j++) {
-            if (CCell.wheelsModels[j] != null) {
-                CCell.wheelsModels[j].GetChild(0).gameObject.GetComponent<MeshRenderer>().enabled = stato;
+        CarControl carWheels = statsAllAuto[currentCar];
+        int maxWheelCar = carWheels.wheelsModels.Length;
+        for (int j = 0; j < maxWheelCar; j++) {
+            if (carWheels.wheelsModels[j] != null) {
+                carWheels.wheelsModels[j].GetChild(0).gameObject.GetComponent<MeshRenderer>().enabled = stato;
             }
         }
         if (stato) {
             return null;
         } else {
-            return CCell;
+            return carWheels;
         }
     }
 
