@@ -100,13 +100,13 @@ int notificaID;
     }
 
     public bool prefSystem() {
-        bool came = false;
+        bool justInstalled = false;
         if(!PlayerPrefs.GetBool("install")) {
             gaEvent.GA_OpenApp("Installed");
-            came = true;
-            PlayerPrefs.SetBool("install", came);
+            justInstalled = true;
+            PlayerPrefs.SetBool("install", justInstalled);
         }
-        return came;
+        return justInstalled;
     }
 
     public Hashtable prefStrings() {
@@ -609,13 +609,13 @@ int notificaID;
     public IEnumerator LocalNotes() {
         string urlcheck = "http://api.racing.example/checkconnection.html";
         WWW wwwcheck = new WWW(urlcheck);
-        int cooo = 0;
-        while (!wwwcheck.isDone && cooo < 5){
-            Debug.Log(cooo);
+        int secondsWaited = 0;
+        while (!wwwcheck.isDone && secondsWaited < 5){
+            Debug.Log(secondsWaited);
             yield return new WaitForSeconds(1.0f);
-            cooo++;
+            secondsWaited++;
         }
-        if(cooo < 5){
+        if(secondsWaited < 5){
             yield return wwwcheck;
             if (wwwcheck.error != null) {
                 connection = false;
@@ -623,10 +623,10 @@ int notificaID;
             else {
                 connection = true;
 
-                WWWForm formo = new WWWForm();
-                formo.AddField("game", 2);
+                WWWForm form = new WWWForm();
+                form.AddField("game", 2);
 
-                WWW downloader = new WWW(daUrl + "/game/info", formo);
+                WWW downloader = new WWW(daUrl + "/game/info", form);
                 yield return downloader;
 
                 if (downloader.error == null) {
@@ -705,13 +705,13 @@ int notificaID;
 
         string urlcheck = "http://api.racing.example/checkconnection.html";
         WWW wwwcheck = new WWW(urlcheck);
-        int cooo = 0;
-        while (!wwwcheck.isDone && cooo < 5){
+        int secondsWaited = 0;
+        while (!wwwcheck.isDone && secondsWaited < 5){
             yield return new WaitForSeconds(1.0f);
-            cooo++;
+            secondsWaited++;
         }
 
-        if(cooo < 5){
+        if(secondsWaited < 5){
 
             yield return wwwcheck;
             if (wwwcheck.error != null) {
@@ -887,8 +887,8 @@ int notificaID;
 
     public void LocalNotifications(string note) {
         Debug.Log("stampo il local notification: "+note);
-        int[] stisho;
-        string ress = string.Empty;
+        int[] noteNumbers;
+        string currentNumber = string.Empty;
         int taglioCount = 0, taglioAddon = 0;
         tipoPromo = 	int.Parse(note[0].ToString());
 
@@ -900,46 +900,46 @@ int notificaID;
                 }
             }
 
-            stisho = new int[taglioCount];
+            noteNumbers = new int[taglioCount];
 
             taglioCount = 0;
             for (int i = 0; i < note.Length; i++) {
                 if (note[i] != '_' && note[i] != ',') {
-                    ress += note[i];
+                    currentNumber += note[i];
                 }
                 else {
-                    if(ress == "A") {
-                        ress = "0";
+                    if(currentNumber == "A") {
+                        currentNumber = "0";
                         tutti = true;
                     }
-                    stisho[taglioCount] = int.Parse(ress);
+                    noteNumbers[taglioCount] = int.Parse(currentNumber);
                     taglioCount++;
-                    ress = string.Empty;
+                    currentNumber = string.Empty;
                 }
             }
-            chi = stisho[1];
+            chi = noteNumbers[1];
             if(tipoPromo == 0) {
                 quanto = 100;
                 taglioAddon = 2;
             }
             else {
-                quanto = stisho[stisho.Length-1];
+                quanto = noteNumbers[noteNumbers.Length-1];
                 taglioAddon = 3;
             }
             if(!tutti) {
-                quali = new int[stisho.Length - (taglioAddon)];
-                for (int i = 2; i < stisho.Length - (taglioAddon - 2); i++) {
-                    quali[i - 2] = stisho[i];
+                quali = new int[noteNumbers.Length - (taglioAddon)];
+                for (int i = 2; i < noteNumbers.Length - (taglioAddon - 2); i++) {
+                    quali[i - 2] = noteNumbers[i];
                 }
             }
         }else if(tipoPromo == 2) {
-            string[] disih = note.Split ('_');
-            int ooo = 0;
-            foreach (string disi in disih) {
-                if(ooo == 3) {
-                    urlNotification = disi;
+            string[] noteParts = note.Split ('_');
+            int partIndex = 0;
+            foreach (string notePart in noteParts) {
+                if(partIndex == 3) {
+                    urlNotification = notePart;
                 }
-                ooo++;
+                partIndex++;
             }
             Debug.Log("URL: "+urlNotification);
         }
