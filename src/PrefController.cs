@@ -952,8 +952,7 @@ int notificaID;
 
         if(type == "2") {
         }
-        string titolo = title.Replace("@",System.Environment.NewLine);
-        lastNotificationTitle = titolo;
+        lastNotificationTitle = title.Replace("@",System.Environment.NewLine);
         lastNotificationText[notificaID] = text;
         notificaID++;
     }
