@@ -190,12 +190,12 @@ public class chooseLvl : MonoBehaviour
 		
 		nStareStr= coppeTot.ToString();
 		
-		string unlockTrack0= prefScript.GetString("Piste_Sbloccate");
-		unlockTrack= new bool[unlockTrack0.Length];
-		for(int j=0 ; j< unlockTrack0.Length ; j++)
+		string unlockTrackStr= prefScript.GetString("Piste_Sbloccate");
+		unlockTrack= new bool[unlockTrackStr.Length];
+		for(int j=0 ; j< unlockTrackStr.Length ; j++)
 		{
 			unlockTrack[j]= false;
-			if( int.Parse(unlockTrack0[j].ToString())>0 || (coppeTot>= traksData[j].nCoppe))
+			if( int.Parse(unlockTrackStr[j].ToString())>0 || (coppeTot>= traksData[j].nCoppe))
 			{
 				unlockTrack[j]= true;
 			}
@@ -644,10 +644,10 @@ public class chooseLvl : MonoBehaviour
 	
 	private string FormatSeconds(float elapsed)
 	{
-		int hours= (int)(elapsed* 100f);
-		int minutes = ((int)hours/ 6000);
-        int seconds = (((int)hours%6000)/100);
-        int fraction = ((int)hours%100)/10;
+		int hundredths= (int)(elapsed* 100f);
+		int minutes = ((int)hundredths/ 6000);
+        int seconds = (((int)hundredths%6000)/100);
+        int fraction = ((int)hundredths%100)/10;
 		
 		string secondStr= string.Empty + seconds;
 		if(seconds<10)
