@@ -645,9 +645,9 @@ public class chooseLvl : MonoBehaviour
 	private string FormatSeconds(float elapsed)
 	{
 		int hundredths= (int)(elapsed* 100f);
-		int minutes = ((int)hundredths/ 6000);
-        int seconds = (((int)hundredths%6000)/100);
-        int fraction = ((int)hundredths%100)/10;
+		int minutes = (hundredths/ 6000);
+        int seconds = ((hundredths%6000)/100);
+        int fraction = (hundredths%100)/10;
 		
 		string secondStr= string.Empty + seconds;
 		if(seconds<10)
