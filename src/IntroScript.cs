@@ -39,7 +39,7 @@ public class IntroScript : MonoBehaviour {
 		                 Screen.height*0.3f, Screen.height*0.3f);
 		lofaSize= new Rect(Screen.width*0.5f-Screen.height*0.25f, Screen.height*0.5f-Screen.height*0.25f, 
 		                   Screen.height*0.5f, Screen.height*0.5f);
-		StartCoroutine(EndOfFrameDelay());
+		StartCoroutine(LogoFadeInDelay());
 	}
 	
 	void Update () {
@@ -105,7 +105,7 @@ public class IntroScript : MonoBehaviour {
 		GUI.color= new Color(1,1,1,alphaBeldedor);
 		GUI.DrawTextureWithTexCoords( lofaSize, logoBeldedor, new Rect(0,0,1,1));
 	}
-	IEnumerator EndOfFrameDelay (){
+	IEnumerator LogoFadeInDelay (){
 		yield return new WaitForSeconds(1);
 		alphaLogo=0.01f;
 	}
