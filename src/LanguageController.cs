@@ -85,9 +85,9 @@ public class LanguageController : MonoBehaviour {
 		// Creation
 		allTranslation=new Dictionary<string, JSONNode>();
 		// Chiedo tutte le traduzioni disponibili 
-		TextAsset[] tA=Resources.LoadAll<TextAsset>("Languages/");
+		TextAsset[] languageFiles=Resources.LoadAll<TextAsset>("Languages/");
 		//Metto in array le lingue
-		foreach (TextAsset file in tA) {
+		foreach (TextAsset file in languageFiles) {
 			if (file.name.Length==2) {
 				allTranslation.Add(file.name,JSON.Parse(file.text));
 			} 
