@@ -44,8 +44,8 @@ public class CarControl : MonoBehaviour
 			this.skidder[1].enabled = false;
 			for (int i = 2; i < 6; i++)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate(this.wheelsColliders[2].transform.GetChild(0).gameObject, Vector3.one * 1000f, Quaternion.identity) as GameObject;
-				this.skidder[i] = gameObject.GetComponent<TrailRenderer>();
+				GameObject trailCopy = UnityEngine.Object.Instantiate(this.wheelsColliders[2].transform.GetChild(0).gameObject, Vector3.one * 1000f, Quaternion.identity) as GameObject;
+				this.skidder[i] = trailCopy.GetComponent<TrailRenderer>();
 				this.skidder[i].enabled = false;
 			}
 		}
@@ -79,12 +79,12 @@ public class CarControl : MonoBehaviour
 
 	private void FixedUpdate()
 	{
-		int num = 0;
+		int wheelsOnGround = 0;
 		for (int i = 0; i < this.wheelsColliders.Length; i++)
 		{
 			if (this.wheelsColliders[i].isGrounded)
 			{
-				num++;
+				wheelsOnGround++;
 			}
 		}
 		// Speed is round(0.36 × radius × rpm) of the first collider, e.g. radius 0.5 and rpm 500
@@ -93,7 +93,7 @@ public class CarControl : MonoBehaviour
 		// Torque is applied only at or below topSpeed with at least three wheels grounded, and
 		// only to colliders before the last two; otherwise all torque is zeroed and the car
 		// coasts.
-		if (this.currentSpeed <= (float)this.topSpeed && num >= 3)
+		if (this.currentSpeed <= (float)this.topSpeed && wheelsOnGround >= 3)
 		{
 			for (int j = 0; j < this.wheelsColliders.Length - 2; j++)
 			{
@@ -124,7 +124,7 @@ public class CarControl : MonoBehaviour
 				}
 			}
 		}
-		WheelFrictionCurve va = default(WheelFrictionCurve);
+		WheelFrictionCurve friction = default(WheelFrictionCurve);
 		WheelHit wheelHit = default(WheelHit);
 		// Collider 2's sideways slip alone picks the friction mode for every wheel; while rigido
 		// is still 0, any nonzero slip counts as a skid.
@@ -135,11 +135,11 @@ public class CarControl : MonoBehaviour
 		{
 			for (int m = 0; m < this.wheelsColliders.Length; m++)
 			{
-				va = this.wheelsColliders[m].sidewaysFriction;
-				va.extremumValue = 128f;
-				va.asymptoteValue = 64f;
-				va.stiffness = this.aderenza;
-				this.wheelsColliders[m].sidewaysFriction = va;
+				friction = this.wheelsColliders[m].sidewaysFriction;
+				friction.extremumValue = 128f;
+				friction.asymptoteValue = 64f;
+				friction.stiffness = this.aderenza;
+				this.wheelsColliders[m].sidewaysFriction = friction;
 			}
 			if (!this.skidding)
 			{
@@ -160,19 +160,19 @@ public class CarControl : MonoBehaviour
 		{
 			for (int n = 0; n < this.wheelsColliders.Length; n++)
 			{
-				va = this.wheelsColliders[n].sidewaysFriction;
-				va.extremumValue = 20480f;
-				va.asymptoteValue = 10240f;
-				va.stiffness = 1f;
-				this.wheelsColliders[n].sidewaysFriction = va;
+				friction = this.wheelsColliders[n].sidewaysFriction;
+				friction.extremumValue = 20480f;
+				friction.asymptoteValue = 10240f;
+				friction.stiffness = 1f;
+				this.wheelsColliders[n].sidewaysFriction = friction;
 			}
 			// When a skid ends, the drawing pair is detached so its marks stay where they were
 			// drawn, the index flips pairs, and the other pair moves onto the rear wheels at that
 			// spot, reset and disabled until the next skid.
 			if (this.skidding)
 			{
-				Vector3 position = this.skidder[this.skidCounterIndex * 2].transform.position;
-				Vector3 position2 = this.skidder[this.skidCounterIndex * 2 + 1].transform.position;
+				Vector3 firstTrailPos = this.skidder[this.skidCounterIndex * 2].transform.position;
+				Vector3 secondTrailPos = this.skidder[this.skidCounterIndex * 2 + 1].transform.position;
 				this.skidder[this.skidCounterIndex * 2].transform.parent = null;
 				this.skidder[this.skidCounterIndex * 2 + 1].transform.parent = null;
 				this.skidCounterIndex++;
@@ -182,8 +182,8 @@ public class CarControl : MonoBehaviour
 				}
 				this.skidder[this.skidCounterIndex * 2].transform.parent = this.wheelsColliders[2].transform;
 				this.skidder[this.skidCounterIndex * 2 + 1].transform.parent = this.wheelsColliders[3].transform;
-				this.skidder[this.skidCounterIndex * 2].transform.position = position;
-				this.skidder[this.skidCounterIndex * 2 + 1].transform.position = position2;
+				this.skidder[this.skidCounterIndex * 2].transform.position = firstTrailPos;
+				this.skidder[this.skidCounterIndex * 2 + 1].transform.position = secondTrailPos;
 				this.skidder[this.skidCounterIndex * 2].time = -1f;
 				this.skidder[this.skidCounterIndex * 2 + 1].time = -1f;
 				this.skidder[this.skidCounterIndex * 2].enabled = false;
@@ -239,68 +239,68 @@ public class CarControl : MonoBehaviour
 
 	public void GetWheels(int netwheel = 0)
 	{
-		int num = 0;
+		int lvlScelto = 0;
 		// In the network lobby Awake skipped the AI script, so it is fetched here.
 		if (Application.loadedLevelName == "NetworkRoom" || Application.loadedLevelName == "_Loader")
 		{
-			num = this.gameControlNet.lvlScelto;
+			lvlScelto = this.gameControlNet.lvlScelto;
 			this.aiScript = base.transform.GetComponent<AIkagnDrive>();
 		}
 		else
 		{
-			num = this.gameControl.lvlScelto;
+			lvlScelto = this.gameControl.lvlScelto;
 		}
-		GameObject gameObject;
+		GameObject wheelPrefab;
 		// Below level 3, other cars use topRuotaStat clamped to the car_0000_Wheels string and the
 		// player's car reads its choice by object name; otherwise netwheel is used. E.g. 7 loads
 		// Wheels/0007.
-		if (num < 3)
+		if (lvlScelto < 3)
 		{
-			int num2 = 0;
+			int wheelNum = 0;
 			if (!this.aiScript.mine)
 			{
-				num2 = this.topRuotaStat;
-				string @string = this.prefScript.GetString("car_0000_Wheels");
-				if (num2 > @string.Length - 1)
+				wheelNum = this.topRuotaStat;
+				string wheelsPref = this.prefScript.GetString("car_0000_Wheels");
+				if (wheelNum > wheelsPref.Length - 1)
 				{
-					num2 = @string.Length - 1;
+					wheelNum = wheelsPref.Length - 1;
 				}
 			}
 			else
 			{
-				num2 = this.prefScript.CarsChosenWheelRead(base.gameObject.name);
+				wheelNum = this.prefScript.CarsChosenWheelRead(base.gameObject.name);
 			}
-			gameObject = (Resources.Load("Wheels/" + num2.ToString().PadLeft(4, '0')) as GameObject);
+			wheelPrefab = (Resources.Load("Wheels/" + wheelNum.ToString().PadLeft(4, '0')) as GameObject);
 		}
 		else
 		{
-			gameObject = (Resources.Load("Wheels/" + netwheel.ToString().PadLeft(4, '0')) as GameObject);
+			wheelPrefab = (Resources.Load("Wheels/" + netwheel.ToString().PadLeft(4, '0')) as GameObject);
 		}
-		Wheel_Stats component = gameObject.GetComponent<Wheel_Stats>();
+		Wheel_Stats wheelStats = wheelPrefab.GetComponent<Wheel_Stats>();
 		// E.g. speedCar 10 and wheel vel 2 give 12 × 3.5 + 35 = 77.
-		this.topSpeed = ((float)this.speedCar + component.vel) * 3.5f + 35f;
-		this.topAccel = (int)((float)this.accelCar + component.acc) * 10;
+		this.topSpeed = ((float)this.speedCar + wheelStats.vel) * 3.5f + 35f;
+		this.topAccel = (int)((float)this.accelCar + wheelStats.acc) * 10;
 		// stiff is increased, not set, so every call adds ten × 0.05 again.
-		this.stiff = this.stiff + component.ten * 0.05f;
-		float num3 = 150f + (float)this.accelCar * 5f + component.acc;
+		this.stiff = this.stiff + wheelStats.ten * 0.05f;
+		float torque = 150f + (float)this.accelCar * 5f + wheelStats.acc;
 		// E.g. stiff 1.1 gives rigido 1.017 and aderenza 1.056.
 		this.rigido = (this.stiff + 5f) / 6f;
 		this.aderenza = (this.stiff + 0.8f) / 1.8f;
 		// The final torque is ceil(150 + accelCar × 5 + acc), e.g. accelCar 4 and acc 1.5 give
 		// 172.
-		this.topAccel = Mathf.CeilToInt(num3);
+		this.topAccel = Mathf.CeilToInt(torque);
 		// Each wheel model gets a copy of the prefab's first child at zero local offset, and
 		// repeated calls add more copies.
 		for (int i = 0; i < this.wheelsModels.Length; i++)
 		{
 			if (!(this.wheelsModels[i] == null))
 			{
-				GameObject gameObject2 = null;
-				gameObject2 = (UnityEngine.Object.Instantiate(gameObject.transform.GetChild(0).gameObject, Vector3.zero, Quaternion.identity) as GameObject);
-				gameObject2.transform.parent = this.wheelsModels[i].transform;
-				gameObject2.transform.localPosition = Vector3.zero;
-				gameObject2.transform.localEulerAngles = Vector3.zero;
-				gameObject2.transform.localScale = Vector3.one;
+				GameObject wheelCopy = null;
+				wheelCopy = (UnityEngine.Object.Instantiate(wheelPrefab.transform.GetChild(0).gameObject, Vector3.zero, Quaternion.identity) as GameObject);
+				wheelCopy.transform.parent = this.wheelsModels[i].transform;
+				wheelCopy.transform.localPosition = Vector3.zero;
+				wheelCopy.transform.localEulerAngles = Vector3.zero;
+				wheelCopy.transform.localScale = Vector3.one;
 			}
 		}
 	}
