@@ -93,7 +93,7 @@ public class CarControl : MonoBehaviour
 		// Torque is applied only at or below topSpeed with at least three wheels grounded, and
 		// only to colliders before the last two; otherwise all torque is zeroed and the car
 		// coasts.
-		if (this.currentSpeed <= (float)this.topSpeed && wheelsOnGround >= 3)
+		if (this.currentSpeed <= this.topSpeed && wheelsOnGround >= 3)
 		{
 			for (int j = 0; j < this.wheelsColliders.Length - 2; j++)
 			{
@@ -214,7 +214,7 @@ public class CarControl : MonoBehaviour
 			base.transform.rotation = Quaternion.Slerp(base.transform.rotation, Quaternion.Euler(Vector3.up * this.inputHorz), 3f * Time.deltaTime);
 		}
 		// Pitch is speed over topSpeed plus the base, e.g. 90 / 150 + 0.7 = 1.3.
-		this.pitcher = (float)this.currentSpeed / (float)this.topSpeed + this.pitchIncrement;
+		this.pitcher = this.currentSpeed / this.topSpeed + this.pitchIncrement;
 		base.audio.pitch = this.pitcher;
 		if (!this.marcia)
 		{
@@ -278,11 +278,11 @@ public class CarControl : MonoBehaviour
 		}
 		Wheel_Stats wheelStats = wheelPrefab.GetComponent<Wheel_Stats>();
 		// E.g. speedCar 10 and wheel vel 2 give 12 × 3.5 + 35 = 77.
-		this.topSpeed = ((float)this.speedCar + wheelStats.vel) * 3.5f + 35f;
-		this.topAccel = (int)((float)this.accelCar + wheelStats.acc) * 10;
+		this.topSpeed = (this.speedCar + wheelStats.vel) * 3.5f + 35f;
+		this.topAccel = (int)(this.accelCar + wheelStats.acc) * 10;
 		// stiff is increased, not set, so every call adds ten × 0.05 again.
 		this.stiff = this.stiff + wheelStats.ten * 0.05f;
-		float torque = 150f + (float)this.accelCar * 5f + wheelStats.acc;
+		float torque = 150f + this.accelCar * 5f + wheelStats.acc;
 		// E.g. stiff 1.1 gives rigido 1.017 and aderenza 1.056.
 		this.rigido = (this.stiff + 5f) / 6f;
 		this.aderenza = (this.stiff + 0.8f) / 1.8f;
