@@ -42,7 +42,7 @@ public class CarControl : MonoBehaviour
 			this.skidder[0].enabled = false;
 			this.skidder[1] = this.wheelsColliders[3].GetComponentInChildren<TrailRenderer>();
 			this.skidder[1].enabled = false;
-			for (int i = 2; i < 6; i++)
+			for (int i = 2; i < this.skidder.Length; i++)
 			{
 				GameObject trailCopy = UnityEngine.Object.Instantiate(this.wheelsColliders[2].transform.GetChild(0).gameObject, Vector3.one * 1000f, Quaternion.identity) as GameObject;
 				this.skidder[i] = trailCopy.GetComponent<TrailRenderer>();
