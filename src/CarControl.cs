@@ -295,8 +295,7 @@ public class CarControl : MonoBehaviour
 		{
 			if (!(this.wheelsModels[i] == null))
 			{
-				GameObject wheelCopy = null;
-				wheelCopy = (UnityEngine.Object.Instantiate(wheelPrefab.transform.GetChild(0).gameObject, Vector3.zero, Quaternion.identity) as GameObject);
+				GameObject wheelCopy = (UnityEngine.Object.Instantiate(wheelPrefab.transform.GetChild(0).gameObject, Vector3.zero, Quaternion.identity) as GameObject);
 				wheelCopy.transform.parent = this.wheelsModels[i].transform;
 				wheelCopy.transform.localPosition = Vector3.zero;
 				wheelCopy.transform.localEulerAngles = Vector3.zero;
