@@ -565,8 +565,7 @@ public class AIkagnDrive : MonoBehaviour {
 	
 	private float getAngle(Vector3 targetDir)
 	{
-		float angle = Vector3.Angle(targetDir, Vector3.forward)*Mathf.Sign(Vector3.Dot(Vector3.right, targetDir));
-		return angle;
+		return Vector3.Angle(targetDir, Vector3.forward)*Mathf.Sign(Vector3.Dot(Vector3.right, targetDir));
 	}
 	
 	
