@@ -187,7 +187,6 @@ public class health : MonoBehaviour {
 			
 		colliderCar.SetActive(false);
 
-		Vector3 tempPos = transform.position;
 		Vector3 tempRot = transform.eulerAngles;
 		transform.eulerAngles = new Vector3(0,tempRot.y,0);
 		
