@@ -137,35 +137,35 @@ public class ShootControl : MonoBehaviour {
 		
 		for(int i = 0; i < shootPoint.Length; i++)
 		{
-			GameObject bullets;
+			GameObject firedBullet;
 			// An empty pool does not block firing; an extra bullet is created and set up the same
 			// way as the pooled ones.
 			if(bulletPool.Count > 0 )
 			{
-				bullets = bulletPool.Dequeue();
+				firedBullet = bulletPool.Dequeue();
 			}
 			else
 			{
-				bullets =  Instantiate(singleBullet,Vector3.zero,Quaternion.identity) as GameObject;
-				bullets.transform.parent = container.transform;
-				bullets.GetComponent<bullet>().shootControl = this;
-				bullets.GetComponent<bullet>().mine = gameObject.GetComponent<AIkagnDrive>().mine;
+				firedBullet =  Instantiate(singleBullet,Vector3.zero,Quaternion.identity) as GameObject;
+				firedBullet.transform.parent = container.transform;
+				firedBullet.GetComponent<bullet>().shootControl = this;
+				firedBullet.GetComponent<bullet>().mine = gameObject.GetComponent<AIkagnDrive>().mine;
 
 				if(newScale < 1)
 				{
-					Transform meshOffset = bullets.transform.Find("BulletTrace").transform;
+					Transform meshOffset = firedBullet.transform.Find("BulletTrace").transform;
 					meshOffset.localScale = new Vector3(meshOffset.localScale.x, meshOffset.localScale.y * newScale, meshOffset.localScale.z);
 				}
 				
-				bullets.SetActive(false);
+				firedBullet.SetActive(false);
 			}
 			
-			bullets.transform.position = shootPoint[i].position;
-			bullets.transform.rotation = shootPoint[i].rotation;
-			bullets.SetActive (true);
+			firedBullet.transform.position = shootPoint[i].position;
+			firedBullet.transform.rotation = shootPoint[i].rotation;
+			firedBullet.SetActive (true);
 			// The force scales with the bulletSpeed computed in BulletMaker; RePool's zeroed
 			// velocity means each reuse starts from rest.
-			bullets.rigidbody.AddForce(shootPoint[i].forward * bulletSpeed * 1000);
+			firedBullet.rigidbody.AddForce(shootPoint[i].forward * bulletSpeed * 1000);
 		}
 		audioSrc.Play();
 	}
