@@ -618,8 +618,8 @@ public class ascensoreScript : MonoBehaviour {
 	}
 
 	// Gestione delle notifiche
-	private void NumNotifiche(bool tmpTest) {
-		if (tmpTest) {	// Se true
+	private void NumNotifiche(bool mostra) {
+		if (mostra) {	// Se true
 			notificheRed.renderer.enabled = true;
 			glassText[7].renderer.enabled = true;
 			glassText[6].renderer.enabled = true;
