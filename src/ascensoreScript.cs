@@ -522,8 +522,7 @@ public class ascensoreScript : MonoBehaviour {
 
 	// Indica il tasto da premere con l'animazione sul pulsante
 	private void IndicaTasto(int i) {
-		int tmpTimePg = Mathf.RoundToInt(timerPg);
-		switch (tmpTimePg % 2) {
+		switch (Mathf.RoundToInt(timerPg) % 2) {
 		case 0:
 			bottoni[i].renderer.material.mainTextureOffset = Vector2.zero;
 			break;
