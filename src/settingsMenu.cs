@@ -429,14 +429,14 @@ public class settingsMenu : MonoBehaviour {
 		};
 	}
 
-	void PlayCanzone(bool stop, int i){
-				if (i == -1) {
+	void PlayCanzone(bool stop, int direzione){
+				if (direzione == -1) {
 						if (canzCorrente - 1 < 0) {
 								canzCorrente = canzoni.Length - 1;
 						} else {
 							canzCorrente--;
 						}
-				} else if(i == 1){
+				} else if(direzione == 1){
 						if (canzCorrente + 1 > canzoni.Length - 1) {
 								canzCorrente = 0;
 					} else {
