@@ -22,7 +22,7 @@ public class finishGUI : MonoBehaviour
 	private TextMesh textMoney;
 	private TextMesh warningText;
 	private GUIText countDownText;
-    private int i;
+    private int positionsSet;
     private int starTot;
     private string typeInput;
 
@@ -192,20 +192,20 @@ public class finishGUI : MonoBehaviour
 	public int SetPosition(string name, string time, string icon, float tempo, bool mine){
         if (gameControllerScript.lvlScelto == 3)
         {
-            iconRender[i].mainTexture = netManagerScript.personaggiIcons[int.Parse(icon)];
+            iconRender[positionsSet].mainTexture = netManagerScript.personaggiIcons[int.Parse(icon)];
         }
         else
         {
-            iconRender[i].mainTexture = iconTextures[int.Parse(icon)];
+            iconRender[positionsSet].mainTexture = iconTextures[int.Parse(icon)];
         }
 		if (mine) {
 			if (gameControllerScript.nomeUtente == name) {
-				nameText[i].text = name;
-				timeText[i].text = time + "0";
-				nameText[i].color = Color.yellow;
-				timeText[i].color = Color.yellow;
-				totTempo[i] = tempo;
-				idPg = i + 1;
+				nameText[positionsSet].text = name;
+				timeText[positionsSet].text = time + "0";
+				nameText[positionsSet].color = Color.yellow;
+				timeText[positionsSet].color = Color.yellow;
+				totTempo[positionsSet] = tempo;
+				idPg = positionsSet + 1;
 				finito = true;
 
 				if (idPg <= 3) 
@@ -226,24 +226,24 @@ public class finishGUI : MonoBehaviour
 			}
             else 
             {
-				nameText[i].text = name;
-				timeText[i].text = time + "0";
-				totTempo[i] = tempo;
+				nameText[positionsSet].text = name;
+				timeText[positionsSet].text = time + "0";
+				totTempo[positionsSet] = tempo;
 			}
 		} 
         else 
         {
-			nameText[i].text = name;
-			timeText[i].text = time + "0";
-			totTempo[i] = tempo;
+			nameText[positionsSet].text = name;
+			timeText[positionsSet].text = time + "0";
+			totTempo[positionsSet] = tempo;
 		}
 		
-		i++;
+		positionsSet++;
 		
-		if (i == 5) {
+		if (positionsSet == 5) {
 			OrdinaPosizioni();
 		}
-        return i;
+        return positionsSet;
 	}
 	
 	private void OrdinaPosizioni () {
