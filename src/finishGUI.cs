@@ -78,10 +78,10 @@ public class finishGUI : MonoBehaviour
             unlockTrackStr = prefScript.GetString("Piste_Sbloccate");
 
             string coppe = prefScript.GetString("Coppe");
-		    string next = (gameControllerScript.idTrack + 1).ToString();
-		    next = next.PadLeft(4, '0');
+		    string nextTrackId = (gameControllerScript.idTrack + 1).ToString();
+		    nextTrackId = nextTrackId.PadLeft(4, '0');
 
-            GameObject trackLoad = Resources.Load("Tracks/Track_" + next, typeof(GameObject)) as GameObject;
+            GameObject trackLoad = Resources.Load("Tracks/Track_" + nextTrackId, typeof(GameObject)) as GameObject;
 		    if (trackLoad != null) {
 			    infoNextPista = trackLoad.GetComponent<Track_Load>();
 			    for (int i = 0; i < coppe.Length; i++) {
