@@ -148,7 +148,7 @@ public class finishGUI : MonoBehaviour
 		nameText = new TextMesh[5];
 		timeText = new TextMesh[5];
 
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < nameText.Length; i++)
         {
             Transform finishPgBack = finishWindowLeft.Find(((i + 1).ToString()));
 
@@ -161,7 +161,7 @@ public class finishGUI : MonoBehaviour
 
         if (SelezioneScript.selLivello == 3)
         {
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < nameText.Length; i++)
             {
                 iconRender[i].mainTexture = transparent;    
                 nameText[i].text = string.Empty;
@@ -170,7 +170,7 @@ public class finishGUI : MonoBehaviour
         }
 		
 
-		for (int i = 0; i < 3; i++) {
+		for (int i = 0; i < stelle.Length; i++) {
             Transform finishStars = finishBK.transform.Find("Stelle");
 			stelle[i] = finishStars.Find("Stella" + (i + 1)).GetComponent<SpriteRenderer>();
 			stellePart[i] = stelle[i].particleSystem;
