@@ -91,25 +91,25 @@ public class Achievements : MonoBehaviour {
 		
 		achTitle = langScript.Translate("achievements");
 
-		Hashtable aux = prefScript.prefAchievements();
+		Hashtable allAchievements = prefScript.prefAchievements();
 		
 		// All four arrays are rebuilt together so one index refers to the same achievement in
 		// each.
-		achivementsKey = new string[aux.Count];
-		achivementsNames = new string[aux.Count];
-		achivementsDesc = new string[aux.Count];
-		achivementsStatus = new bool[aux.Count];
+		achivementsKey = new string[allAchievements.Count];
+		achivementsNames = new string[allAchievements.Count];
+		achivementsDesc = new string[allAchievements.Count];
+		achivementsStatus = new bool[allAchievements.Count];
 				
 		int ind = 0;
 		
-		foreach(DictionaryEntry a in aux)
+		foreach(DictionaryEntry entry in allAchievements)
 		{
 			
-			achivementsKey[ind] = a.Key.ToString();
-			achivementsNames[ind] = langScript.Translate(a.Key.ToString());
-			achivementsDesc[ind] = langScript.Translate(a.Key.ToString() + "_desc");
+			achivementsKey[ind] = entry.Key.ToString();
+			achivementsNames[ind] = langScript.Translate(entry.Key.ToString());
+			achivementsDesc[ind] = langScript.Translate(entry.Key.ToString() + "_desc");
 			// The translation key doubles as the preference key that holds the unlocked state.
-			achivementsStatus[ind] = prefScript.GetBool(a.Key.ToString());
+			achivementsStatus[ind] = prefScript.GetBool(entry.Key.ToString());
 			ind++;
 			
 		}
