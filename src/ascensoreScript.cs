@@ -522,8 +522,7 @@ public class ascensoreScript : MonoBehaviour {
 
 	// Indica il tasto da premere con l'animazione sul pulsante
 	private void IndicaTasto(int i) {
-		int tmpTimePg = Mathf.RoundToInt(timerPg);
-		switch (tmpTimePg % 2) {
+		switch (Mathf.RoundToInt(timerPg) % 2) {
 		case 0:
 			bottoni[i].renderer.material.mainTextureOffset = Vector2.zero;
 			break;
@@ -618,8 +617,8 @@ public class ascensoreScript : MonoBehaviour {
 	}
 
 	// Gestione delle notifiche
-	private void NumNotifiche(bool tmpTest) {
-		if (tmpTest) {	// Se true
+	private void NumNotifiche(bool mostra) {
+		if (mostra) {	// Se true
 			notificheRed.renderer.enabled = true;
 			glassText[7].renderer.enabled = true;
 			glassText[6].renderer.enabled = true;

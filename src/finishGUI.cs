@@ -22,7 +22,7 @@ public class finishGUI : MonoBehaviour
 	private TextMesh textMoney;
 	private TextMesh warningText;
 	private GUIText countDownText;
-    private int i;
+    private int positionsSet;
     private int starTot;
     private string typeInput;
 
@@ -78,10 +78,10 @@ public class finishGUI : MonoBehaviour
             unlockTrackStr = prefScript.GetString("Piste_Sbloccate");
 
             string coppe = prefScript.GetString("Coppe");
-		    string next = (gameControllerScript.idTrack + 1).ToString();
-		    next = next.PadLeft(4, '0');
+		    string nextTrackId = (gameControllerScript.idTrack + 1).ToString();
+		    nextTrackId = nextTrackId.PadLeft(4, '0');
 
-            GameObject trackLoad = Resources.Load("Tracks/Track_" + next, typeof(GameObject)) as GameObject;
+            GameObject trackLoad = Resources.Load("Tracks/Track_" + nextTrackId, typeof(GameObject)) as GameObject;
 		    if (trackLoad != null) {
 			    infoNextPista = trackLoad.GetComponent<Track_Load>();
 			    for (int i = 0; i < coppe.Length; i++) {
@@ -148,7 +148,7 @@ public class finishGUI : MonoBehaviour
 		nameText = new TextMesh[5];
 		timeText = new TextMesh[5];
 
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < nameText.Length; i++)
         {
             Transform finishPgBack = finishWindowLeft.Find(((i + 1).ToString()));
 
@@ -161,7 +161,7 @@ public class finishGUI : MonoBehaviour
 
         if (SelezioneScript.selLivello == 3)
         {
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < nameText.Length; i++)
             {
                 iconRender[i].mainTexture = transparent;    
                 nameText[i].text = string.Empty;
@@ -170,7 +170,7 @@ public class finishGUI : MonoBehaviour
         }
 		
 
-		for (int i = 0; i < 3; i++) {
+		for (int i = 0; i < stelle.Length; i++) {
             Transform finishStars = finishBK.transform.Find("Stelle");
 			stelle[i] = finishStars.Find("Stella" + (i + 1)).GetComponent<SpriteRenderer>();
 			stellePart[i] = stelle[i].particleSystem;
@@ -192,20 +192,20 @@ public class finishGUI : MonoBehaviour
 	public int SetPosition(string name, string time, string icon, float tempo, bool mine){
         if (gameControllerScript.lvlScelto == 3)
         {
-            iconRender[i].mainTexture = netManagerScript.personaggiIcons[int.Parse(icon)];
+            iconRender[positionsSet].mainTexture = netManagerScript.personaggiIcons[int.Parse(icon)];
         }
         else
         {
-            iconRender[i].mainTexture = iconTextures[int.Parse(icon)];
+            iconRender[positionsSet].mainTexture = iconTextures[int.Parse(icon)];
         }
 		if (mine) {
 			if (gameControllerScript.nomeUtente == name) {
-				nameText[i].text = name;
-				timeText[i].text = time + "0";
-				nameText[i].color = Color.yellow;
-				timeText[i].color = Color.yellow;
-				totTempo[i] = tempo;
-				idPg = i + 1;
+				nameText[positionsSet].text = name;
+				timeText[positionsSet].text = time + "0";
+				nameText[positionsSet].color = Color.yellow;
+				timeText[positionsSet].color = Color.yellow;
+				totTempo[positionsSet] = tempo;
+				idPg = positionsSet + 1;
 				finito = true;
 
 				if (idPg <= 3) 
@@ -226,24 +226,24 @@ public class finishGUI : MonoBehaviour
 			}
             else 
             {
-				nameText[i].text = name;
-				timeText[i].text = time + "0";
-				totTempo[i] = tempo;
+				nameText[positionsSet].text = name;
+				timeText[positionsSet].text = time + "0";
+				totTempo[positionsSet] = tempo;
 			}
 		} 
         else 
         {
-			nameText[i].text = name;
-			timeText[i].text = time + "0";
-			totTempo[i] = tempo;
+			nameText[positionsSet].text = name;
+			timeText[positionsSet].text = time + "0";
+			totTempo[positionsSet] = tempo;
 		}
 		
-		i++;
+		positionsSet++;
 		
-		if (i == 5) {
+		if (positionsSet == 5) {
 			OrdinaPosizioni();
 		}
-        return i;
+        return positionsSet;
 	}
 	
 	private void OrdinaPosizioni () {
