@@ -110,25 +110,25 @@ public class UnityAdsTest : MonoBehaviour
 	public void VideoPurchaseFree()
 	{
 		this.rotella.enabled = false;
-		int num = this.prefScript.GetInt("my_money");
-		int num2 = 200;
+		int currentMoney = this.prefScript.GetInt("my_money");
+		int reward = 200;
 		// With 1000 saved, this writes 1200, and the same sum goes to the GUI below so the figure
 		// on screen matches without a second read.
-		this.prefScript.SetInt("my_money", num + num2, true);
-		int num3 = this.dove;
+		this.prefScript.SetInt("my_money", currentMoney + reward, true);
+		int guiScene = this.dove;
 		// When dove is 0 the garage GUI is updated, when it is 1 the track-selection GUI; any
 		// other value updates neither.
-		if (num3 != 0)
+		if (guiScene != 0)
 		{
-			if (num3 == 1)
+			if (guiScene == 1)
 			{
-				this.chooseGui.myMoney = num + num2;
+				this.chooseGui.myMoney = currentMoney + reward;
 				this.chooseGui.moneyStr = this.chooseGui.myMoney.ToString();
 			}
 		}
 		else
 		{
-			this.garageGui.myMoney = num + num2;
+			this.garageGui.myMoney = currentMoney + reward;
 			this.garageGui.soldi = this.garageGui.myMoney.ToString();
 		}
 	}
