@@ -5,8 +5,7 @@ public class waypointCollision : MonoBehaviour {
 	public bool end;
 	void OnTriggerEnter(Collider other){
 		if (other.tag == "Player") {
-			AIkagnDrive temp = other.GetComponent<AIkagnDrive>();
-			temp.MoveTargetWay(transform.name, end);
+			other.GetComponent<AIkagnDrive>().MoveTargetWay(transform.name, end);
 		}
 	}
 }
