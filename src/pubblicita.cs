@@ -23,11 +23,11 @@ public class pubblicita : MonoBehaviour {
 	void Start () {
 	
 		float scaleX = renderer.material.mainTextureScale.x;
-		float scalY = renderer.material.mainTextureScale.y;
+		float scaleY = renderer.material.mainTextureScale.y;
 
 		// Example: a scale of 0.5 by 0.25 gives 2 columns and 4 rows, 8 panels in all.
 		colNum = Mathf.CeilToInt(1/scaleX);
-		rowNum = Mathf.CeilToInt(1/scalY);
+		rowNum = Mathf.CeilToInt(1/scaleY);
 		
 		numPub =  colNum * rowNum;
 
@@ -36,7 +36,7 @@ public class pubblicita : MonoBehaviour {
 		int i =0;
 		float x,y;
 		for (int r =0; r<rowNum ; r++) {
-			y = scalY*r;
+			y = scaleY*r;
 			for (int c =0; c<colNum ; c++) {
 				// Odd rows run right to left, so consecutive panels stay adjacent. Example: with
 				// scale 0.5, row 1 column 0 gives x = 1 - 0.5 - 0 = 0.5.
