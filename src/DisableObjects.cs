@@ -16,11 +16,11 @@ public class DisableObjects : MonoBehaviour {
 		
 		
 		// The renderers are collected once, so renderers added later are not affected.
-		Component[] a =  theObject.transform.GetComponentsInChildren(typeof(Renderer));
-		renders = new Renderer[a.Length];
-		for(int i =0;i<a.Length;i++)
+		Component[] childRenderers =  theObject.transform.GetComponentsInChildren(typeof(Renderer));
+		renders = new Renderer[childRenderers.Length];
+		for(int i =0;i<childRenderers.Length;i++)
 		{
-			renders[i]  = (Renderer) a[i];
+			renders[i]  = (Renderer) childRenderers[i];
 		}
 		if(renders == null) {
 			renders = new Renderer[0];
@@ -30,17 +30,17 @@ public class DisableObjects : MonoBehaviour {
 	
 	void OnTriggerEnter()
 	{
-		foreach(Renderer a in renders)
+		foreach(Renderer rend in renders)
 		{
-			a.enabled = false;
+			rend.enabled = false;
 		}
 	}
 	
 	void OnTriggerExit()
 	{
-		foreach(Renderer a in renders)
+		foreach(Renderer rend in renders)
 		{
-			a.enabled = true;
+			rend.enabled = true;
 		}
 	}
 }
