@@ -32,10 +32,6 @@ public class AutoRotateObject : MonoBehaviour
 		}
 	}
 
-	public AutoRotateObject()
-	{
-	}
-
 	private bool rotating;
 
 	public int dir = 1;

@@ -6,10 +6,6 @@ using UnityEngine;
 
 public class CameraClass : UnityEngine.MonoBehaviour
 {
-	public CameraClass()
-	{
-	}
-
 	private void Start()
 	{
 		this.point = this.target.transform.position;

@@ -9,10 +9,6 @@ using UnityEngine;
 
 public class CarControl : MonoBehaviour
 {
-	public CarControl()
-	{
-	}
-
 	private void Awake()
 	{
 		this.gameControl = null;

@@ -7,10 +7,6 @@ using UnityEngine;
 
 public class CoinScript : UnityEngine.MonoBehaviour
 {
-	public CoinScript()
-	{
-	}
-
 	private void Awake()
 	{
 		this.ombraMesh = base.transform.Find("Quad");
