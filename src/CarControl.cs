@@ -114,7 +114,7 @@ public class CarControl : MonoBehaviour
 		{
 			for (int l = 0; l < this.wheelsModels.Length; l++)
 			{
-				if (!(this.wheelsModels[l] == null))
+				if (this.wheelsModels[l] != null)
 				{
 					this.wheelsModels[l].transform.Rotate(this.currentSpeed, 0f, 0f);
 				}
@@ -289,7 +289,7 @@ public class CarControl : MonoBehaviour
 		// repeated calls add more copies.
 		for (int i = 0; i < this.wheelsModels.Length; i++)
 		{
-			if (!(this.wheelsModels[i] == null))
+			if (this.wheelsModels[i] != null)
 			{
 				GameObject wheelCopy = (UnityEngine.Object.Instantiate(wheelPrefab.transform.GetChild(0).gameObject, Vector3.zero, Quaternion.identity) as GameObject);
 				wheelCopy.transform.parent = this.wheelsModels[i].transform;

@@ -49,7 +49,6 @@ public class CoinScript : UnityEngine.MonoBehaviour
 		yield return new WaitForSeconds(15f);
 		this.attivo = true;
 		this.CoinStato();
-		yield break;
 	}
 
 	private void CoinStato()
